@@ -7,7 +7,8 @@ public enum CallbackType {
     Undefined = 0,
     Image      = 1,
     Update     = 2,
-    History    = 3
+    History    = 3,
+    Sync       = Image
 }
     
 }

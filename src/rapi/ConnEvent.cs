@@ -18,7 +18,8 @@ WeltenoLoginOk = 10,
 WeltenoLoginNotOk = 11,
 ForcedLogout = 12,
 ReconnectEnter = 13,
-ReconnectExit = 14
+ReconnectExit = 14,
+InvokeRqEnter = 15
 }
 
 }

@@ -9,7 +9,8 @@ public enum ConnectionId {
     TradingSystem = 2,
     History       = 3,
     PnL           = 4,
-    Indicator     = 5
+    Indicator     = 5,
+    OrderRelease  = 6
 }
 
 

@@ -610,6 +610,7 @@ namespace com.prideren.rapi
 		internal static string SHOW_QUOTES_RQ = "show_quotes";
 		internal static string SUBMIT_ORDER_RQ = "om_process_submit_order";
 		internal static string SUBMIT_ORDER_LIST_RQ = "om_process_submit_order_list";
+		internal static string TRIGGER_REQUEST_RQ = "om_process_trigger_request";
 		/// <summary>
 		/// User types are numeric strings and are compared as text, not as integers.
 		/// </summary>

@@ -14,6 +14,8 @@ public enum PriceOperator
     , NotEqualTo               = 6
     , NotGreaterThan           = 7
     , NotLessThan              = 8
+    , InfinityFirst            = 9
+    , InfinityLast             = 10
 }
 
 }

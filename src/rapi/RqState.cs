@@ -6,7 +6,8 @@ namespace com.prideren.rapi
 enum RqState{
     Init = 0,
     RqSent = 1,
-    RpRcvd = 2
+    RpRcvd = 2,
+    RqNone = Init
 }
 
 }
