@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using System.Threading;
 
 namespace com.prideren.zenberix.om
 {
@@ -12,8 +13,8 @@ namespace com.prideren.zenberix.om
 internal class OMCallOut
 {
     private readonly ZENBERIXVerse PRI_oVerse;
-    private readonly Dictionary<Observable, (object oContext, long lId, long lDue, bool bRepeat, long lMillis)> PRI_oEntries =
-        new Dictionary<Observable, (object, long, long, bool, long)>();
+    private readonly Dictionary<Observable, (object oContext, long lId, long lDue, bool bAsync)> PRI_oEntries =
+        new Dictionary<Observable, (object, long, long, bool)>();
     private bool PRI_bClosed;
 
     internal OMCallOut(ZENBERIXVerse oVerse)
@@ -22,10 +23,10 @@ internal class OMCallOut
     }
 
     /// <summary>
-    /// Queues oObs to expire after lMillis ms; with bRepeat it stays queued and expires every
-    /// lMillis ms until deleted. Error 8 if it is already queued, 11 if null or closed.
+    /// Queues oObs to expire after lMillis ms; with bAsync its observers are told on a pool
+    /// thread instead of the loop. Error 8 if it is already queued, 11 if null or closed.
     /// </summary>
-    public void OMinsert(Observable oObs, object oContext, bool bRepeat, long lMillis)
+    public void OMinsert(Observable oObs, object oContext, bool bAsync, long lMillis)
     {
         lock (this)
         {
@@ -33,7 +34,9 @@ internal class OMCallOut
                 throw OMErrors.OMcreate(11, this, "OMinsert");
             if (PRI_oEntries.ContainsKey(oObs))
                 throw OMErrors.OMcreate(8, this, "OMinsert");
-            schedule(oObs, oContext, bRepeat, lMillis);
+            long lId = 0;
+            lId = PRI_oVerse.OMschedule(lMillis, () => expire(oObs, lId));
+            PRI_oEntries[oObs] = (oContext, lId, Environment.TickCount64 + lMillis, bAsync);
         }
     }
 
@@ -82,11 +85,11 @@ internal class OMCallOut
         {
             long lNow = Environment.TickCount64;
             sb.Append("Entries : ").Append(PRI_oEntries.Count).Append('\n');
-            foreach (KeyValuePair<Observable, (object oContext, long lId, long lDue, bool bRepeat, long lMillis)> oEntry in PRI_oEntries)
+            foreach (KeyValuePair<Observable, (object oContext, long lId, long lDue, bool bAsync)> oEntry in PRI_oEntries)
             {
                 sb.Append(oEntry.Key.GetType().Name).Append(" (").Append(oEntry.Key.GetHashCode()).Append(") context ")
                   .Append(oEntry.Value.oContext).Append(" due in ").Append(Math.Max(oEntry.Value.lDue - lNow, 0)).Append(" ms")
-                  .Append(oEntry.Value.bRepeat ? " repeating\n" : "\n");
+                  .Append('\n');
             }
         }
     }
@@ -95,33 +98,29 @@ internal class OMCallOut
     {
         lock (this)
         {
-            foreach ((object oContext, long lId, long lDue, bool bRepeat, long lMillis) oEntry in PRI_oEntries.Values)
+            foreach ((object oContext, long lId, long lDue, bool bAsync) oEntry in PRI_oEntries.Values)
                 PRI_oVerse.OMcancel(oEntry.lId);
             PRI_oEntries.Clear();
         }
     }
 
-    private void schedule(Observable oObs, object oContext, bool bRepeat, long lMillis)
-    {
-        long lId = 0;
-        lId = PRI_oVerse.OMschedule(lMillis, () => expire(oObs, lId));
-        PRI_oEntries[oObs] = (oContext, lId, Environment.TickCount64 + lMillis, bRepeat, lMillis);
-    }
-
+    /// <summary>
+    /// Runs on the loop; the insert holds this object's lock until lId is set, so the id read
+    /// here is the one the entry keeps.
+    /// </summary>
     private void expire(Observable oObs, long lId)
     {
-        object oContext;
+        (object oContext, long lId, long lDue, bool bAsync) oEntry;
         lock (this)
         {
-            (object oContext, long lId, long lDue, bool bRepeat, long lMillis) oEntry;
             if (!PRI_oEntries.TryGetValue(oObs, out oEntry) || oEntry.lId != lId)
                 return;
             PRI_oEntries.Remove(oObs);
-            if (oEntry.bRepeat)
-                schedule(oObs, oEntry.oContext, true, oEntry.lMillis);
-            oContext = oEntry.oContext;
         }
-        oObs.notifyObservers(oContext);
+        if (oEntry.bAsync)
+            ThreadPool.QueueUserWorkItem(oState => oObs.notifyObservers(oEntry.oContext));
+        else
+            oObs.notifyObservers(oEntry.oContext);
     }
 }
 
