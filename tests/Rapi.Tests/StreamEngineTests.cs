@@ -3,8 +3,12 @@ using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
 using com.prideren.zenberix.om;
 using com.prideren.zenberix.omnechannel;
 using com.prideren.zenberix.ose;
@@ -173,6 +177,50 @@ namespace Rapi.Tests
             }
         }
 
+        [Fact]
+        public void ProxyTunnelCarriesTheConnection()
+        {
+            TcpListener oProxy = new TcpListener(IPAddress.Loopback, 0);
+            oProxy.Start();
+            BlockingCollection<string> oConnects = new BlockingCollection<string>();
+            LoopbackPeer oTarget = null;
+            new Thread(() =>
+            {
+                using (TcpClient oClient = oProxy.AcceptTcpClient())
+                {
+                    NetworkStream oIn = oClient.GetStream();
+                    StringBuilder sb = new StringBuilder();
+                    while (!sb.ToString().EndsWith("\r\n\r\n"))
+                    {
+                        int iByte = oIn.ReadByte();
+                        if (iByte < 0)
+                            return;
+                        sb.Append((char)iByte);
+                    }
+                    oConnects.Add(sb.ToString().Split('\r')[0]);
+                    using (TcpClient oOut = new TcpClient("127.0.0.1", oTarget.Port))
+                    {
+                        oIn.Write(Encoding.ASCII.GetBytes("HTTP/1.1 200 Connection established\r\n\r\n"));
+                        Task.WaitAny(oIn.CopyToAsync(oOut.GetStream()), oOut.GetStream().CopyToAsync(oIn));
+                    }
+                }
+            }) { IsBackground = true }.Start();
+            try
+            {
+                using (Session s = new Session(sProxy: "127.0.0.1:" + ((IPEndPoint)oProxy.LocalEndpoint).Port,
+                                               oPeerReady: oPeer => oTarget = oPeer))
+                {
+                    Assert.Equal("CONNECT 127.0.0.1:" + s.Peer.Port + " HTTP/1.1", Take(oConnects));
+                    s.Engine.addRq(Nm(0, "through_proxy"), s.Rec, null);
+                    s.Peer.Next("through_proxy");
+                }
+            }
+            finally
+            {
+                oProxy.Stop();
+            }
+        }
+
         private static T Take<T>(BlockingCollection<T> oQueue)
         {
             T oItem;
@@ -212,10 +260,11 @@ namespace Rapi.Tests
             public readonly ZenberixStreamEngine Engine;
 
             public Session(X509Certificate2 oCert = null, string sCertFile = null, bool bStart = true, bool bWaitOpen = true,
-                           long lHeartbeat = 0)
+                           long lHeartbeat = 0, string sProxy = null, Action<LoopbackPeer> oPeerReady = null)
             {
                 Peer = new LoopbackPeer(oCert);
-                Engine = new ZenberixStreamEngine(Verse, "eng", oCert != null, sCertFile, null, "127.0.0.1:" + Peer.Port, false,
+                oPeerReady?.Invoke(Peer);
+                Engine = new ZenberixStreamEngine(Verse, "eng", oCert != null, sCertFile, sProxy, "127.0.0.1:" + Peer.Port, false,
                                                   ZenberixChannel.CHANNEL_FLOW_CONTROL_BLOCKING, 1, 0L);
                 Engine.setConnectionListener(Rec);
                 if (lHeartbeat > 0)
