@@ -2,7 +2,6 @@ namespace com.prideren.rapi
 {
     using com.prideren.zenberix.om;
     using com.prideren.zenberix.ose;
-    using com.prideren.zenberix.ose.feeder;
 
     /// <summary>
     /// Market data watch callback. It sends each message to every subscribed data kind.
