@@ -516,7 +516,7 @@ namespace com.prideren.rapi
                 String sMinQty = (oParam.MinQtyFlag) ?
                 oParam.MinQty.ToString(CultureInfo.InvariantCulture) : String.Empty;
                 String sTriggerOperator = (oParam.TriggerCmpOperator ==
-                                           TriggerOperator.TRIGGER_OP_NONE)
+                                           PriceOperator.None)
                 ? String.Empty : Utils.convertToString(oParam.TriggerCmpOperator);
                 String sTriggerPriceId = (oParam.TriggerPriceIdFlag) ?
                 oParam.TriggerPriceId.ToString(CultureInfo.InvariantCulture) : String.Empty;
