@@ -32,7 +32,7 @@ namespace com.prideren.rapi
 
         /// <summary>
         /// Starts the login; its outcome comes as a LoginComplete or LoginFailed alert. Throws 8
-        /// when a session is already open or opening, and 11 when the connection cannot start.
+        /// when a session is already open or opening.
         /// </summary>
         public void login(string sCnnctPt, string sSource, string sUser, string sPassword,
                           RIndicatorCallbacks oCallbacks)
@@ -50,12 +50,15 @@ namespace com.prideren.rapi
                 throw;
             }
 
+            // A connection that could not start has failed already; there is nothing to wait for.
             if (PRI_oIndConn.ConnState == ConnState.LoginFailed)
             {
                 manageSession(SessionEvent2.LoginExitDontWaitForConnEvents);
-                throw OMErrors.OMcreate(11, this, "login");
             }
-            manageSession(SessionEvent2.LoginExitWaitForConnEvents);
+            else
+            {
+                manageSession(SessionEvent2.LoginExitWaitForConnEvents);
+            }
         }
 
         public void listIndicators(string sSource, object oContext)
