@@ -35,6 +35,7 @@ namespace TradingServer
         {
             Login.register(oServer);
             Accounts.register(oServer);
+            RefData.register(oServer);
         }
     }
 }

@@ -46,6 +46,20 @@ namespace TradingServer
             PRI_oOut = oOut;
             addCommand("drop", dropCommand);
             addCommand("page", pageCommand);
+            addCommand("trade", tradeCommand);
+        }
+
+        /// <summary>Raised for every trade (instrument, price in user units, size): typed or made by a fill.</summary>
+        public event Action<Data.Instrument, double, int> Traded;
+
+        /// <summary>A trade on an instrument: it becomes the last price, then Traded is raised.</summary>
+        public void trade(Data.Instrument oInstrument, double dPrice, int iSize)
+        {
+            lock (Data)
+            {
+                oInstrument.LastPrice = dPrice;
+            }
+            Traded?.Invoke(oInstrument, dPrice, iSize);
         }
 
         /// <summary>
@@ -304,6 +318,19 @@ namespace TradingServer
             List<Client> oClients = clients(asWords[1]);
             oClients.ForEach(oClient => oClient.close());
             print("dropped " + oClients.Count + " on " + asWords[1]);
+        }
+
+        /// <summary>trade EXCH SYM PRICE SIZE: a market trade at PRICE (user units).</summary>
+        private void tradeCommand(string[] asWords)
+        {
+            Data.Instrument oInstrument = asWords.Length == 5 ? Data.findInstrument(asWords[1], asWords[2]) : null;
+            if (oInstrument == null)
+            {
+                print("usage: trade EXCH SYM PRICE SIZE (a known instrument)");
+                return;
+            }
+            trade(oInstrument, double.Parse(asWords[3], CultureInfo.InvariantCulture), int.Parse(asWords[4], CultureInfo.InvariantCulture));
+            print("trade " + asWords[1] + " " + asWords[2] + " done");
         }
 
         /// <summary>page PORTNAME PAGE [FID=VALUE ...]: sends a page request to every logged-in client on that port.</summary>

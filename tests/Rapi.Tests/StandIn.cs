@@ -1,0 +1,187 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+using com.prideren.rapi;
+using TradingServer;
+using Xunit;
+
+namespace Rapi.Tests
+{
+    /// <summary>
+    /// The stand-in server started in-process on free ports, with its certificate in a temp file,
+    /// and the engines a test logs in against it (logged out and stopped on Dispose).
+    /// </summary>
+    public sealed class StandIn : IDisposable
+    {
+        public Server Server { get; }
+        public string CertFile { get; } = Path.GetTempFileName();
+        private readonly List<Action> PRI_oCleanUps = new List<Action>();
+
+        public StandIn()
+        {
+            Server = Server.start(new[] { "--md", "0", "--ts", "0", "--or", "0", "--ind", "0", "--cert", CertFile });
+        }
+
+        /// <summary>"127.0.0.1:PORT" of a port name (md, ts, or, ind).</summary>
+        public string Point(string sPort)
+        {
+            return "127.0.0.1:" + Server.Ports[sPort];
+        }
+
+        /// <summary>
+        /// A new engine logged in as sUser on the named connections ("md", "ts", "or"); with
+        /// bWait it waits for LoginComplete on each of them.
+        /// </summary>
+        public REngine Login(Recorder oRec, string sUser, string sPassword, bool bWait, params string[] asConns)
+        {
+            REngine oEngine = new REngine("rapi-tests", "1.0", CertFile, null);
+            PRI_oCleanUps.Add(() => oEngine.logout());
+            List<string> oConns = new List<string>(asConns);
+            Func<string, string> oPoint = sPort => oConns.Contains(sPort) ? Point(sPort) : null;
+            oEngine.login(oRec, sUser, sPassword, oPoint("md"), sUser, sPassword, oPoint("ts"), sUser, sPassword, oPoint("or"));
+            foreach (string sConn in bWait ? asConns : new string[0])
+            {
+                ConnectionId eId = sConn == "md" ? ConnectionId.MarketData : sConn == "ts" ? ConnectionId.TradingSystem : ConnectionId.OrderRelease;
+                oRec.WaitFor<AlertInfo>(o => o.AlertType == AlertType.LoginComplete && o.ConnectionId == eId);
+            }
+            return oEngine;
+        }
+
+        /// <summary>Runs a standard-input command on the server.</summary>
+        public void Command(string sLine)
+        {
+            Server.command(sLine);
+        }
+
+        /// <summary>Waits for a line the server prints that starts with sStart.</summary>
+        public string WaitForLine(string sStart)
+        {
+            string sLine;
+            while (Server.Lines.TryTake(out sLine, Recorder.WAIT_MS))
+            {
+                if (sLine.StartsWith(sStart))
+                {
+                    return sLine;
+                }
+            }
+            throw new TimeoutException("no line " + sStart);
+        }
+
+        public void Dispose()
+        {
+            foreach (Action oCleanUp in PRI_oCleanUps)
+            {
+                try
+                {
+                    oCleanUp();
+                }
+                catch (Exception)
+                {
+                }
+            }
+            Server.stop();
+            File.Delete(CertFile);
+        }
+    }
+
+    /// <summary>
+    /// Records every callback the engine makes, in order, and lets a test wait for one.
+    /// </summary>
+    public class Recorder : RCallbacks
+    {
+        public const int WAIT_MS = 10000;
+        private readonly List<object> PRI_oItems = new List<object>();
+        private int PRI_iTaken;
+
+        /// <summary>
+        /// Waits (up to 10 s) for the next callback of type T, after the last one taken, that
+        /// matches; the callbacks before it are passed over.
+        /// </summary>
+        public T WaitFor<T>(Func<T, bool> oMatch = null)
+        {
+            DateTime oEnd = DateTime.UtcNow.AddMilliseconds(WAIT_MS);
+            lock (PRI_oItems)
+            {
+                while (true)
+                {
+                    for (; PRI_iTaken < PRI_oItems.Count; PRI_iTaken++)
+                    {
+                        if (PRI_oItems[PRI_iTaken] is T oItem && (oMatch == null || oMatch(oItem)))
+                        {
+                            PRI_iTaken++;
+                            return oItem;
+                        }
+                    }
+                    TimeSpan oLeft = oEnd - DateTime.UtcNow;
+                    Assert.True(oLeft > TimeSpan.Zero, "no " + typeof(T).Name + " callback");
+                    Monitor.Wait(PRI_oItems, oLeft);
+                }
+            }
+        }
+
+        /// <summary>Every callback of type T received so far.</summary>
+        public List<T> All<T>()
+        {
+            lock (PRI_oItems)
+            {
+                return PRI_oItems.FindAll(o => o is T).ConvertAll(o => (T)o);
+            }
+        }
+
+        private void add(object oItem)
+        {
+            lock (PRI_oItems)
+            {
+                PRI_oItems.Add(oItem);
+                Monitor.PulseAll(PRI_oItems);
+            }
+        }
+
+        public override void Alert(AlertInfo o) { add(o); }
+        public override void AccountList(AccountListInfo o) { add(o); }
+        public override void LineUpdate(LineInfo o) { add(o); }
+        public override void FailureReport(OrderFailureReport o) { add(o); }
+        public override void StatusReport(OrderStatusReport o) { add(o); }
+        public override void CancelReport(OrderCancelReport o) { add(o); }
+        public override void FillReport(OrderFillReport o) { add(o); }
+        public override void ModifyReport(OrderModifyReport o) { add(o); }
+        public override void RejectReport(OrderRejectReport o) { add(o); }
+        public override void NotCancelledReport(OrderNotCancelledReport o) { add(o); }
+        public override void NotModifiedReport(OrderNotModifiedReport o) { add(o); }
+        public override void TriggerReport(OrderTriggerReport o) { add(o); }
+        public override void TriggerPulledReport(OrderTriggerPulledReport o) { add(o); }
+        public override void BustReport(OrderBustReport o) { add(o); }
+        public override void TradeCorrectReport(OrderTradeCorrectReport o) { add(o); }
+        public override void SodUpdate(SodReport o) { add(o); }
+        public override void OtherReport(OrderReport o) { add(o); }
+        public override void Quote(QuoteReport o) { add(o); }
+        public override void QuoteReplay(QuoteReplayInfo o) { add(o); }
+        public override void OrderReplay(OrderReplayInfo o) { add(o); }
+        public override void OrderHistoryDates(OrderHistoryDatesInfo o) { add(o); }
+        public override void ExecutionReplay(ExecutionReplayInfo o) { add(o); }
+        public override void TradeRouteList(TradeRouteListInfo o) { add(o); }
+        public override void TradeRoute(TradeRouteInfo o) { add(o); }
+        public override void ExchangeList(ExchangeListInfo o) { add(o); }
+        public override void ProductRmsList(ProductRmsListInfo o) { add(o); }
+        public override void PasswordChange(PasswordChangeInfo o) { add(o); }
+        public override void AskQuote(AskInfo o) { add(o); }
+        public override void BidQuote(BidInfo o) { add(o); }
+        public override void EndQuote(EndQuoteInfo o) { add(o); }
+        public override void LimitOrderBook(OrderBookInfo o) { add(o); }
+        public override void TradePrint(TradeInfo o) { add(o); }
+        public override void BestAskQuote(AskInfo o) { add(o); }
+        public override void BestBidQuote(BidInfo o) { add(o); }
+        public override void ClosePrice(ClosePriceInfo o) { add(o); }
+        public override void TradeCondition(TradeInfo o) { add(o); }
+        public override void SettlementPrice(SettlementPriceInfo o) { add(o); }
+        public override void OpenPrice(OpenPriceInfo o) { add(o); }
+        public override void HighPrice(HighPriceInfo o) { add(o); }
+        public override void LowPrice(LowPriceInfo o) { add(o); }
+        public override void MarketMode(MarketModeInfo o) { add(o); }
+        public override void TradeVolume(TradeVolumeInfo o) { add(o); }
+        public override void OpenInterest(OpenInterestInfo o) { add(o); }
+        public override void OpeningIndicator(OpeningIndicatorInfo o) { add(o); }
+        public override void ClosingIndicator(ClosingIndicatorInfo o) { add(o); }
+    }
+}
