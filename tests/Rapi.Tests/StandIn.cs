@@ -129,7 +129,7 @@ namespace Rapi.Tests
             }
         }
 
-        private void add(object oItem)
+        internal void add(object oItem)
         {
             lock (PRI_oItems)
             {
