@@ -8,7 +8,7 @@ namespace com.prideren.rapi
 {
 	/// <summary>
 	/// The limit order book of one symbol, as the order book request returns it: the bid and ask
-	/// levels, best first. Each level's price, size and order count are the reply's own values.
+	/// levels, best first, prices in user units (feed price * FtoqPrice).
 	/// </summary>
 	public class OrderBookInfo
 	{
@@ -66,7 +66,7 @@ namespace com.prideren.rapi
 		/// levels 54284, 54285 and 54402. The i-th size and order count belong to the i-th price;
 		/// a missing one is 0.
 		/// </summary>
-		internal void extract(OMNM oNM)
+		internal void extract(OMNM oNM, PriceRefData oPrd)
 		{
 			if (oNM == null)
 			{
@@ -89,7 +89,7 @@ namespace com.prideren.rapi
 				Utils.extractInt32(oNM, 65004, i, 0, out iNumOrders);
 				oBid.Exchange = PRI_sExchange;
 				oBid.Symbol = PRI_sSymbol;
-				oBid.Price = dPrice;
+				oBid.Price = dPrice * oPrd.FtoqPrice;
 				oBid.Size = iSize;
 				oBid.NumOrders = iNumOrders;
 				PRI_oBids.Add(oBid);
@@ -103,7 +103,7 @@ namespace com.prideren.rapi
 				Utils.extractInt32(oNM, 54402, i, 0, out iNumOrders);
 				oAsk.Exchange = PRI_sExchange;
 				oAsk.Symbol = PRI_sSymbol;
-				oAsk.Price = dPrice;
+				oAsk.Price = dPrice * oPrd.FtoqPrice;
 				oAsk.Size = iSize;
 				oAsk.NumOrders = iNumOrders;
 				PRI_oAsks.Add(oAsk);

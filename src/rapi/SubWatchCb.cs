@@ -81,9 +81,9 @@ namespace com.prideren.rapi
             {
                 case SubscriptionFlags.Quotes:
                     {
-                        if (oCtx.PRO_oGobWatch != null)
+                        if (oCtx.PRO_oGobWatch != null && !OrderBookInfo.isMatch(oNM, iType))
                         {
-                            break; // Limit Order book flag is set. Not generate quote callback in case order book is processed in same market data messages.
+                            break; // Limit Order book flag is set. No quote callback until the order book image has come.
                         }
                         bool bFoundAsk = false;
                         bool bFoundBid = false;
@@ -120,7 +120,7 @@ namespace com.prideren.rapi
                             else if (OrderBookInfo.isMatch(oNM, iType))
                             {
                                 OrderBookInfo oInfo = new OrderBookInfo();
-                                oInfo.extract(oNM);
+                                oInfo.extract(oNM, oCtx.PRO_oPrd);
                                 oInfo.CallbackType = CallbackType.Update;
                                 oInfo.Context = oCtx.Context;
                                 PRO_oEngine.invokeLimitOrderBookCb(oInfo);

@@ -1,0 +1,197 @@
+// Part of the stand-in for the trading system's servers, used to run and test the library.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+
+namespace TradingServer
+{
+    /// <summary>
+    /// Market data on the md port: the image of an instrument's current prices
+    /// ("market_data_image"), its order book ("get_order_book"), a trade update for every trade
+    /// (typed or made by a fill) and best bid/ask updates for every "quote EXCH SYM BID BIDSIZE
+    /// ASK ASKSIZE" typed. Prices go out in feed units (user price * Qtof).
+    /// </summary>
+    internal static class MarketData
+    {
+        /// <summary>An instrument's market state beside its last price; prices in user units, NaN while unknown.</summary>
+        private class Market
+        {
+            public double Bid { get; set; } = double.NaN;
+            public int BidSize { get; set; }
+            public double Ask { get; set; } = double.NaN;
+            public int AskSize { get; set; }
+            public int LastSize { get; set; }
+            public int Volume { get; set; }
+            public double Open { get; set; } = double.NaN;
+            public double High { get; set; } = double.NaN;
+            public double Low { get; set; } = double.NaN;
+        }
+
+        internal static void register(Server oServer)
+        {
+            Dictionary<Data.Instrument, Market> oMarkets = new Dictionary<Data.Instrument, Market>();
+            oServer.addHandler("md", "market_data_image", (oClient, oRq) => image(oServer, oMarkets, oClient, oRq));
+            oServer.addHandler("md", "get_order_book", (oClient, oRq) => orderBook(oServer, oMarkets, oClient, oRq));
+            oServer.addCommand("quote", asWords => quote(oServer, oMarkets, asWords));
+            oServer.Traded += (oInstr, dPrice, iSize) => traded(oServer, oMarkets, oInstr, dPrice, iSize);
+        }
+
+        /// <summary>
+        /// One row: 6 last price (178 its size once traded), 32 total volume, 65008/65009/13 open,
+        /// high and low once traded, 22/60002 best bid and 25/31 best ask once quoted; final "7"
+        /// for an unknown instrument.
+        /// </summary>
+        private static void image(Server oServer, Dictionary<Data.Instrument, Market> oMarkets, Client oClient, Msg oRq)
+        {
+            Msg oRow;
+            lock (oServer.Data)
+            {
+                Data.Instrument oInstr = oServer.Data.findInstrument(oRq.get(10101), oRq.get(10100));
+                if (oInstr == null)
+                {
+                    oClient.reply(oRq, null, "7");
+                    return;
+                }
+                Market oMarket = market(oMarkets, oInstr);
+                oRow = head(oInstr).add(6, feed(oInstr, oInstr.LastPrice));
+                if (oMarket.LastSize > 0)
+                {
+                    oRow.add(178, oMarket.LastSize.ToString(CultureInfo.InvariantCulture));
+                }
+                oRow.add(32, oMarket.Volume.ToString(CultureInfo.InvariantCulture));
+                if (!double.IsNaN(oMarket.Open))
+                {
+                    oRow.add(65008, feed(oInstr, oMarket.Open)).add(65009, feed(oInstr, oMarket.High)).add(13, feed(oInstr, oMarket.Low));
+                }
+                if (!double.IsNaN(oMarket.Bid))
+                {
+                    addBest(oRow, oInstr, oMarket);
+                }
+            }
+            oClient.reply(oRq, new List<Msg> { oRow }, "0");
+        }
+
+        /// <summary>
+        /// One row with the book's levels, best first: 65002/65003 bids, 54284/54285 asks (one
+        /// level each side, from the last quote; none before a quote); final "7" for an unknown
+        /// instrument.
+        /// </summary>
+        private static void orderBook(Server oServer, Dictionary<Data.Instrument, Market> oMarkets, Client oClient, Msg oRq)
+        {
+            Msg oRow;
+            lock (oServer.Data)
+            {
+                Data.Instrument oInstr = oServer.Data.findInstrument(oRq.get(10101), oRq.get(10100));
+                if (oInstr == null)
+                {
+                    oClient.reply(oRq, null, "7");
+                    return;
+                }
+                Market oMarket = market(oMarkets, oInstr);
+                oRow = head(oInstr);
+                if (!double.IsNaN(oMarket.Bid))
+                {
+                    addDepth(oRow, oInstr, oMarket);
+                }
+            }
+            oClient.reply(oRq, new List<Msg> { oRow }, "0");
+        }
+
+        /// <summary>
+        /// quote EXCH SYM BID BIDSIZE ASK ASKSIZE (user prices): the new best bid and ask, sent as
+        /// one update with the best fields and the depth fields of the one-level book.
+        /// </summary>
+        private static void quote(Server oServer, Dictionary<Data.Instrument, Market> oMarkets, string[] asWords)
+        {
+            Msg oUpdate;
+            lock (oServer.Data)
+            {
+                Data.Instrument oInstr = asWords.Length == 7 ? oServer.Data.findInstrument(asWords[1], asWords[2]) : null;
+                if (oInstr == null)
+                {
+                    oServer.print("usage: quote EXCH SYM BID BIDSIZE ASK ASKSIZE (a known instrument)");
+                    return;
+                }
+                Market oMarket = market(oMarkets, oInstr);
+                oMarket.Bid = double.Parse(asWords[3], CultureInfo.InvariantCulture);
+                oMarket.BidSize = int.Parse(asWords[4], CultureInfo.InvariantCulture);
+                oMarket.Ask = double.Parse(asWords[5], CultureInfo.InvariantCulture);
+                oMarket.AskSize = int.Parse(asWords[6], CultureInfo.InvariantCulture);
+                oUpdate = addDepth(addBest(head(oInstr), oInstr, oMarket), oInstr, oMarket).add(57608, "Solo");
+            }
+            oServer.publish("md", oUpdate);
+            oServer.print("quote " + asWords[1] + " " + asWords[2] + " done");
+        }
+
+        /// <summary>
+        /// A trade: the update carries 6 price, 178 size and 32 total volume, and 65008 open,
+        /// 65009 high or 13 low when the trade sets them.
+        /// </summary>
+        private static void traded(Server oServer, Dictionary<Data.Instrument, Market> oMarkets, Data.Instrument oInstr, double dPrice, int iSize)
+        {
+            Msg oUpdate;
+            lock (oServer.Data)
+            {
+                Market oMarket = market(oMarkets, oInstr);
+                oMarket.LastSize = iSize;
+                oMarket.Volume += iSize;
+                oUpdate = head(oInstr).add(6, feed(oInstr, dPrice)).add(178, iSize.ToString(CultureInfo.InvariantCulture))
+                    .add(32, oMarket.Volume.ToString(CultureInfo.InvariantCulture));
+                if (double.IsNaN(oMarket.Open))
+                {
+                    oMarket.Open = dPrice;
+                    oUpdate.add(65008, feed(oInstr, dPrice));
+                }
+                if (!(dPrice <= oMarket.High))
+                {
+                    oMarket.High = dPrice;
+                    oUpdate.add(65009, feed(oInstr, dPrice));
+                }
+                if (!(dPrice >= oMarket.Low))
+                {
+                    oMarket.Low = dPrice;
+                    oUpdate.add(13, feed(oInstr, dPrice));
+                }
+            }
+            oServer.publish("md", oUpdate);
+        }
+
+        private static Market market(Dictionary<Data.Instrument, Market> oMarkets, Data.Instrument oInstr)
+        {
+            Market oMarket;
+            if (!oMarkets.TryGetValue(oInstr, out oMarket))
+            {
+                oMarket = new Market();
+                oMarkets.Add(oInstr, oMarket);
+            }
+            return oMarket;
+        }
+
+        /// <summary>10101, 10100 and the time now in 50100 (seconds since the epoch) and 50101 (microseconds).</summary>
+        private static Msg head(Data.Instrument oInstr)
+        {
+            long lTicks = DateTime.UtcNow.Ticks - DateTime.UnixEpoch.Ticks;
+            return new Msg().add(10101, oInstr.Exchange).add(10100, oInstr.Symbol)
+                .add(50100, (lTicks / TimeSpan.TicksPerSecond).ToString(CultureInfo.InvariantCulture))
+                .add(50101, (lTicks % TimeSpan.TicksPerSecond / 10).ToString(CultureInfo.InvariantCulture));
+        }
+
+        private static Msg addBest(Msg oMsg, Data.Instrument oInstr, Market oMarket)
+        {
+            return oMsg.add(22, feed(oInstr, oMarket.Bid)).add(60002, oMarket.BidSize.ToString(CultureInfo.InvariantCulture))
+                .add(25, feed(oInstr, oMarket.Ask)).add(31, oMarket.AskSize.ToString(CultureInfo.InvariantCulture));
+        }
+
+        private static Msg addDepth(Msg oMsg, Data.Instrument oInstr, Market oMarket)
+        {
+            return oMsg.add(65002, feed(oInstr, oMarket.Bid)).add(65003, oMarket.BidSize.ToString(CultureInfo.InvariantCulture))
+                .add(54284, feed(oInstr, oMarket.Ask)).add(54285, oMarket.AskSize.ToString(CultureInfo.InvariantCulture));
+        }
+
+        /// <summary>A user price in feed units, as invariant text.</summary>
+        private static string feed(Data.Instrument oInstr, double dPrice)
+        {
+            return Math.Round(dPrice * oInstr.Qtof, 8).ToString(CultureInfo.InvariantCulture);
+        }
+    }
+}
