@@ -113,8 +113,8 @@ namespace com.prideren.rapi
 		}
 
 		/// <summary>
-		/// The order book is an image (the reply to the order book request) carrying at least one
-		/// bid or ask level.
+		/// The order book is an image (the reply to the order book request) carrying its number of
+		/// levels in 65015, 0 for an empty book.
 		/// </summary>
 		internal static bool isMatch(OMNM oNM, int iType)
 		{
@@ -122,11 +122,7 @@ namespace com.prideren.rapi
 			{
 				return false;
 			}
-			if ((oNM.OMgetFieldCount(65002) <= 0) && (oNM.OMgetFieldCount(54284) <= 0))
-			{
-				return false;
-			}
-			return true;
+			return (oNM.OMgetFieldCount(65015) > 0);
 		}
 		#endregion
 	}

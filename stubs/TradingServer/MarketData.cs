@@ -72,9 +72,9 @@ namespace TradingServer
         }
 
         /// <summary>
-        /// One row with the book's levels, best first: 65002/65003 bids, 54284/54285 asks (one
-        /// level each side, from the last quote; none before a quote); final "7" for an unknown
-        /// instrument.
+        /// One row with the book's number of levels (65015) and its levels, best first:
+        /// 65002/65003 bids, 54284/54285 asks (one level each side, from the last quote; none
+        /// before a quote); final "7" for an unknown instrument.
         /// </summary>
         private static void orderBook(Server oServer, Dictionary<Data.Instrument, Market> oMarkets, Client oClient, Msg oRq)
         {
@@ -88,8 +88,9 @@ namespace TradingServer
                     return;
                 }
                 Market oMarket = market(oMarkets, oInstr);
-                oRow = head(oInstr);
-                if (!double.IsNaN(oMarket.Bid))
+                bool bQuoted = !double.IsNaN(oMarket.Bid);
+                oRow = head(oInstr).add(65015, bQuoted ? "1" : "0");
+                if (bQuoted)
                 {
                     addDepth(oRow, oInstr, oMarket);
                 }

@@ -97,6 +97,11 @@ namespace Rapi.Tests
             {
                 Recorder oRec = new Recorder();
                 REngine oEngine = s.Login(oRec, "alice", "alice-pw", true, "md");
+                oEngine.subscribe("EXA", "IDXZ5", SubscriptionFlags.Quotes, "empty");
+                Assert.Empty(oRec.WaitFor<OrderBookInfo>().Bids);
+                s.Command("quote EXA IDXZ5 4500 1 4501 2");
+                Assert.Equal("empty", oRec.WaitFor<AskInfo>().Context);
+
                 s.Command("quote EXA BNDZ5 112.25 5 112.75 7");
                 oEngine.subscribe("EXA", "BNDZ5", SubscriptionFlags.Quotes, "book");
 
