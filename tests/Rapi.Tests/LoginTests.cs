@@ -1,4 +1,7 @@
+using System.Collections.Generic;
+using System.Threading;
 using com.prideren.rapi;
+using com.prideren.zenberix.om;
 using Xunit;
 
 namespace Rapi.Tests
@@ -13,7 +16,89 @@ namespace Rapi.Tests
                 Recorder oRec = new Recorder();
                 s.Login(oRec, "alice", "alice-pw", true, "ts");
                 AccountListInfo oList = oRec.WaitFor<AccountListInfo>();
-                Assert.Equal(new[] { "A100", "A200" }, new System.Collections.Generic.List<AccountInfo>(oList.Accounts).ConvertAll(o => o.AccountId));
+                Assert.Equal(new[] { "A100", "A200" }, new List<AccountInfo>(oList.Accounts).ConvertAll(o => o.AccountId));
+            }
+        }
+
+        [Fact]
+        public void WrongPasswordGivesLoginFailedWithItsCode()
+        {
+            using (StandIn s = new StandIn())
+            {
+                Recorder oRec = new Recorder();
+                REngine oEngine = s.Login(oRec, "alice", "wrong", false, "ts");
+                AlertInfo oAlert = oRec.WaitFor<AlertInfo>(o => o.AlertType == AlertType.LoginFailed || o.AlertType == AlertType.LoginComplete);
+                Assert.Equal(AlertType.LoginFailed, oAlert.AlertType);
+                Assert.Equal(13, oAlert.RpCode);
+                Assert.True(SpinWait.SpinUntil(() => oEngine.SessionState == SessionState.NotLoggedIn, Recorder.WAIT_MS));
+            }
+        }
+
+        [Fact]
+        public void AssignThenRemoveOnTheServerChangeTheAccounts()
+        {
+            using (StandIn s = new StandIn())
+            {
+                Recorder oRec = new Recorder();
+                REngine oEngine = s.Login(oRec, "alice", "alice-pw", true, "ts");
+                oRec.WaitFor<AccountListInfo>();
+                s.Command("assign alice B100");
+                Assert.True(SpinWait.SpinUntil(() => accountIds(oEngine).Contains("B100"), Recorder.WAIT_MS));
+                s.Command("remove alice A100");
+                Assert.True(SpinWait.SpinUntil(() => !accountIds(oEngine).Contains("A100"), Recorder.WAIT_MS));
+                Assert.Equal(new[] { "A200", "B100" }, accountIds(oEngine));
+            }
+        }
+
+        [Fact]
+        public void LogoutFromTheServerGivesForcedLogoutAndEndsTheSession()
+        {
+            using (StandIn s = new StandIn())
+            {
+                Recorder oRec = new Recorder();
+                REngine oEngine = s.Login(oRec, "alice", "alice-pw", true, "ts");
+                s.Command("logout alice");
+                Assert.Equal("logout alice sent to 1", s.WaitForLine("logout alice"));
+                oRec.WaitFor<AlertInfo>(o => o.AlertType == AlertType.ForcedLogout && o.ConnectionId == ConnectionId.TradingSystem);
+                Assert.True(SpinWait.SpinUntil(() => oEngine.SessionState == SessionState.NotLoggedIn, Recorder.WAIT_MS));
+                Assert.True(SpinWait.SpinUntil(() => s.Server.clients("ts").Count == 0, Recorder.WAIT_MS));
+            }
+        }
+
+        [Fact]
+        public void DropGivesConnectionBrokenThenReconnectAndLoginAgain()
+        {
+            using (StandIn s = new StandIn())
+            {
+                Recorder oRec = new Recorder();
+                s.Login(oRec, "alice", "alice-pw", true, "ts");
+                s.Command("drop ts");
+                oRec.WaitFor<AlertInfo>(o => o.AlertType == AlertType.ConnectionBroken && o.ConnectionId == ConnectionId.TradingSystem);
+                oRec.WaitFor<AlertInfo>(o => o.AlertType == AlertType.ConnectionOpened && o.ConnectionId == ConnectionId.TradingSystem);
+                oRec.WaitFor<AlertInfo>(o => o.AlertType == AlertType.LoginComplete && o.ConnectionId == ConnectionId.TradingSystem);
+            }
+        }
+
+        [Fact]
+        public void StateTableRefusesLoginWhileLoggedIn()
+        {
+            using (StandIn s = new StandIn())
+            {
+                Recorder oRec = new Recorder();
+                REngine oEngine = s.Login(oRec, "alice", "alice-pw", true, "ts");
+                OMException oEx = Assert.Throws<OMException>(() => oEngine.TsConn.login("alice", "alice-pw", s.Point("ts"), null, 1, true, 0));
+                Assert.Equal(8, oEx.OMgetLastError());
+                Assert.Equal(ConnState.LoggedIn, oEngine.TsConn.ConnState);
+            }
+        }
+
+        private static List<string> accountIds(REngine oEngine)
+        {
+            lock (oEngine.INT_oAccounts)
+            {
+                List<string> oIds = new List<AccountInfo>(oEngine.INT_oAccounts.Values).ConvertAll(o => o.AccountId);
+                oIds.Sort();
+                return oIds;
             }
         }
     }
