@@ -15,7 +15,10 @@ namespace TradingServer
         public class User
         {
             public string Name { get; set; }
+            /// <summary>The password as in the data file.</summary>
             public string Password { get; set; }
+            /// <summary>What a login's password hash must equal; a password change replaces it.</summary>
+            public string PasswordHash { get; set; }
             public string Type { get; set; }
             public string FcmId { get; set; }
             public string IbId { get; set; }
@@ -69,6 +72,23 @@ namespace TradingServer
             public string Status { get; set; }
         }
 
+        /// <summary>An exchange a user may trade on.</summary>
+        public class Permission
+        {
+            public string User { get; set; }
+            public string Exchange { get; set; }
+        }
+
+        /// <summary>Risk limits of an account for one product code of the instruments.</summary>
+        public class ProductRms
+        {
+            public string Account { get; set; }
+            public string ProductCode { get; set; }
+            public string BuyLimit { get; set; }
+            public string SellLimit { get; set; }
+            public string MaxOrderQty { get; set; }
+        }
+
         public class Indicator
         {
             public string Source { get; set; }
@@ -91,6 +111,8 @@ namespace TradingServer
         public List<Instrument> Instruments { get; } = new List<Instrument>();
         public List<TickBand> TickBands { get; } = new List<TickBand>();
         public List<Route> Routes { get; } = new List<Route>();
+        public List<Permission> Permissions { get; } = new List<Permission>();
+        public List<ProductRms> ProductLimits { get; } = new List<ProductRms>();
         public List<Indicator> Indicators { get; } = new List<Indicator>();
         public List<IndicatorRow> History { get; } = new List<IndicatorRow>();
 
@@ -111,8 +133,8 @@ namespace TradingServer
                 {
                     continue;
                 }
-                int[] aiMin = { 6, 9, 9, 7, 6, 4, 6 };
-                int iKind = Array.IndexOf(new[] { "user", "account", "instrument", "tick", "route", "indicator", "history" }, asW[0]);
+                int[] aiMin = { 6, 9, 9, 7, 6, 4, 6, 3, 6 };
+                int iKind = Array.IndexOf(new[] { "user", "account", "instrument", "tick", "route", "indicator", "history", "permission", "rms" }, asW[0]);
                 if (iKind < 0 || asW.Length < aiMin[iKind])
                 {
                     throw new FormatException(sFile + ":" + iLine + ": bad record: " + sLine);
@@ -120,7 +142,7 @@ namespace TradingServer
                 switch (iKind)
                 {
                     case 0:
-                        oData.Users[asW[1]] = new User { Name = asW[1], Password = asW[2], Type = asW[3], FcmId = asW[4], IbId = asW[5] };
+                        oData.Users[asW[1]] = new User { Name = asW[1], Password = asW[2], PasswordHash = Login.hash(asW[2]), Type = asW[3], FcmId = asW[4], IbId = asW[5] };
                         break;
                     case 1:
                         oData.Accounts[asW[4]] = new Account { FcmId = asW[2], IbId = asW[3], Id = asW[4], Currency = asW[5],
@@ -141,6 +163,13 @@ namespace TradingServer
                         break;
                     case 5:
                         oData.Indicators.Add(new Indicator { Source = asW[1], Name = asW[2], Description = string.Join(" ", asW, 3, asW.Length - 3) });
+                        break;
+                    case 7:
+                        oData.Permissions.Add(new Permission { User = asW[1], Exchange = asW[2] });
+                        break;
+                    case 8:
+                        oData.ProductLimits.Add(new ProductRms { Account = asW[1], ProductCode = asW[2], BuyLimit = asW[3],
+                            SellLimit = asW[4], MaxOrderQty = asW[5] });
                         break;
                     default:
                         oData.History.Add(new IndicatorRow { Source = asW[1], Name = asW[2], Symbol = asW[3],

@@ -33,13 +33,19 @@ namespace TradingServer
                 }
             }
             bool bOk = oUser != null
-                && BitConverter.ToString(MD5.HashData(Encoding.UTF8.GetBytes(oUser.Password))) == oRq.get(30004);
+                && oUser.PasswordHash == oRq.get(30004);
             if (bOk)
             {
                 oClient.User = sUser;
                 oClient.Source = oRq.get(10999);
             }
             oClient.reply(oRq, null, bOk ? "0" : "13");
+        }
+
+        /// <summary>The hash a client sends for a password: MD5 of its UTF-8 bytes, "X2" hex joined by "-".</summary>
+        internal static string hash(string sPassword)
+        {
+            return BitConverter.ToString(MD5.HashData(Encoding.UTF8.GetBytes(sPassword)));
         }
 
         /// <summary>logout USER: sends the logout message to the user's clients on every port.</summary>

@@ -37,6 +37,7 @@ namespace TradingServer
             Accounts.register(oServer);
             RefData.register(oServer);
             Indicators.register(oServer);
+            Services.register(oServer);
         }
     }
 }
