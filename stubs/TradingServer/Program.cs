@@ -38,6 +38,7 @@ namespace TradingServer
             RefData.register(oServer);
             MarketData.register(oServer);
             Indicators.register(oServer);
+            Services.register(oServer);
         }
     }
 }
