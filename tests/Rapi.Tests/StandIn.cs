@@ -40,10 +40,12 @@ namespace Rapi.Tests
             List<string> oConns = new List<string>(asConns);
             Func<string, string> oPoint = sPort => oConns.Contains(sPort) ? Point(sPort) : null;
             oEngine.login(oRec, sUser, sPassword, oPoint("md"), sUser, sPassword, oPoint("ts"), sUser, sPassword, oPoint("or"));
-            foreach (string sConn in bWait ? asConns : new string[0])
+            // the connections complete in any order: each wait takes the next of those still pending
+            List<ConnectionId> oPending = new List<string>(bWait ? asConns : new string[0]).ConvertAll(sConn =>
+                sConn == "md" ? ConnectionId.MarketData : sConn == "ts" ? ConnectionId.TradingSystem : ConnectionId.OrderRelease);
+            while (oPending.Count > 0)
             {
-                ConnectionId eId = sConn == "md" ? ConnectionId.MarketData : sConn == "ts" ? ConnectionId.TradingSystem : ConnectionId.OrderRelease;
-                oRec.WaitFor<AlertInfo>(o => o.AlertType == AlertType.LoginComplete && o.ConnectionId == eId);
+                oPending.Remove(oRec.WaitFor<AlertInfo>(o => o.AlertType == AlertType.LoginComplete && oPending.Contains(o.ConnectionId)).ConnectionId);
             }
             return oEngine;
         }
