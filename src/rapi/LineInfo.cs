@@ -930,7 +930,7 @@ namespace com.prideren.rapi
       {
         return;
       }
-      PRI_oAccount = new AccountInfo(sIbId, sFcmId, sAcctId);
+      PRI_oAccount = new AccountInfo(sFcmId, sIbId, sAcctId);
 
       PRI_sOrderNum              = oNM.OMgetDataString(Consts.ORDER_TREE_EX_ORD_ID, 0);
       PRI_sOriginalOrderNum      = oNM.OMgetDataString(Consts.ORDER_TREE_INITIAL_ORD_ID, 0);

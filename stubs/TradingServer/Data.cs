@@ -93,6 +93,8 @@ namespace TradingServer
         public List<Route> Routes { get; } = new List<Route>();
         public List<Indicator> Indicators { get; } = new List<Indicator>();
         public List<IndicatorRow> History { get; } = new List<IndicatorRow>();
+        /// <summary>Orders sent on the trading system port, by number (order n at n - 1); Orders.cs keeps them.</summary>
+        internal List<Orders.Order> Orders { get; } = new List<Orders.Order>();
 
         public Instrument findInstrument(string sExchange, string sSymbol)
         {

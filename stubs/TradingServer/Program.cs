@@ -36,6 +36,7 @@ namespace TradingServer
             Login.register(oServer);
             Accounts.register(oServer);
             RefData.register(oServer);
+            Orders.register(oServer);
         }
     }
 }
