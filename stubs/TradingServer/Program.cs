@@ -39,6 +39,7 @@ namespace TradingServer
             MarketData.register(oServer);
             Indicators.register(oServer);
             Services.register(oServer);
+            Quotes.register(oServer);
         }
     }
 }
