@@ -281,6 +281,10 @@ namespace com.prideren.rapi
 
                 PRO_oOse.setConnectionListener(PRI_oConnListener);
 
+                // set the command listener - to be told when the server turns quiet mode on or off
+
+                PRO_oOse.setCmdListener(new CmdListener(this));
+
                 // Enable heartbeat. When heartbeat is enabled, the channel will monitor for heart beat
                 // responses and try to detect missing responses. The application will be informed of heartbeat
                 // problems via the stethoscope. The application can interpret missing heart beat responses as
