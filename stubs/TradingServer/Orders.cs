@@ -401,7 +401,7 @@ namespace TradingServer
         }
 
         /// <summary>True when the account (with that fcm and ib) is one of the client's user's.</summary>
-        private static bool owns(Server oServer, Client oClient, string sFcm, string sIb, string sAccount)
+        internal static bool owns(Server oServer, Client oClient, string sFcm, string sIb, string sAccount)
         {
             Data.Account oAccount;
             return sAccount != null && oServer.Data.Users[oClient.User].Accounts.Contains(sAccount)

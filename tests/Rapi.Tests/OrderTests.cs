@@ -13,7 +13,7 @@ namespace Rapi.Tests
     public class OrderTests
     {
         /// <summary>alice logged in on md and ts, following the orders of her accounts asAccounts.</summary>
-        private static REngine Follow(StandIn s, Recorder oRec, out List<AccountInfo> oAccounts, params string[] asAccounts)
+        internal static REngine Follow(StandIn s, Recorder oRec, out List<AccountInfo> oAccounts, params string[] asAccounts)
         {
             REngine oEngine = s.Login(oRec, "alice", "alice-pw", true, "md", "ts");
             oAccounts = new List<string>(asAccounts).ConvertAll(sId => new AccountInfo("FCM1", "IB1", sId));
@@ -21,7 +21,7 @@ namespace Rapi.Tests
             return oEngine;
         }
 
-        private static MarketOrderParams Market(AccountInfo oAccount, string sSymbol, string sSide, int iQty)
+        internal static MarketOrderParams Market(AccountInfo oAccount, string sSymbol, string sSide, int iQty)
         {
             return new MarketOrderParams
             {
@@ -40,7 +40,7 @@ namespace Rapi.Tests
         }
 
         /// <summary>A resting BNDZ5 buy limit at 110 (below the market); returns its status report.</summary>
-        private static OrderStatusReport Rest(REngine oEngine, Recorder oRec, AccountInfo oAccount, int iQty)
+        internal static OrderStatusReport Rest(REngine oEngine, Recorder oRec, AccountInfo oAccount, int iQty)
         {
             oEngine.sendOrder(Limit(oAccount, "BNDZ5", "B", iQty, 110));
             return oRec.WaitFor<OrderStatusReport>();
