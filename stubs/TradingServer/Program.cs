@@ -41,6 +41,7 @@ namespace TradingServer
             Services.register(oServer);
             Orders.register(oServer);
             Quotes.register(oServer);
+            Replays.register(oServer);
         }
     }
 }
