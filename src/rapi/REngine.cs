@@ -971,11 +971,17 @@ namespace com.prideren.rapi
 
         /// <summary>
         /// Releases orders sent held, through the order release connection (12 while trading is
-        /// not enabled).
+        /// not enabled, as without that connection).
         /// </summary>
         public void releaseHeldOrders(ReadOnlyCollection<ReleaseOrderParams> oList)
         {
-            need(PRI_oOrConn, "releaseHeldOrders").triggerRequest(oList);
+            OrConn oConn = PRI_oOrConn;
+
+            if (oConn == null)
+            {
+                throw OMErrors.OMcreate(OMErrors.OM_LOGON_WAIT, this, "releaseHeldOrders");
+            }
+            oConn.triggerRequest(oList);
         }
 
         #endregion
@@ -989,6 +995,11 @@ namespace com.prideren.rapi
         {
             AdmCallbacks oAdmCallbacks = PRI_oAdmCallbacks;
 
+            if (oInfo.AlertType == AlertType.ConnectionBroken)
+            {
+                // a broken connection leaves LoggedIn without passing manageSession
+                updateTradingEnabled();
+            }
             if (PRI_oCallbacks != null || oAdmCallbacks == null)
             {
                 invokeCb("Alert", oCb => oCb.Alert(oInfo));

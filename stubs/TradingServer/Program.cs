@@ -40,6 +40,7 @@ namespace TradingServer
             Indicators.register(oServer);
             Services.register(oServer);
             Orders.register(oServer);
+            Release.register(oServer);
         }
     }
 }

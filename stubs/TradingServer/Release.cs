@@ -1,0 +1,58 @@
+// Part of the stand-in for the trading system's servers, used to run and test the library.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+
+namespace TradingServer
+{
+    /// <summary>
+    /// The order release request on the or port (om_process_trigger_request). Each order named in
+    /// it (10300, with its duration 12005, entry type 54710 and price 10306, feed units or empty,
+    /// at the same index) that is a held open order of the client's user takes the price and
+    /// duration given, when not empty, and is released through Orders.release: its line goes to
+    /// the account's watches on ts and it fills or rests as a new order. Any other order gets a
+    /// row {32764, 10300}: "7" when the user has no such order, "1011" when it is not held or
+    /// complete. Final "0".
+    /// </summary>
+    internal static class Release
+    {
+        internal static void register(Server oServer)
+        {
+            oServer.addHandler("or", "om_process_trigger_request", (oClient, oRq) => release(oServer, oClient, oRq));
+        }
+
+        private static void release(Server oServer, Client oClient, Msg oRq)
+        {
+            List<Msg> oRows = new List<Msg>();
+            List<string> asNums = oRq.values(10300);
+            List<string> asDurations = oRq.values(12005);
+            List<string> asPrices = oRq.values(10306);
+            for (int i = 0; i < asNums.Count; i++)
+            {
+                string sNum = asNums[i];
+                Orders.Order oOrder;
+                lock (oServer.Data)
+                {
+                    oOrder = oServer.Data.Orders.Find(o => !o.Private && o.Number == sNum && o.User == oClient.User);
+                    if (oOrder != null && oOrder.Held && oOrder.Open)
+                    {
+                        double dFeed;
+                        if (i < asPrices.Count && double.TryParse(asPrices[i], NumberStyles.Float, CultureInfo.InvariantCulture, out dFeed))
+                        {
+                            oOrder.Price = Math.Round(dFeed * oOrder.Instrument.Ftoq, 8);
+                        }
+                        if (i < asDurations.Count && !string.IsNullOrEmpty(asDurations[i]))
+                        {
+                            oOrder.Duration = asDurations[i];
+                        }
+                    }
+                }
+                if (oOrder == null || !Orders.release(oServer, oOrder))
+                {
+                    oRows.Add(new Msg().add(32764, oOrder == null ? "7" : "1011").add(10300, sNum));
+                }
+            }
+            oClient.reply(oRq, oRows, "0");
+        }
+    }
+}
