@@ -42,6 +42,7 @@ namespace TradingServer
             Orders.register(oServer);
             Quotes.register(oServer);
             Replays.register(oServer);
+            Release.register(oServer);
         }
     }
 }
