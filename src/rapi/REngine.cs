@@ -1260,16 +1260,15 @@ namespace com.prideren.rapi
                     throw OMErrors.OMcreate(8, this, "login");
                 }
 
-                // SessionEvent.LoginEnter
-                PRI_eSessionState = SessionState.InLoginRoutine;
+                manageSession(SessionEvent.LoginEnter);
                 PRI_oCallbacks = oCallbacks;
                 PRI_sUser = bTs ? sTsUser : (bMd ? sMdUser : sOrUser);
                 PRI_oMdConn = bMd ? new MdConn(this, Constants.MD_OSE_NAME) : null;
                 PRI_oTsConn = bTs ? new TsConn(this, Constants.TS_OSE_NAME) : null;
                 PRI_oOrConn = bOr ? new OrConn(this, OR_OSE_NAME) : null;
 
-                // SessionEvent.LoginExitWaitForConnEvents: the connections log in on their own
-                PRI_eSessionState = SessionState.LoginInProgress;
+                // the connections log in on their own
+                manageSession(SessionEvent.LoginExitWaitForConnEvents);
             }
 
             long lHeartbeat;
@@ -1331,9 +1330,8 @@ namespace com.prideren.rapi
                     throw OMErrors.OMcreate(8, this, "logout");
                 }
 
-                // SessionEvent.LogoutEnter
                 ePrevState = PRI_eSessionState;
-                PRI_eSessionState = SessionState.InLogoutRoutine;
+                manageSession(SessionEvent.LogoutEnter);
 
                 if (Thread.CurrentThread != PRI_oLoopThread)
                 {
@@ -1380,8 +1378,7 @@ namespace com.prideren.rapi
                 PRI_oOrConn = null;
                 PRI_bLogoutAsap = false;
 
-                // SessionEvent.LogoutExit
-                PRI_eSessionState = SessionState.NotLoggedIn;
+                manageSession(SessionEvent.LogoutExit);
             }
 
             // what belonged to this session: its accounts, trade route subscriptions and
@@ -1403,6 +1400,29 @@ namespace com.prideren.rapi
             }
 
             updateTradingEnabled();
+        }
+
+        /// <summary>
+        /// Moves the session to the state a login or logout step leads to; called with the
+        /// session lock held.
+        /// </summary>
+        private void manageSession(SessionEvent eEvent)
+        {
+            switch (eEvent)
+            {
+                case SessionEvent.LoginEnter:
+                    PRI_eSessionState = SessionState.InLoginRoutine;
+                    break;
+                case SessionEvent.LoginExitWaitForConnEvents:
+                    PRI_eSessionState = SessionState.LoginInProgress;
+                    break;
+                case SessionEvent.LogoutEnter:
+                    PRI_eSessionState = SessionState.InLogoutRoutine;
+                    break;
+                case SessionEvent.LogoutExit:
+                    PRI_eSessionState = SessionState.NotLoggedIn;
+                    break;
+            }
         }
 
         private List<BaseConn> getConns()
