@@ -9,12 +9,12 @@ namespace Example
     /// <summary>
     /// Logs in to the market data and trading system servers, prints the account list, follows
     /// one instrument's market data and the first account's orders, sends one market order,
-    /// prints what comes for a few seconds (or until Enter), then logs out.
+    /// prints what comes for a minute (or until Enter), then logs out.
     /// Arguments: --ts HOST:PORT --md HOST:PORT --cert FILE --user USER --password PASSWORD
     /// </summary>
     internal static class Program
     {
-        private const int WAIT_SECS = 5;
+        private const int WAIT_SECS = 60;
 
         public static int Main(string[] asArgs)
         {
