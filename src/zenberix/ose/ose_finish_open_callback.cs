@@ -56,30 +56,11 @@ internal class ose_finish_open_callback : OMStdOpenCloseCB
                 {
                     oVE.PRO_oChannel.sendRawMsg(oUpdates);
                 }
+                // refreshImage resets the reply state, restarts the timeout (replacing one still
+                // queued from an earlier send) and sends the request; the flash setting is kept.
                 foreach (WatchInfo oWatch in oImages)
                 {
-                    OMRequest oRq = oWatch.PRO_oRequest;
-                    oRq.OMreset();
-                    if (oWatch.PRO_bTimeOut)
-                    {
-                        oRq.OMstartClock();
-                        // Error 8: the timeout of an earlier send is still queued; it is
-                        // replaced so the new deadline applies.
-                        try
-                        {
-                            oVE.PRO_oCallOut.OMinsert(oRq, oWatch, false, oRq.OMgetTimeOut());
-                        }
-                        catch (OMException e)
-                        {
-                            if (e.OMgetLastError() != 8)
-                            {
-                                throw;
-                            }
-                            oVE.PRO_oCallOut.OMdelete(oRq);
-                            oVE.PRO_oCallOut.OMinsert(oRq, oWatch, false, oRq.OMgetTimeOut());
-                        }
-                    }
-                    oVE.PRO_oChannel.sendMsg(oRq.OMgetRqNM());
+                    oVE.refreshImage(oWatch, oWatch.PRO_bNotifyFlash);
                 }
             }
             catch (OMException e)
