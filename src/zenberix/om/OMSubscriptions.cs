@@ -101,7 +101,7 @@ internal class OMSubscriptions
     /// The same text for key sets equal as sets, whatever their order: each field sorted, with
     /// the value's length so that no two sets share a text.
     /// </summary>
-    private static string keyOf(OMField[] aFlds)
+    internal static string keyOf(OMField[] aFlds)
     {
         OMField[] aSorted = (OMField[])aFlds.Clone();
         Array.Sort(aSorted);

@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using System.Text;
 using com.prideren.zenberix.om;
@@ -428,19 +427,17 @@ internal class WatchInfo
     }
 
     /// <summary>
-    /// Where an equal key set (the same fields, in any order) is in oList, or -1.
+    /// Where an equal key set (the same fields, in any order, as the engine's subscriptions
+    /// compare them) is in oList, or -1.
     /// </summary>
     private static int indexOf(IList oList, OMField[] aFlds)
     {
         if (oList == null)
             return -1;
-        OMField[] aSorted = (OMField[])aFlds.Clone();
-        Array.Sort(aSorted);
+        string sKey = OMSubscriptions.keyOf(aFlds);
         for (int i = 0; i < oList.Count; i++)
         {
-            OMField[] aOther = (OMField[])((OMField[])oList[i]).Clone();
-            Array.Sort(aOther);
-            if (((IStructuralEquatable)aSorted).Equals(aOther, StructuralComparisons.StructuralEqualityComparer))
+            if (OMSubscriptions.keyOf((OMField[])oList[i]) == sKey)
                 return i;
         }
         return -1;
