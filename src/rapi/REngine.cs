@@ -574,7 +574,7 @@ namespace com.prideren.rapi
                 bReady = oCtx.isReady();
                 if (!bReady)
                 {
-                    PRI_oPrdWaiters.Add(oCtx);
+                    PRI_oWaiters.Add(oCtx);
                 }
             }
 
@@ -595,7 +595,7 @@ namespace com.prideren.rapi
                     {
                         oToSend[iSent].PRO_eRqState = RqState.Init;
                     }
-                    PRI_oPrdWaiters.Remove(oCtx);
+                    PRI_oWaiters.Remove(oCtx);
                 }
                 throw;
             }
@@ -638,7 +638,7 @@ namespace com.prideren.rapi
                 bReady = oCtx.isReady();
                 if (!bReady)
                 {
-                    PRI_oTstWaiters.Add(oCtx);
+                    PRI_oWaiters.Add(oCtx);
                 }
             }
 
@@ -659,7 +659,7 @@ namespace com.prideren.rapi
                     {
                         oToSend[iSent].PRO_eRqState = RqState.Init;
                     }
-                    PRI_oTstWaiters.Remove(oCtx);
+                    PRI_oWaiters.Remove(oCtx);
                 }
                 throw;
             }
@@ -680,7 +680,7 @@ namespace com.prideren.rapi
             {
                 oPrd.PRO_eRqState = RqState.RpRcvd;
             }
-            redoReady(PRI_oPrdWaiters, oCtx => oCtx.isReady());
+            redoReady();
         }
 
         /// <summary>
@@ -693,7 +693,7 @@ namespace com.prideren.rapi
             {
                 oTst.PRO_eRqState = RqState.RpRcvd;
             }
-            redoReady(PRI_oTstWaiters, oCtx => oCtx.isReady());
+            redoReady();
         }
 
         #endregion
@@ -1395,8 +1395,7 @@ namespace com.prideren.rapi
             {
                 PRI_oPrdDict.Clear();
                 PRI_oTstDict.Clear();
-                PRI_oPrdWaiters.Clear();
-                PRI_oTstWaiters.Clear();
+                PRI_oWaiters.Clear();
             }
 
             updateTradingEnabled();
@@ -1503,16 +1502,16 @@ namespace com.prideren.rapi
         /// <summary>
         /// Takes the waits that are complete off the list and runs them.
         /// </summary>
-        private void redoReady<T>(List<T> oWaiters, Predicate<T> oIsReady) where T : BaseRqCtx
+        private void redoReady()
         {
-            List<T> oReady;
+            List<BaseWaitRqCtx> oReady;
 
             lock (PRI_oPrdLock)
             {
-                oReady = oWaiters.FindAll(oIsReady);
-                oWaiters.RemoveAll(oIsReady);
+                oReady = PRI_oWaiters.FindAll(oCtx => oCtx.isReady());
+                PRI_oWaiters.RemoveAll(oCtx => oCtx.isReady());
             }
-            foreach (T oCtx in oReady)
+            foreach (BaseWaitRqCtx oCtx in oReady)
             {
                 redo(oCtx);
             }
@@ -1648,8 +1647,7 @@ namespace com.prideren.rapi
         private readonly object PRI_oPrdLock = new object();
         private readonly Dictionary<string, PriceRefData> PRI_oPrdDict = new Dictionary<string, PriceRefData>();
         private readonly Dictionary<string, TickSizeTable> PRI_oTstDict = new Dictionary<string, TickSizeTable>();
-        private readonly List<PriceRefDataRqCtx> PRI_oPrdWaiters = new List<PriceRefDataRqCtx>();
-        private readonly List<TstDefRqCtx> PRI_oTstWaiters = new List<TstDefRqCtx>();
+        private readonly List<BaseWaitRqCtx> PRI_oWaiters = new List<BaseWaitRqCtx>();
 
         #endregion
     }
