@@ -11,8 +11,8 @@ namespace com.prideren.zenberix.om
 /// </summary>
 internal class OMSubscriptions
 {
-    private readonly Dictionary<string, OMField[]> PRI_oKeys = new Dictionary<string, OMField[]>();
-    private readonly Dictionary<string, object> PRI_oData = new Dictionary<string, object>();
+    private readonly Dictionary<string, (OMField[] aFlds, object oData)> PRI_oEntries =
+        new Dictionary<string, (OMField[], object)>();
     private readonly OMSubscriptionMeters PRI_oMeters = new OMSubscriptionMeters();
 
     public OMSubscriptions()
@@ -26,9 +26,7 @@ internal class OMSubscriptions
     {
         lock (this)
         {
-            string sKey = keyOf(aFlds);
-            PRI_oKeys[sKey] = (OMField[])aFlds.Clone();
-            PRI_oData[sKey] = oData;
+            PRI_oEntries[keyOf(aFlds)] = ((OMField[])aFlds.Clone(), oData);
             PRI_oMeters.PRO_lAdditions++;
         }
     }
@@ -40,8 +38,8 @@ internal class OMSubscriptions
     {
         lock (this)
         {
-            object oData;
-            return PRI_oData.TryGetValue(keyOf(aFlds), out oData) ? oData : null;
+            (OMField[] aFlds, object oData) oEntry;
+            return PRI_oEntries.TryGetValue(keyOf(aFlds), out oEntry) ? oEntry.oData : null;
         }
     }
 
@@ -49,12 +47,8 @@ internal class OMSubscriptions
     {
         lock (this)
         {
-            string sKey = keyOf(aFlds);
-            if (PRI_oKeys.Remove(sKey))
-            {
-                PRI_oData.Remove(sKey);
+            if (PRI_oEntries.Remove(keyOf(aFlds)))
                 PRI_oMeters.PRO_lRemovals++;
-            }
         }
     }
 
@@ -66,10 +60,10 @@ internal class OMSubscriptions
         lock (this)
         {
             IList oList = new ArrayList();
-            foreach (KeyValuePair<string, OMField[]> oEntry in PRI_oKeys)
+            foreach ((OMField[] aFlds, object oData) oEntry in PRI_oEntries.Values)
             {
-                if (Array.TrueForAll(oEntry.Value, oFld => oFld.OMmatches(oNM)))
-                    oList.Add(PRI_oData[oEntry.Key]);
+                if (Array.TrueForAll(oEntry.aFlds, oFld => oFld.OMmatches(oNM)))
+                    oList.Add(oEntry.oData);
             }
             PRI_oMeters.PRO_lMatches++;
             if (oList.Count > 0)
@@ -92,8 +86,8 @@ internal class OMSubscriptions
     {
         lock (this)
         {
-            foreach (KeyValuePair<string, OMField[]> oEntry in PRI_oKeys)
-                Console.Out.WriteLine("[" + string.Join<OMField>(", ", oEntry.Value) + "] -> " + PRI_oData[oEntry.Key]);
+            foreach ((OMField[] aFlds, object oData) oEntry in PRI_oEntries.Values)
+                Console.Out.WriteLine("[" + string.Join<OMField>(", ", oEntry.aFlds) + "] -> " + oEntry.oData);
         }
     }
 
