@@ -741,13 +741,17 @@ internal class ZenberixChannel
     private void dispatch(OMNM oNM)
     {
         string sName = oNM.OMgetDataString(0, 0);
-        foreach (string sEnc in new string[] { PRI_sEncName, ZENBERIXVerse.PAGE_ENC })
+        // Only a message with a name (field 0) can be a page request.
+        if (sName != null)
         {
-            OMLexedEnc oEnc = PRI_oVerse.OMgetEnc(sEnc) as OMLexedEnc;
-            if (sName != null && oEnc != null && oEnc.OMgetPage(sName) != null)
+            foreach (string sEnc in new string[] { PRI_sEncName, ZENBERIXVerse.PAGE_ENC })
             {
-                runPage(oEnc, sName, oNM);
-                return;
+                OMLexedEnc oEnc = PRI_oVerse.OMgetEnc(sEnc) as OMLexedEnc;
+                if (oEnc != null && oEnc.OMgetPage(sName) != null)
+                {
+                    runPage(oEnc, sName, oNM);
+                    return;
+                }
             }
         }
         if (PRI_oServiceCB != null)
