@@ -43,6 +43,15 @@ internal class OMNM
         OMaddData(iFld, null);
     }
 
+    /// <summary>
+    /// Adds each field of a key set with its value (none for a presence-only field).
+    /// </summary>
+    internal void OMaddFields(OMField[] aFlds)
+    {
+        foreach (OMField oFld in aFlds)
+            OMaddData(oFld.OMgetFieldId(), oFld.OMgetData());
+    }
+
     public int OMgetFieldCount(int iFld)
     {
         int iCount = 0;

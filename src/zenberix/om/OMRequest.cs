@@ -79,8 +79,7 @@ internal class OMRequest : Observable
     {
         OMNM oNM = new OMNM();
         oNM.OMaddData(0, OMgetRequest());
-        foreach (OMField oFld in aFlds)
-            oNM.OMaddData(oFld.OMgetFieldId(), oFld.OMgetData());
+        oNM.OMaddFields(aFlds);
         if (PRI_bIndexed)
             oNM.OMaddData(INDEX_FIELD, PRI_sId);
         return oNM;

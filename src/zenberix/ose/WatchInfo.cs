@@ -180,7 +180,7 @@ internal class WatchInfo
         OMNM oNM = new OMNM();
         oNM.OMaddData(0, PRO_oRqInfo.PRO_sRqName);
         foreach (OMField[] aFlds in PRO_oKeysList)
-            addFields(oNM, aFlds);
+            oNM.OMaddFields(aFlds);
         return oNM;
     }
 
@@ -192,7 +192,7 @@ internal class WatchInfo
     {
         OMNM oNM = new OMNM();
         oNM.OMaddData(0, oRqInfo.PRO_sRqName);
-        addFields(oNM, keySet(oRqInfo.getKeys(), asKeys));
+        oNM.OMaddFields(keySet(oRqInfo.getKeys(), asKeys));
         return oNM;
     }
 
@@ -416,14 +416,8 @@ internal class WatchInfo
     {
         OMNM oNM = new OMNM();
         oNM.OMaddData(0, sRq);
-        addFields(oNM, aFlds);
+        oNM.OMaddFields(aFlds);
         return oNM.OMwriteMsg();
-    }
-
-    private static void addFields(OMNM oNM, OMField[] aFlds)
-    {
-        foreach (OMField oFld in aFlds)
-            oNM.OMaddData(oFld.OMgetFieldId(), oFld.OMgetData());
     }
 
     /// <summary>
