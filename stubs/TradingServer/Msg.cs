@@ -34,5 +34,12 @@ namespace TradingServer
         {
             return Entries.FindAll(oEntry => oEntry.Key == iFid).ConvertAll(oEntry => oEntry.Value);
         }
+
+        /// <summary>The iIdx-th value of a field repeated once per item of a list request, or null.</summary>
+        public string at(int iFid, int iIdx)
+        {
+            List<string> asValues = values(iFid);
+            return iIdx < asValues.Count ? asValues[iIdx] : null;
+        }
     }
 }

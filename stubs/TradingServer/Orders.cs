@@ -151,16 +151,16 @@ namespace TradingServer
                     Order oOrder = new Order
                     {
                         Number = text(oServer.Data.Orders.Count + 1), Sender = oClient, User = oClient.User,
-                        FcmId = at(oRq, 54013, i), IbId = at(oRq, 54014, i), AccountId = at(oRq, 54008, i),
-                        Exchange = at(oRq, 10101, i), Symbol = at(oRq, 10100, i),
-                        Instrument = oServer.Data.findInstrument(at(oRq, 10101, i), at(oRq, 10100, i)),
-                        BuySell = at(oRq, 12003, i), OrderType = at(oRq, 12008, i), Duration = at(oRq, 12005, i),
-                        EntryType = at(oRq, 54710, i), TradeRoute = at(oRq, 60025, i), Algorithm = at(oRq, 60004, i),
-                        Tag = at(oRq, 54120, i), UserTag = at(oRq, 54119, i), UserMsg = at(oRq, 54347, i),
-                        PlatformCtx = at(oRq, 60015, i), ReleaseCmd = at(oRq, 60019, i), Qty = number(at(oRq, 60016, i))
+                        FcmId = oRq.at(54013, i), IbId = oRq.at(54014, i), AccountId = oRq.at(54008, i),
+                        Exchange = oRq.at(10101, i), Symbol = oRq.at(10100, i),
+                        Instrument = oServer.Data.findInstrument(oRq.at(10101, i), oRq.at(10100, i)),
+                        BuySell = oRq.at(12003, i), OrderType = oRq.at(12008, i), Duration = oRq.at(12005, i),
+                        EntryType = oRq.at(54710, i), TradeRoute = oRq.at(60025, i), Algorithm = oRq.at(60004, i),
+                        Tag = oRq.at(54120, i), UserTag = oRq.at(54119, i), UserMsg = oRq.at(54347, i),
+                        PlatformCtx = oRq.at(60015, i), ReleaseCmd = oRq.at(60019, i), Qty = number(oRq.at(60016, i))
                     };
-                    oOrder.Price = userPrice(oOrder, at(oRq, 10306, i));
-                    oOrder.TriggerPrice = userPrice(oOrder, at(oRq, 49247, i));
+                    oOrder.Price = userPrice(oOrder, oRq.at(10306, i));
+                    oOrder.TriggerPrice = userPrice(oOrder, oRq.at(49247, i));
                     oOrder.Private = !owns(oServer, oClient, oOrder.FcmId, oOrder.IbId, oOrder.AccountId);
                     oServer.Data.Orders.Add(oOrder);
                     oOrder.Text = oOrder.Private ? "unknown account " + oOrder.AccountId
@@ -203,7 +203,7 @@ namespace TradingServer
                 List<string> asNums = oRq.values(10300);
                 for (int i = 0; i < asNums.Count; i++)
                 {
-                    Order oOrder = find(oServer, oClient, at(oRq, 54013, i), at(oRq, 54014, i), at(oRq, 54008, i), asNums[i]);
+                    Order oOrder = find(oServer, oClient, oRq.at(54013, i), oRq.at(54014, i), oRq.at(54008, i), asNums[i]);
                     string sCode = oOrder == null ? "7" : oOrder.Open ? "0" : "1011";
                     if (sCode == "0")
                     {
@@ -238,21 +238,21 @@ namespace TradingServer
         /// </summary>
         private static void modify(Server oServer, Msg oRq, int i, Order oOrder, List<Order> oFilled)
         {
-            if (!string.IsNullOrEmpty(at(oRq, 60016, i)))
+            if (!string.IsNullOrEmpty(oRq.at(60016, i)))
             {
-                oOrder.Qty = number(at(oRq, 60016, i));
+                oOrder.Qty = number(oRq.at(60016, i));
             }
-            if (!string.IsNullOrEmpty(at(oRq, 10306, i)))
+            if (!string.IsNullOrEmpty(oRq.at(10306, i)))
             {
-                oOrder.Price = userPrice(oOrder, at(oRq, 10306, i));
+                oOrder.Price = userPrice(oOrder, oRq.at(10306, i));
             }
-            if (!string.IsNullOrEmpty(at(oRq, 49247, i)))
+            if (!string.IsNullOrEmpty(oRq.at(49247, i)))
             {
-                oOrder.TriggerPrice = userPrice(oOrder, at(oRq, 49247, i));
+                oOrder.TriggerPrice = userPrice(oOrder, oRq.at(49247, i));
             }
-            oOrder.OrderType = string.IsNullOrEmpty(at(oRq, 12008, i)) ? oOrder.OrderType : at(oRq, 12008, i);
-            oOrder.Duration = string.IsNullOrEmpty(at(oRq, 12005, i)) ? oOrder.Duration : at(oRq, 12005, i);
-            oOrder.UserMsg = string.IsNullOrEmpty(at(oRq, 54347, i)) ? oOrder.UserMsg : at(oRq, 54347, i);
+            oOrder.OrderType = string.IsNullOrEmpty(oRq.at(12008, i)) ? oOrder.OrderType : oRq.at(12008, i);
+            oOrder.Duration = string.IsNullOrEmpty(oRq.at(12005, i)) ? oOrder.Duration : oRq.at(12005, i);
+            oOrder.UserMsg = string.IsNullOrEmpty(oRq.at(54347, i)) ? oOrder.UserMsg : oRq.at(54347, i);
             emit(oServer, oOrder, report(oOrder, "modify"));
             emit(oServer, oOrder, line(oOrder));
             match(oServer, oOrder, oFilled);
@@ -417,13 +417,6 @@ namespace TradingServer
         private static string reportId(Order oOrder)
         {
             return oOrder.Number + "." + text(oOrder.History.Count + 1);
-        }
-
-        /// <summary>The iIdx-th value of a field repeated once per order, or null.</summary>
-        private static string at(Msg oMsg, int iFid, int iIdx)
-        {
-            List<string> asValues = oMsg.values(iFid);
-            return iIdx < asValues.Count ? asValues[iIdx] : null;
         }
 
         /// <summary>A feed price as a user price; NaN when empty or the instrument is unknown.</summary>

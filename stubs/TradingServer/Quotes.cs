@@ -61,10 +61,10 @@ namespace TradingServer
                 for (int i = 0; i < oRq.values(54008).Count; i++)
                 {
                     Data.Account oAccount = account(oServer, oClient, oRq, i);
-                    Data.Instrument oInstr = oServer.Data.findInstrument(at(oRq, 10101, i), at(oRq, 10100, i));
+                    Data.Instrument oInstr = oServer.Data.findInstrument(oRq.at(10101, i), oRq.at(10100, i));
                     Quote oQuote = null;
-                    string sText = oAccount == null ? "no account " + at(oRq, 54008, i)
-                        : oInstr == null ? "no instrument " + at(oRq, 10101, i) + " " + at(oRq, 10100, i) : null;
+                    string sText = oAccount == null ? "no account " + oRq.at(54008, i)
+                        : oInstr == null ? "no instrument " + oRq.at(10101, i) + " " + oRq.at(10100, i) : null;
                     string sKey = sText == null ? oAccount.Id + " " + oInstr.Exchange + " " + oInstr.Symbol : null;
                     if (sText == null && bCancel && !oBook.Live.TryGetValue(sKey, out oQuote))
                     {
@@ -88,13 +88,13 @@ namespace TradingServer
                             oQuote = new Quote { Account = oAccount, Instrument = oInstr, Seq = ++oBook.LastSeq };
                             oBook.Live[sKey] = oQuote;
                         }
-                        oQuote.AskPrice = at(oRq, 25, i);
-                        oQuote.AskQty = at(oRq, 31, i);
-                        oQuote.BidPrice = at(oRq, 22, i);
-                        oQuote.BidQty = at(oRq, 60002, i);
+                        oQuote.AskPrice = oRq.at(25, i);
+                        oQuote.AskQty = oRq.at(31, i);
+                        oQuote.BidPrice = oRq.at(22, i);
+                        oQuote.BidQty = oRq.at(60002, i);
                         oQuote.Status = "open";
                     }
-                    oQuote.UserMsg = at(oRq, 54347, i);
+                    oQuote.UserMsg = oRq.at(54347, i);
                     oQuote.Line++;
                     oLines.Add(line(oQuote));
                     oRows.Add(new Msg().add(32764, "0"));
@@ -134,19 +134,12 @@ namespace TradingServer
         private static Data.Account account(Server oServer, Client oClient, Msg oRq, int i)
         {
             Data.Account oAccount;
-            if (!oServer.Data.Accounts.TryGetValue(at(oRq, 54008, i) ?? "", out oAccount) || oAccount.FcmId != at(oRq, 54013, i)
-                || oAccount.IbId != at(oRq, 54014, i) || !oServer.Data.Users[oClient.User].Accounts.Contains(oAccount.Id))
+            if (!oServer.Data.Accounts.TryGetValue(oRq.at(54008, i) ?? "", out oAccount) || oAccount.FcmId != oRq.at(54013, i)
+                || oAccount.IbId != oRq.at(54014, i) || !oServer.Data.Users[oClient.User].Accounts.Contains(oAccount.Id))
             {
                 return null;
             }
             return oAccount;
-        }
-
-        /// <summary>The i-th value of a repeated field, or null.</summary>
-        private static string at(Msg oRq, int iFid, int i)
-        {
-            List<string> oValues = oRq.values(iFid);
-            return i < oValues.Count ? oValues[i] : null;
         }
 
         private static Msg line(Quote oQuote)

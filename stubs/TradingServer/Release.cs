@@ -25,8 +25,6 @@ namespace TradingServer
         {
             List<Msg> oRows = new List<Msg>();
             List<string> asNums = oRq.values(10300);
-            List<string> asDurations = oRq.values(12005);
-            List<string> asPrices = oRq.values(10306);
             for (int i = 0; i < asNums.Count; i++)
             {
                 string sNum = asNums[i];
@@ -37,13 +35,13 @@ namespace TradingServer
                     if (oOrder != null && oOrder.Held && oOrder.Open)
                     {
                         double dFeed;
-                        if (i < asPrices.Count && double.TryParse(asPrices[i], NumberStyles.Float, CultureInfo.InvariantCulture, out dFeed))
+                        if (double.TryParse(oRq.at(10306, i), NumberStyles.Float, CultureInfo.InvariantCulture, out dFeed))
                         {
                             oOrder.Price = Math.Round(dFeed * oOrder.Instrument.Ftoq, 8);
                         }
-                        if (i < asDurations.Count && !string.IsNullOrEmpty(asDurations[i]))
+                        if (!string.IsNullOrEmpty(oRq.at(12005, i)))
                         {
-                            oOrder.Duration = asDurations[i];
+                            oOrder.Duration = oRq.at(12005, i);
                         }
                     }
                 }
