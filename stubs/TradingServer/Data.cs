@@ -49,6 +49,19 @@ namespace TradingServer
             /// <summary>The last price, in user units.</summary>
             public double LastPrice { get; set; }
             public string Description { get; set; }
+
+            /// <summary>A user price in feed units, as invariant text; null for NaN (no price).</summary>
+            public string feed(double dPrice)
+            {
+                return double.IsNaN(dPrice) ? null : Math.Round(dPrice * Qtof, 8).ToString(CultureInfo.InvariantCulture);
+            }
+
+            /// <summary>A feed price as a user price; NaN when the text is empty or no number.</summary>
+            public double user(string sFeed)
+            {
+                double dFeed;
+                return double.TryParse(sFeed, NumberStyles.Float, CultureInfo.InvariantCulture, out dFeed) ? Math.Round(dFeed * Ftoq, 8) : double.NaN;
+            }
         }
 
         /// <summary>One band of a tick size table; "-inf" / "+inf" is an open bound.</summary>

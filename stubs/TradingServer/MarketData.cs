@@ -53,7 +53,7 @@ namespace TradingServer
                     return;
                 }
                 Market oMarket = market(oMarkets, oInstr);
-                oRow = head(oInstr).add(6, feed(oInstr, oInstr.LastPrice));
+                oRow = head(oInstr).add(6, oInstr.feed(oInstr.LastPrice));
                 if (oMarket.LastSize > 0)
                 {
                     oRow.add(178, oMarket.LastSize.ToString(CultureInfo.InvariantCulture));
@@ -61,7 +61,7 @@ namespace TradingServer
                 oRow.add(32, oMarket.Volume.ToString(CultureInfo.InvariantCulture));
                 if (!double.IsNaN(oMarket.Open))
                 {
-                    oRow.add(65008, feed(oInstr, oMarket.Open)).add(65009, feed(oInstr, oMarket.High)).add(13, feed(oInstr, oMarket.Low));
+                    oRow.add(65008, oInstr.feed(oMarket.Open)).add(65009, oInstr.feed(oMarket.High)).add(13, oInstr.feed(oMarket.Low));
                 }
                 if (!double.IsNaN(oMarket.Bid))
                 {
@@ -136,22 +136,22 @@ namespace TradingServer
                 Market oMarket = market(oMarkets, oInstr);
                 oMarket.LastSize = iSize;
                 oMarket.Volume += iSize;
-                oUpdate = head(oInstr).add(6, feed(oInstr, dPrice)).add(178, iSize.ToString(CultureInfo.InvariantCulture))
+                oUpdate = head(oInstr).add(6, oInstr.feed(dPrice)).add(178, iSize.ToString(CultureInfo.InvariantCulture))
                     .add(32, oMarket.Volume.ToString(CultureInfo.InvariantCulture));
                 if (double.IsNaN(oMarket.Open))
                 {
                     oMarket.Open = dPrice;
-                    oUpdate.add(65008, feed(oInstr, dPrice));
+                    oUpdate.add(65008, oInstr.feed(dPrice));
                 }
                 if (!(dPrice <= oMarket.High))
                 {
                     oMarket.High = dPrice;
-                    oUpdate.add(65009, feed(oInstr, dPrice));
+                    oUpdate.add(65009, oInstr.feed(dPrice));
                 }
                 if (!(dPrice >= oMarket.Low))
                 {
                     oMarket.Low = dPrice;
-                    oUpdate.add(13, feed(oInstr, dPrice));
+                    oUpdate.add(13, oInstr.feed(dPrice));
                 }
             }
             oServer.publish("md", oUpdate);
@@ -179,20 +179,14 @@ namespace TradingServer
 
         private static Msg addBest(Msg oMsg, Data.Instrument oInstr, Market oMarket)
         {
-            return oMsg.add(22, feed(oInstr, oMarket.Bid)).add(60002, oMarket.BidSize.ToString(CultureInfo.InvariantCulture))
-                .add(25, feed(oInstr, oMarket.Ask)).add(31, oMarket.AskSize.ToString(CultureInfo.InvariantCulture));
+            return oMsg.add(22, oInstr.feed(oMarket.Bid)).add(60002, oMarket.BidSize.ToString(CultureInfo.InvariantCulture))
+                .add(25, oInstr.feed(oMarket.Ask)).add(31, oMarket.AskSize.ToString(CultureInfo.InvariantCulture));
         }
 
         private static Msg addDepth(Msg oMsg, Data.Instrument oInstr, Market oMarket)
         {
-            return oMsg.add(65002, feed(oInstr, oMarket.Bid)).add(65003, oMarket.BidSize.ToString(CultureInfo.InvariantCulture))
-                .add(54284, feed(oInstr, oMarket.Ask)).add(54285, oMarket.AskSize.ToString(CultureInfo.InvariantCulture));
-        }
-
-        /// <summary>A user price in feed units, as invariant text.</summary>
-        private static string feed(Data.Instrument oInstr, double dPrice)
-        {
-            return Math.Round(dPrice * oInstr.Qtof, 8).ToString(CultureInfo.InvariantCulture);
+            return oMsg.add(65002, oInstr.feed(oMarket.Bid)).add(65003, oMarket.BidSize.ToString(CultureInfo.InvariantCulture))
+                .add(54284, oInstr.feed(oMarket.Ask)).add(54285, oMarket.AskSize.ToString(CultureInfo.InvariantCulture));
         }
     }
 }

@@ -159,8 +159,8 @@ namespace TradingServer
                         Tag = oRq.at(54120, i), UserTag = oRq.at(54119, i), UserMsg = oRq.at(54347, i),
                         PlatformCtx = oRq.at(60015, i), ReleaseCmd = oRq.at(60019, i), Qty = number(oRq.at(60016, i))
                     };
-                    oOrder.Price = userPrice(oOrder, oRq.at(10306, i));
-                    oOrder.TriggerPrice = userPrice(oOrder, oRq.at(49247, i));
+                    oOrder.Price = oOrder.Instrument?.user(oRq.at(10306, i)) ?? double.NaN;
+                    oOrder.TriggerPrice = oOrder.Instrument?.user(oRq.at(49247, i)) ?? double.NaN;
                     oOrder.Private = !owns(oServer, oClient, oOrder.FcmId, oOrder.IbId, oOrder.AccountId);
                     oServer.Data.Orders.Add(oOrder);
                     oOrder.Text = oOrder.Private ? "unknown account " + oOrder.AccountId
@@ -244,11 +244,11 @@ namespace TradingServer
             }
             if (!string.IsNullOrEmpty(oRq.at(10306, i)))
             {
-                oOrder.Price = userPrice(oOrder, oRq.at(10306, i));
+                oOrder.Price = oOrder.Instrument.user(oRq.at(10306, i));
             }
             if (!string.IsNullOrEmpty(oRq.at(49247, i)))
             {
-                oOrder.TriggerPrice = userPrice(oOrder, oRq.at(49247, i));
+                oOrder.TriggerPrice = oOrder.Instrument.user(oRq.at(49247, i));
             }
             oOrder.OrderType = string.IsNullOrEmpty(oRq.at(12008, i)) ? oOrder.OrderType : oRq.at(12008, i);
             oOrder.Duration = string.IsNullOrEmpty(oRq.at(12005, i)) ? oOrder.Duration : oRq.at(12005, i);
@@ -346,7 +346,7 @@ namespace TradingServer
             oOrder.AvgFillPrice = dLast;
             oOrder.Status = COMPLETE;
             oOrder.CloseReason = "F";
-            emit(oServer, oOrder, report(oOrder, "fill").add(10307, feedPrice(oOrder, dLast)).add(10308, text(oOrder.Qty))
+            emit(oServer, oOrder, report(oOrder, "fill").add(10307, oOrder.Instrument.feed(dLast)).add(10308, text(oOrder.Qty))
                 .add(10311, reportId(oOrder)).add(54054, "F").add(54132, sDate)
                 .add(54143, oServer.Data.Accounts[oOrder.AccountId].Currency).add(16, sDate));
             emit(oServer, oOrder, line(oOrder));
@@ -385,8 +385,8 @@ namespace TradingServer
                 (10101, oOrder.Exchange), (10100, oOrder.Symbol), (10300, oOrder.Number), (12003, oOrder.BuySell),
                 (12005, oOrder.Duration), (12008, oOrder.OrderType), (54710, oOrder.EntryType), (31003, oOrder.User),
                 (54347, oOrder.UserMsg), (54119, oOrder.UserTag), (54120, oOrder.Tag), (60015, oOrder.PlatformCtx),
-                (10306, feedPrice(oOrder, oOrder.Price)), (49247, feedPrice(oOrder, oOrder.TriggerPrice)),
-                (10322, feedPrice(oOrder, oOrder.AvgFillPrice)) })
+                (10306, oOrder.Instrument?.feed(oOrder.Price)), (49247, oOrder.Instrument?.feed(oOrder.TriggerPrice)),
+                (10322, oOrder.Instrument?.feed(oOrder.AvgFillPrice)) })
             {
                 optional(oMsg, oField.Item1, oField.Item2);
             }
@@ -417,20 +417,6 @@ namespace TradingServer
         private static string reportId(Order oOrder)
         {
             return oOrder.Number + "." + text(oOrder.History.Count + 1);
-        }
-
-        /// <summary>A feed price as a user price; NaN when empty or the instrument is unknown.</summary>
-        private static double userPrice(Order oOrder, string sFeed)
-        {
-            double dFeed;
-            return oOrder.Instrument != null && double.TryParse(sFeed, NumberStyles.Float, CultureInfo.InvariantCulture, out dFeed)
-                ? Math.Round(dFeed * oOrder.Instrument.Ftoq, 8) : double.NaN;
-        }
-
-        /// <summary>A user price in feed units; null when NaN.</summary>
-        private static string feedPrice(Order oOrder, double dPrice)
-        {
-            return double.IsNaN(dPrice) ? null : Math.Round(dPrice * oOrder.Instrument.Qtof, 8).ToString(CultureInfo.InvariantCulture);
         }
 
         private static int number(string sValue)

@@ -1,7 +1,5 @@
 // Part of the stand-in for the trading system's servers, used to run and test the library.
-using System;
 using System.Collections.Generic;
-using System.Globalization;
 
 namespace TradingServer
 {
@@ -34,10 +32,10 @@ namespace TradingServer
                     oOrder = oServer.Data.Orders.Find(o => !o.Private && o.Number == sNum && o.User == oClient.User);
                     if (oOrder != null && oOrder.Held && oOrder.Open)
                     {
-                        double dFeed;
-                        if (double.TryParse(oRq.at(10306, i), NumberStyles.Float, CultureInfo.InvariantCulture, out dFeed))
+                        double dPrice = oOrder.Instrument.user(oRq.at(10306, i));
+                        if (!double.IsNaN(dPrice))
                         {
-                            oOrder.Price = Math.Round(dFeed * oOrder.Instrument.Ftoq, 8);
+                            oOrder.Price = dPrice;
                         }
                         if (!string.IsNullOrEmpty(oRq.at(12005, i)))
                         {
