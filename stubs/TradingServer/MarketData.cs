@@ -1,5 +1,4 @@
 // Part of the stand-in for the trading system's servers, used to run and test the library.
-using System;
 using System.Collections.Generic;
 using System.Globalization;
 
@@ -168,13 +167,10 @@ namespace TradingServer
             return oMarket;
         }
 
-        /// <summary>10101, 10100 and the time now in 50100 (seconds since the epoch) and 50101 (microseconds).</summary>
+        /// <summary>10101, 10100 and the time now.</summary>
         private static Msg head(Data.Instrument oInstr)
         {
-            long lTicks = DateTime.UtcNow.Ticks - DateTime.UnixEpoch.Ticks;
-            return new Msg().add(10101, oInstr.Exchange).add(10100, oInstr.Symbol)
-                .add(50100, (lTicks / TimeSpan.TicksPerSecond).ToString(CultureInfo.InvariantCulture))
-                .add(50101, (lTicks % TimeSpan.TicksPerSecond / 10).ToString(CultureInfo.InvariantCulture));
+            return new Msg().add(10101, oInstr.Exchange).add(10100, oInstr.Symbol).stamp();
         }
 
         private static Msg addBest(Msg oMsg, Data.Instrument oInstr, Market oMarket)

@@ -1,5 +1,7 @@
 // Part of the stand-in for the trading system's servers, used to run and test the library.
+using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace TradingServer
 {
@@ -16,6 +18,14 @@ namespace TradingServer
         {
             Entries.Add(new KeyValuePair<int, string>(iFid, sValue));
             return this;
+        }
+
+        /// <summary>Appends the time now: 50100 seconds since the epoch, 50101 microseconds; returns this message.</summary>
+        public Msg stamp()
+        {
+            long lTicks = DateTime.UtcNow.Ticks - DateTime.UnixEpoch.Ticks;
+            return add(50100, (lTicks / TimeSpan.TicksPerSecond).ToString(CultureInfo.InvariantCulture))
+                .add(50101, (lTicks % TimeSpan.TicksPerSecond / 10).ToString(CultureInfo.InvariantCulture));
         }
 
         public bool has(int iFid)

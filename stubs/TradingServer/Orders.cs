@@ -365,9 +365,7 @@ namespace TradingServer
         /// <summary>Stamps an update with the time, keeps it in the order's history and publishes it on ts.</summary>
         private static void emit(Server oServer, Order oOrder, Msg oMsg)
         {
-            TimeSpan oNow = DateTime.UtcNow - DateTime.UnixEpoch;
-            oMsg.add(50100, text((long)oNow.TotalSeconds)).add(50101, text(oNow.Ticks / 10 % 1000000));
-            oOrder.History.Add(oMsg);
+            oOrder.History.Add(oMsg.stamp());
             if (!oOrder.Private)
             {
                 oServer.publish("ts", oMsg);
