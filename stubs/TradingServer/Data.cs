@@ -136,6 +136,20 @@ namespace TradingServer
             return Instruments.Find(oInstr => oInstr.Exchange == sExchange && oInstr.Symbol == sSymbol);
         }
 
+        /// <summary>The account sAccount when its fcm and ib are sFcm and sIb, else null.</summary>
+        public Account findAccount(string sFcm, string sIb, string sAccount)
+        {
+            Account oAccount;
+            return Accounts.TryGetValue(sAccount ?? "", out oAccount) && oAccount.FcmId == sFcm && oAccount.IbId == sIb ? oAccount : null;
+        }
+
+        /// <summary>The account as findAccount finds it, when it is one of user sUser's; else null.</summary>
+        public Account accountOf(string sUser, string sFcm, string sIb, string sAccount)
+        {
+            Account oAccount = findAccount(sFcm, sIb, sAccount);
+            return oAccount != null && Users[sUser].Accounts.Contains(oAccount.Id) ? oAccount : null;
+        }
+
         internal static Data load(string sFile)
         {
             Data oData = new Data();

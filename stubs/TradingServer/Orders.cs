@@ -161,7 +161,7 @@ namespace TradingServer
                     };
                     oOrder.Price = oOrder.Instrument?.user(oRq.at(10306, i)) ?? double.NaN;
                     oOrder.TriggerPrice = oOrder.Instrument?.user(oRq.at(49247, i)) ?? double.NaN;
-                    oOrder.Private = !owns(oServer, oClient, oOrder.FcmId, oOrder.IbId, oOrder.AccountId);
+                    oOrder.Private = oServer.Data.accountOf(oClient.User, oOrder.FcmId, oOrder.IbId, oOrder.AccountId) == null;
                     oServer.Data.Orders.Add(oOrder);
                     oOrder.Text = oOrder.Private ? "unknown account " + oOrder.AccountId
                         : oOrder.Instrument == null ? "unknown instrument " + oOrder.Exchange + " " + oOrder.Symbol : null;
@@ -269,7 +269,7 @@ namespace TradingServer
             string sAlgorithm = oRq.get(60004);
             lock (oServer.Data)
             {
-                if (owns(oServer, oClient, oRq.get(54013), oRq.get(54014), oRq.get(54008)))
+                if (oServer.Data.accountOf(oClient.User, oRq.get(54013), oRq.get(54014), oRq.get(54008)) != null)
                 {
                     sCode = "0";
                     foreach (Order oOrder in oServer.Data.Orders.FindAll(o => !o.Private && o.Open && o.AccountId == oRq.get(54008)
@@ -392,18 +392,10 @@ namespace TradingServer
         }
 
         /// <summary>The order numbered sNumber of the account, when the account is one of the client's user's.</summary>
-        private static Order find(Server oServer, Client oClient, string sFcm, string sIb, string sAccount, string sNumber)
+        internal static Order find(Server oServer, Client oClient, string sFcm, string sIb, string sAccount, string sNumber)
         {
-            return owns(oServer, oClient, sFcm, sIb, sAccount)
+            return oServer.Data.accountOf(oClient.User, sFcm, sIb, sAccount) != null
                 ? oServer.Data.Orders.Find(o => !o.Private && o.Number == sNumber && o.AccountId == sAccount) : null;
-        }
-
-        /// <summary>True when the account (with that fcm and ib) is one of the client's user's.</summary>
-        internal static bool owns(Server oServer, Client oClient, string sFcm, string sIb, string sAccount)
-        {
-            Data.Account oAccount;
-            return sAccount != null && oServer.Data.Users[oClient.User].Accounts.Contains(sAccount)
-                && oServer.Data.Accounts.TryGetValue(sAccount, out oAccount) && oAccount.FcmId == sFcm && oAccount.IbId == sIb;
         }
 
         private static bool isStop(Order oOrder)

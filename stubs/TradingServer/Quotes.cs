@@ -60,7 +60,7 @@ namespace TradingServer
             {
                 for (int i = 0; i < oRq.values(54008).Count; i++)
                 {
-                    Data.Account oAccount = account(oServer, oClient, oRq, i);
+                    Data.Account oAccount = oServer.Data.accountOf(oClient.User, oRq.at(54013, i), oRq.at(54014, i), oRq.at(54008, i));
                     Data.Instrument oInstr = oServer.Data.findInstrument(oRq.at(10101, i), oRq.at(10100, i));
                     Quote oQuote = null;
                     string sText = oAccount == null ? "no account " + oRq.at(54008, i)
@@ -113,7 +113,7 @@ namespace TradingServer
             List<Msg> oRows = new List<Msg>();
             lock (oServer.Data)
             {
-                Data.Account oAccount = account(oServer, oClient, oRq, 0);
+                Data.Account oAccount = oServer.Data.accountOf(oClient.User, oRq.at(54013, 0), oRq.at(54014, 0), oRq.at(54008, 0));
                 if (oAccount == null)
                 {
                     oClient.reply(oRq, null, "7");
@@ -128,18 +128,6 @@ namespace TradingServer
                 }
             }
             oClient.reply(oRq, oRows, "0");
-        }
-
-        /// <summary>The i-th quote's account when its fcm, ib and id name one of the user's accounts, else null.</summary>
-        private static Data.Account account(Server oServer, Client oClient, Msg oRq, int i)
-        {
-            Data.Account oAccount;
-            if (!oServer.Data.Accounts.TryGetValue(oRq.at(54008, i) ?? "", out oAccount) || oAccount.FcmId != oRq.at(54013, i)
-                || oAccount.IbId != oRq.at(54014, i) || !oServer.Data.Users[oClient.User].Accounts.Contains(oAccount.Id))
-            {
-                return null;
-            }
-            return oAccount;
         }
 
         private static Msg line(Quote oQuote)

@@ -43,7 +43,7 @@ namespace TradingServer
             List<Msg> oReply = null;
             lock (oServer.Data)
             {
-                if (Orders.owns(oServer, oClient, oRq.get(54013), oRq.get(54014), oRq.get(54008)))
+                if (oServer.Data.accountOf(oClient.User, oRq.get(54013), oRq.get(54014), oRq.get(54008)) != null)
                 {
                     oReply = oRows(oServer.Data.Orders.FindAll(o => !o.Private && o.AccountId == oRq.get(54008)));
                 }
@@ -60,8 +60,7 @@ namespace TradingServer
             List<Msg> oRows = null;
             lock (oServer.Data)
             {
-                Orders.Order oOrder = Orders.owns(oServer, oClient, oRq.get(54013), oRq.get(54014), oRq.get(54008))
-                    ? oServer.Data.Orders.Find(o => !o.Private && o.AccountId == oRq.get(54008) && o.Number == oRq.get(10300)) : null;
+                Orders.Order oOrder = Orders.find(oServer, oClient, oRq.get(54013), oRq.get(54014), oRq.get(54008), oRq.get(10300));
                 if (oOrder != null)
                 {
                     oRows = oOrder.History.FindAll(m => !oRq.has(60013) || date(m) == oRq.get(60013));

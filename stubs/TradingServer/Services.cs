@@ -90,9 +90,8 @@ namespace TradingServer
             List<Msg> oRows = new List<Msg>();
             lock (oServer.Data)
             {
-                Data.Account oAccount;
-                if (!oServer.Data.Accounts.TryGetValue(oRq.get(54008) ?? "", out oAccount)
-                    || oAccount.FcmId != oRq.get(54013) || oAccount.IbId != oRq.get(54014))
+                Data.Account oAccount = oServer.Data.findAccount(oRq.get(54013), oRq.get(54014), oRq.get(54008));
+                if (oAccount == null)
                 {
                     oRows = null;
                 }
