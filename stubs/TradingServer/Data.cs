@@ -136,6 +136,12 @@ namespace TradingServer
             return Instruments.Find(oInstr => oInstr.Exchange == sExchange && oInstr.Symbol == sSymbol);
         }
 
+        /// <summary>The instrument of a message's iIdx-th exchange (10101) and symbol (10100), or null.</summary>
+        public Instrument findInstrument(Msg oMsg, int iIdx = 0)
+        {
+            return findInstrument(oMsg.at(10101, iIdx), oMsg.at(10100, iIdx));
+        }
+
         /// <summary>The account sAccount when its fcm and ib are sFcm and sIb, else null.</summary>
         public Account findAccount(string sFcm, string sIb, string sAccount)
         {

@@ -1,4 +1,5 @@
 // Part of the stand-in for the trading system's servers, used to run and test the library.
+using System;
 using System.Collections.Generic;
 using System.Globalization;
 
@@ -29,72 +30,57 @@ namespace TradingServer
         internal static void register(Server oServer)
         {
             Dictionary<Data.Instrument, Market> oMarkets = new Dictionary<Data.Instrument, Market>();
-            oServer.addHandler("md", "market_data_image", (oClient, oRq) => image(oServer, oMarkets, oClient, oRq));
-            oServer.addHandler("md", "get_order_book", (oClient, oRq) => orderBook(oServer, oMarkets, oClient, oRq));
+            oServer.addHandler("md", "market_data_image", (oClient, oRq) => reply(oServer, oMarkets, oClient, oRq, image));
+            oServer.addHandler("md", "get_order_book", (oClient, oRq) => reply(oServer, oMarkets, oClient, oRq, orderBook));
             oServer.addCommand("quote", asWords => quote(oServer, oMarkets, asWords));
             oServer.Traded += (oInstr, dPrice, iSize) => traded(oServer, oMarkets, oInstr, dPrice, iSize);
         }
 
-        /// <summary>
-        /// One row: 6 last price (178 its size once traded), 32 total volume, 65008/65009/13 open,
-        /// high and low once traded, 22/60002 best bid and 25/31 best ask once quoted; final "7"
-        /// for an unknown instrument.
-        /// </summary>
-        private static void image(Server oServer, Dictionary<Data.Instrument, Market> oMarkets, Client oClient, Msg oRq)
+        /// <summary>Replies the one row oRow makes of the request's instrument and its market; final "7" for an unknown instrument.</summary>
+        private static void reply(Server oServer, Dictionary<Data.Instrument, Market> oMarkets, Client oClient, Msg oRq,
+                                  Func<Data.Instrument, Market, Msg> oRow)
         {
-            Msg oRow;
+            Msg oMsg = null;
             lock (oServer.Data)
             {
-                Data.Instrument oInstr = oServer.Data.findInstrument(oRq.get(10101), oRq.get(10100));
-                if (oInstr == null)
+                Data.Instrument oInstr = oServer.Data.findInstrument(oRq);
+                if (oInstr != null)
                 {
-                    oClient.reply(oRq, null, "7");
-                    return;
-                }
-                Market oMarket = market(oMarkets, oInstr);
-                oRow = head(oInstr).add(6, oInstr.feed(oInstr.LastPrice));
-                if (oMarket.LastSize > 0)
-                {
-                    oRow.add(178, oMarket.LastSize.ToString(CultureInfo.InvariantCulture));
-                }
-                oRow.add(32, oMarket.Volume.ToString(CultureInfo.InvariantCulture));
-                if (!double.IsNaN(oMarket.Open))
-                {
-                    oRow.add(65008, oInstr.feed(oMarket.Open)).add(65009, oInstr.feed(oMarket.High)).add(13, oInstr.feed(oMarket.Low));
-                }
-                if (!double.IsNaN(oMarket.Bid))
-                {
-                    addBest(oRow, oInstr, oMarket);
+                    oMsg = oRow(oInstr, market(oMarkets, oInstr));
                 }
             }
-            oClient.reply(oRq, new List<Msg> { oRow }, "0");
+            oClient.reply(oRq, oMsg == null ? null : new List<Msg> { oMsg }, oMsg == null ? "7" : "0");
         }
 
         /// <summary>
-        /// One row with the book's number of levels (65015) and its levels, best first:
-        /// 65002/65003 bids, 54284/54285 asks (one level each side, from the last quote; none
-        /// before a quote); final "7" for an unknown instrument.
+        /// The image row: 6 last price (178 its size once traded), 32 total volume, 65008/65009/13
+        /// open, high and low once traded, 22/60002 best bid and 25/31 best ask once quoted.
         /// </summary>
-        private static void orderBook(Server oServer, Dictionary<Data.Instrument, Market> oMarkets, Client oClient, Msg oRq)
+        private static Msg image(Data.Instrument oInstr, Market oMarket)
         {
-            Msg oRow;
-            lock (oServer.Data)
+            Msg oRow = head(oInstr).add(6, oInstr.feed(oInstr.LastPrice));
+            if (oMarket.LastSize > 0)
             {
-                Data.Instrument oInstr = oServer.Data.findInstrument(oRq.get(10101), oRq.get(10100));
-                if (oInstr == null)
-                {
-                    oClient.reply(oRq, null, "7");
-                    return;
-                }
-                Market oMarket = market(oMarkets, oInstr);
-                bool bQuoted = !double.IsNaN(oMarket.Bid);
-                oRow = head(oInstr).add(65015, bQuoted ? "1" : "0");
-                if (bQuoted)
-                {
-                    addDepth(oRow, oInstr, oMarket);
-                }
+                oRow.add(178, oMarket.LastSize.ToString(CultureInfo.InvariantCulture));
             }
-            oClient.reply(oRq, new List<Msg> { oRow }, "0");
+            oRow.add(32, oMarket.Volume.ToString(CultureInfo.InvariantCulture));
+            if (!double.IsNaN(oMarket.Open))
+            {
+                oRow.add(65008, oInstr.feed(oMarket.Open)).add(65009, oInstr.feed(oMarket.High)).add(13, oInstr.feed(oMarket.Low));
+            }
+            return double.IsNaN(oMarket.Bid) ? oRow : addBest(oRow, oInstr, oMarket);
+        }
+
+        /// <summary>
+        /// The order book row: the book's number of levels (65015) and its levels, best first:
+        /// 65002/65003 bids, 54284/54285 asks (one level each side, from the last quote; none
+        /// before a quote).
+        /// </summary>
+        private static Msg orderBook(Data.Instrument oInstr, Market oMarket)
+        {
+            bool bQuoted = !double.IsNaN(oMarket.Bid);
+            Msg oRow = head(oInstr).add(65015, bQuoted ? "1" : "0");
+            return bQuoted ? addDepth(oRow, oInstr, oMarket) : oRow;
         }
 
         /// <summary>

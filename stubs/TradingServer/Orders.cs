@@ -153,7 +153,7 @@ namespace TradingServer
                         Number = text(oServer.Data.Orders.Count + 1), Sender = oClient, User = oClient.User,
                         FcmId = oRq.at(54013, i), IbId = oRq.at(54014, i), AccountId = oRq.at(54008, i),
                         Exchange = oRq.at(10101, i), Symbol = oRq.at(10100, i),
-                        Instrument = oServer.Data.findInstrument(oRq.at(10101, i), oRq.at(10100, i)),
+                        Instrument = oServer.Data.findInstrument(oRq, i),
                         BuySell = oRq.at(12003, i), OrderType = oRq.at(12008, i), Duration = oRq.at(12005, i),
                         EntryType = oRq.at(54710, i), TradeRoute = oRq.at(60025, i), Algorithm = oRq.at(60004, i),
                         Tag = oRq.at(54120, i), UserTag = oRq.at(54119, i), UserMsg = oRq.at(54347, i),

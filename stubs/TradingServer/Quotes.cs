@@ -61,7 +61,7 @@ namespace TradingServer
                 for (int i = 0; i < oRq.values(54008).Count; i++)
                 {
                     Data.Account oAccount = oServer.Data.accountOf(oClient.User, oRq.at(54013, i), oRq.at(54014, i), oRq.at(54008, i));
-                    Data.Instrument oInstr = oServer.Data.findInstrument(oRq.at(10101, i), oRq.at(10100, i));
+                    Data.Instrument oInstr = oServer.Data.findInstrument(oRq, i);
                     Quote oQuote = null;
                     string sText = oAccount == null ? "no account " + oRq.at(54008, i)
                         : oInstr == null ? "no instrument " + oRq.at(10101, i) + " " + oRq.at(10100, i) : null;

@@ -25,7 +25,7 @@ namespace TradingServer
             Data.Instrument oInstr;
             lock (oServer.Data)
             {
-                oInstr = oServer.Data.findInstrument(oRq.get(10101), oRq.get(10100));
+                oInstr = oServer.Data.findInstrument(oRq);
             }
             if (oInstr == null)
             {

@@ -138,7 +138,7 @@ namespace TradingServer
             Data.Instrument oInstr;
             lock (oServer.Data)
             {
-                oInstr = oServer.Data.findInstrument(oRq.get(10101), oRq.get(10100));
+                oInstr = oServer.Data.findInstrument(oRq);
             }
             oServer.print(oInstr == null ? "error: no instrument " + oRq.get(10101) + " " + oRq.get(10100)
                 : "refdata " + oInstr.Exchange + " " + oInstr.Symbol + " loaded");
