@@ -91,10 +91,11 @@ namespace TradingServer
         }
 
         /// <summary>
-        /// Releases a held order: it is no longer held, its line is sent, and it runs as a new
-        /// order would (fills, rests or waits for its trigger). False when it is not held and open.
+        /// Releases a held order: the price (feed units) and duration given, when not empty,
+        /// replace the order's; it is no longer held, its line is sent, and it runs as a new order
+        /// would (fills, rests or waits for its trigger). False when it is not held and open.
         /// </summary>
-        internal static bool release(Server oServer, Order oOrder)
+        internal static bool release(Server oServer, Order oOrder, string sPrice, string sDuration)
         {
             List<Order> oFilled = new List<Order>();
             lock (oServer.Data)
@@ -103,6 +104,9 @@ namespace TradingServer
                 {
                     return false;
                 }
+                double dPrice = oOrder.Instrument.user(sPrice);
+                oOrder.Price = double.IsNaN(dPrice) ? oOrder.Price : dPrice;
+                oOrder.Duration = string.IsNullOrEmpty(sDuration) ? oOrder.Duration : sDuration;
                 oOrder.Held = false;
                 emit(oServer, oOrder, line(oOrder));
                 match(oServer, oOrder, oFilled);

@@ -30,20 +30,8 @@ namespace TradingServer
                 lock (oServer.Data)
                 {
                     oOrder = oServer.Data.Orders.Find(o => !o.Private && o.Number == sNum && o.User == oClient.User);
-                    if (oOrder != null && oOrder.Held && oOrder.Open)
-                    {
-                        double dPrice = oOrder.Instrument.user(oRq.at(10306, i));
-                        if (!double.IsNaN(dPrice))
-                        {
-                            oOrder.Price = dPrice;
-                        }
-                        if (!string.IsNullOrEmpty(oRq.at(12005, i)))
-                        {
-                            oOrder.Duration = oRq.at(12005, i);
-                        }
-                    }
                 }
-                if (oOrder == null || !Orders.release(oServer, oOrder))
+                if (oOrder == null || !Orders.release(oServer, oOrder, oRq.at(10306, i), oRq.at(12005, i)))
                 {
                     oRows.Add(new Msg().add(32764, oOrder == null ? "7" : "1011").add(10300, sNum));
                 }
