@@ -15,8 +15,6 @@ namespace TradingServer
         public class User
         {
             public string Name { get; set; }
-            /// <summary>The password as in the data file.</summary>
-            public string Password { get; set; }
             /// <summary>What a login's password hash must equal; a password change replaces it.</summary>
             public string PasswordHash { get; set; }
             public string Type { get; set; }
@@ -48,7 +46,6 @@ namespace TradingServer
             public string TickType { get; set; }
             /// <summary>The last price, in user units.</summary>
             public double LastPrice { get; set; }
-            public string Description { get; set; }
 
             /// <summary>A user price in feed units, as invariant text; null for NaN (no price).</summary>
             public string feed(double dPrice)
@@ -177,7 +174,7 @@ namespace TradingServer
                 switch (iKind)
                 {
                     case 0:
-                        oData.Users[asW[1]] = new User { Name = asW[1], Password = asW[2], PasswordHash = Login.hash(asW[2]), Type = asW[3], FcmId = asW[4], IbId = asW[5] };
+                        oData.Users[asW[1]] = new User { Name = asW[1], PasswordHash = Login.hash(asW[2]), Type = asW[3], FcmId = asW[4], IbId = asW[5] };
                         break;
                     case 1:
                         oData.Accounts[asW[4]] = new Account { FcmId = asW[2], IbId = asW[3], Id = asW[4], Currency = asW[5],
@@ -186,8 +183,7 @@ namespace TradingServer
                         break;
                     case 2:
                         oData.Instruments.Add(new Instrument { Exchange = asW[1], Symbol = asW[2], ProductCode = asW[3],
-                            Ftoq = number(asW[4]), Qtof = number(asW[5]), TickType = asW[6], LastPrice = number(asW[7]),
-                            Description = string.Join(" ", asW, 8, asW.Length - 8) });
+                            Ftoq = number(asW[4]), Qtof = number(asW[5]), TickType = asW[6], LastPrice = number(asW[7]) });
                         break;
                     case 3:
                         oData.TickBands.Add(new TickBand { Type = asW[1], MinTick = asW[2], LowerOp = asW[3], LowerPrice = asW[4],
