@@ -95,7 +95,7 @@ namespace TradingServer
         private static Msg row(Data.IndicatorRow oRow)
         {
             return new Msg().add(10999, oRow.Source).add(57703, oRow.Name).add(10100, oRow.Symbol).add(65014, oRow.Value)
-                .add(50100, oRow.Ssboe.ToString(CultureInfo.InvariantCulture)).add(50101, "0");
+                .add(50100, oRow.Ssboe).add(50101, "0");
         }
 
         /// <summary>A time bound of a request: its seconds, or lOpen when it is empty or absent.</summary>

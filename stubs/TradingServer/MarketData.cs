@@ -61,9 +61,9 @@ namespace TradingServer
             Msg oRow = head(oInstr).add(6, oInstr.feed(oInstr.LastPrice));
             if (oMarket.LastSize > 0)
             {
-                oRow.add(178, oMarket.LastSize.ToString(CultureInfo.InvariantCulture));
+                oRow.add(178, oMarket.LastSize);
             }
-            oRow.add(32, oMarket.Volume.ToString(CultureInfo.InvariantCulture));
+            oRow.add(32, oMarket.Volume);
             if (!double.IsNaN(oMarket.Open))
             {
                 oRow.add(65008, oInstr.feed(oMarket.Open)).add(65009, oInstr.feed(oMarket.High)).add(13, oInstr.feed(oMarket.Low));
@@ -121,8 +121,8 @@ namespace TradingServer
                 Market oMarket = market(oMarkets, oInstr);
                 oMarket.LastSize = iSize;
                 oMarket.Volume += iSize;
-                oUpdate = head(oInstr).add(6, oInstr.feed(dPrice)).add(178, iSize.ToString(CultureInfo.InvariantCulture))
-                    .add(32, oMarket.Volume.ToString(CultureInfo.InvariantCulture));
+                oUpdate = head(oInstr).add(6, oInstr.feed(dPrice)).add(178, iSize)
+                    .add(32, oMarket.Volume);
                 if (double.IsNaN(oMarket.Open))
                 {
                     oMarket.Open = dPrice;
@@ -161,14 +161,14 @@ namespace TradingServer
 
         private static Msg addBest(Msg oMsg, Data.Instrument oInstr, Market oMarket)
         {
-            return oMsg.add(22, oInstr.feed(oMarket.Bid)).add(60002, oMarket.BidSize.ToString(CultureInfo.InvariantCulture))
-                .add(25, oInstr.feed(oMarket.Ask)).add(31, oMarket.AskSize.ToString(CultureInfo.InvariantCulture));
+            return oMsg.add(22, oInstr.feed(oMarket.Bid)).add(60002, oMarket.BidSize)
+                .add(25, oInstr.feed(oMarket.Ask)).add(31, oMarket.AskSize);
         }
 
         private static Msg addDepth(Msg oMsg, Data.Instrument oInstr, Market oMarket)
         {
-            return oMsg.add(65002, oInstr.feed(oMarket.Bid)).add(65003, oMarket.BidSize.ToString(CultureInfo.InvariantCulture))
-                .add(54284, oInstr.feed(oMarket.Ask)).add(54285, oMarket.AskSize.ToString(CultureInfo.InvariantCulture));
+            return oMsg.add(65002, oInstr.feed(oMarket.Bid)).add(65003, oMarket.BidSize)
+                .add(54284, oInstr.feed(oMarket.Ask)).add(54285, oMarket.AskSize);
         }
     }
 }

@@ -24,8 +24,20 @@ namespace TradingServer
         public Msg stamp()
         {
             long lTicks = DateTime.UtcNow.Ticks - DateTime.UnixEpoch.Ticks;
-            return add(50100, (lTicks / TimeSpan.TicksPerSecond).ToString(CultureInfo.InvariantCulture))
-                .add(50101, (lTicks % TimeSpan.TicksPerSecond / 10).ToString(CultureInfo.InvariantCulture));
+            return add(50100, lTicks / TimeSpan.TicksPerSecond).add(50101, lTicks % TimeSpan.TicksPerSecond / 10);
+        }
+
+        /// <summary>Appends a whole number as invariant text; returns this message.</summary>
+        public Msg add(int iFid, long lValue)
+        {
+            return add(iFid, lValue.ToString(CultureInfo.InvariantCulture));
+        }
+
+        /// <summary>A whole number's text as the number; 0 when it is empty or no whole number.</summary>
+        public static long number(string sValue)
+        {
+            long lValue;
+            return long.TryParse(sValue, NumberStyles.Integer, CultureInfo.InvariantCulture, out lValue) ? lValue : 0;
         }
 
         public bool has(int iFid)

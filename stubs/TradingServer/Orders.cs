@@ -128,13 +128,13 @@ namespace TradingServer
         internal static Msg line(Order oOrder)
         {
             Msg oMsg = fields(oOrder, new Msg()).add(60010, "1").add(61001, oOrder.Status)
-                .add(61017, text(oOrder.Qty)).add(61019, text(oOrder.Cancelled));
+                .add(61017, oOrder.Qty).add(61019, oOrder.Cancelled);
             optional(oMsg, 61002, oOrder.CloseReason);
             optional(oMsg, 61008, oOrder.TradeRoute);
             optional(oMsg, 61016, oOrder.Algorithm);
             optional(oMsg, 61006, oOrder.ReleaseCmd);
             optional(oMsg, 20008, oOrder.Text);
-            return oOrder.Held ? oMsg.add(61022, text(oOrder.Qty)) : oMsg;
+            return oOrder.Held ? oMsg.add(61022, oOrder.Qty) : oMsg;
         }
 
         /// <summary>
@@ -154,14 +154,14 @@ namespace TradingServer
                 {
                     Order oOrder = new Order
                     {
-                        Number = text(oServer.Data.Orders.Count + 1), Sender = oClient, User = oClient.User,
+                        Number = (oServer.Data.Orders.Count + 1).ToString(CultureInfo.InvariantCulture), Sender = oClient, User = oClient.User,
                         FcmId = oRq.at(54013, i), IbId = oRq.at(54014, i), AccountId = oRq.at(54008, i),
                         Exchange = oRq.at(10101, i), Symbol = oRq.at(10100, i),
                         Instrument = oServer.Data.findInstrument(oRq, i),
                         BuySell = oRq.at(12003, i), OrderType = oRq.at(12008, i), Duration = oRq.at(12005, i),
                         EntryType = oRq.at(54710, i), TradeRoute = oRq.at(60025, i), Algorithm = oRq.at(60004, i),
                         Tag = oRq.at(54120, i), UserTag = oRq.at(54119, i), UserMsg = oRq.at(54347, i),
-                        PlatformCtx = oRq.at(60015, i), ReleaseCmd = oRq.at(60019, i), Qty = number(oRq.at(60016, i))
+                        PlatformCtx = oRq.at(60015, i), ReleaseCmd = oRq.at(60019, i), Qty = (int)Msg.number(oRq.at(60016, i))
                     };
                     oOrder.Price = oOrder.Instrument?.user(oRq.at(10306, i)) ?? double.NaN;
                     oOrder.TriggerPrice = oOrder.Instrument?.user(oRq.at(49247, i)) ?? double.NaN;
@@ -173,7 +173,7 @@ namespace TradingServer
                     {
                         oOrder.Status = COMPLETE;
                         oOrder.CloseReason = "FA";
-                        emit(oServer, oOrder, report(oOrder, "reject").add(10321, reportId(oOrder)).add(10318, text(oOrder.Qty))
+                        emit(oServer, oOrder, report(oOrder, "reject").add(10321, reportId(oOrder)).add(10318, oOrder.Qty)
                             .add(20008, oOrder.Text));
                         emit(oServer, oOrder, line(oOrder));
                         oRows.Add(new Msg().add(32764, "7").add(20008, oOrder.Text));
@@ -181,7 +181,7 @@ namespace TradingServer
                     }
                     oOrder.Held = !string.IsNullOrEmpty(oOrder.ReleaseCmd);
                     oOrder.Status = isStop(oOrder) ? TRIGGER_PENDING : OPEN;
-                    emit(oServer, oOrder, report(oOrder, "status").add(10330, reportId(oOrder)).add(10329, text(oOrder.Qty)));
+                    emit(oServer, oOrder, report(oOrder, "status").add(10330, reportId(oOrder)).add(10329, oOrder.Qty));
                     emit(oServer, oOrder, line(oOrder));
                     match(oServer, oOrder, oFilled);
                     oRows.Add(new Msg().add(32764, "0"));
@@ -231,7 +231,7 @@ namespace TradingServer
             oOrder.Cancelled = oOrder.Qty - oOrder.Filled;
             oOrder.Status = COMPLETE;
             oOrder.CloseReason = "C";
-            emit(oServer, oOrder, report(oOrder, "cancel").add(10321, reportId(oOrder)).add(10318, text(oOrder.Cancelled)));
+            emit(oServer, oOrder, report(oOrder, "cancel").add(10321, reportId(oOrder)).add(10318, oOrder.Cancelled));
             emit(oServer, oOrder, line(oOrder));
         }
 
@@ -244,7 +244,7 @@ namespace TradingServer
         {
             if (!string.IsNullOrEmpty(oRq.at(60016, i)))
             {
-                oOrder.Qty = number(oRq.at(60016, i));
+                oOrder.Qty = (int)Msg.number(oRq.at(60016, i));
             }
             if (!string.IsNullOrEmpty(oRq.at(10306, i)))
             {
@@ -350,7 +350,7 @@ namespace TradingServer
             oOrder.AvgFillPrice = dLast;
             oOrder.Status = COMPLETE;
             oOrder.CloseReason = "F";
-            emit(oServer, oOrder, report(oOrder, "fill").add(10307, oOrder.Instrument.feed(dLast)).add(10308, text(oOrder.Qty))
+            emit(oServer, oOrder, report(oOrder, "fill").add(10307, oOrder.Instrument.feed(dLast)).add(10308, oOrder.Qty)
                 .add(10311, reportId(oOrder)).add(54054, "F").add(54132, sDate)
                 .add(54143, oServer.Data.Accounts[oOrder.AccountId].Currency).add(16, sDate));
             emit(oServer, oOrder, line(oOrder));
@@ -392,7 +392,7 @@ namespace TradingServer
             {
                 optional(oMsg, oField.Item1, oField.Item2);
             }
-            return oMsg.add(54111, text(oOrder.Filled)).add(54112, text(oOrder.Open ? oOrder.Qty - oOrder.Filled : 0));
+            return oMsg.add(54111, oOrder.Filled).add(54112, oOrder.Open ? oOrder.Qty - oOrder.Filled : 0);
         }
 
         /// <summary>The order numbered sNumber of the account, when the account is one of the client's user's.</summary>
@@ -410,18 +410,7 @@ namespace TradingServer
         /// <summary>A report id unique on the server: the order number and the update's place in its history.</summary>
         private static string reportId(Order oOrder)
         {
-            return oOrder.Number + "." + text(oOrder.History.Count + 1);
-        }
-
-        private static int number(string sValue)
-        {
-            int iValue;
-            return int.TryParse(sValue, NumberStyles.Integer, CultureInfo.InvariantCulture, out iValue) ? iValue : 0;
-        }
-
-        private static string text(long lValue)
-        {
-            return lValue.ToString(CultureInfo.InvariantCulture);
+            return oOrder.Number + "." + (oOrder.History.Count + 1).ToString(CultureInfo.InvariantCulture);
         }
 
         private static void optional(Msg oMsg, int iFid, string sValue)

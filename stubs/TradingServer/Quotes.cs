@@ -1,6 +1,5 @@
 // Part of the stand-in for the trading system's servers, used to run and test the library.
 using System.Collections.Generic;
-using System.Globalization;
 
 namespace TradingServer
 {
@@ -133,7 +132,7 @@ namespace TradingServer
         private static Msg line(Quote oQuote)
         {
             return new Msg().add(54013, oQuote.Account.FcmId).add(54014, oQuote.Account.IbId).add(54008, oQuote.Account.Id)
-                .add(60018, oQuote.Seq.ToString(CultureInfo.InvariantCulture)).add(60017, oQuote.Line.ToString(CultureInfo.InvariantCulture))
+                .add(60018, oQuote.Seq).add(60017, oQuote.Line)
                 .add(10101, oQuote.Instrument.Exchange).add(10100, oQuote.Instrument.Symbol)
                 .add(25, oQuote.AskPrice).add(31, oQuote.AskQty).add(22, oQuote.BidPrice).add(60002, oQuote.BidQty)
                 .add(54347, oQuote.UserMsg).add(64003, oQuote.Status);

@@ -30,7 +30,7 @@ namespace TradingServer
             oServer.addHandler("ts", "om_process_show_order_history_detail", (oClient, oRq) => history(oServer, oClient, oRq));
             oServer.addHandler("ts", "om_process_roth_fills", (oClient, oRq) => reply(oServer, oClient, oRq, oOrders =>
                 oOrders.SelectMany(o => o.History).Where(m => m.get(20001) == "fill" && inRange(m, oRq.get(60023), oRq.get(60022)))
-                    .OrderBy(m => number(m.get(50100))).ThenBy(m => number(m.get(50101))).ToList()));
+                    .OrderBy(m => Msg.number(m.get(50100))).ThenBy(m => Msg.number(m.get(50101))).ToList()));
             oServer.addHandler("ts", "om_process_show_order_history_dates", (oClient, oRq) => historyDates(oServer, oClient, oRq));
         }
 
@@ -92,20 +92,14 @@ namespace TradingServer
         /// <summary>True when the update's time (50100) is within sStart..sEnd (seconds; missing, empty or "0" = open end).</summary>
         private static bool inRange(Msg oMsg, string sStart, string sEnd)
         {
-            long lTime = number(oMsg.get(50100));
-            return lTime >= number(sStart) && (number(sEnd) == 0 || lTime <= number(sEnd));
+            long lTime = Msg.number(oMsg.get(50100));
+            return lTime >= Msg.number(sStart) && (Msg.number(sEnd) == 0 || lTime <= Msg.number(sEnd));
         }
 
         /// <summary>The UTC date "yyyyMMdd" of the update's time (50100).</summary>
         private static string date(Msg oMsg)
         {
-            return DateTimeOffset.FromUnixTimeSeconds(number(oMsg.get(50100))).UtcDateTime.ToString("yyyyMMdd", CultureInfo.InvariantCulture);
-        }
-
-        private static long number(string sValue)
-        {
-            long lValue;
-            return long.TryParse(sValue, NumberStyles.Integer, CultureInfo.InvariantCulture, out lValue) ? lValue : 0;
+            return DateTimeOffset.FromUnixTimeSeconds(Msg.number(oMsg.get(50100))).UtcDateTime.ToString("yyyyMMdd", CultureInfo.InvariantCulture);
         }
     }
 }
