@@ -169,7 +169,7 @@ namespace Rapi.Tests
                 OrderFillReport oFill = oRec.WaitFor<OrderFillReport>();
                 Assert.Equal(oStatus[2].OrderNum, oFill.OrderNum);
                 Assert.Equal(71.3, oFill.FillPrice, 6);
-                LineInfo oHeldLine = oRec.All<LineInfo>().Find(o => o.OrderNum == oStatus[1].OrderNum);
+                LineInfo oHeldLine = oRec.WaitForAny<LineInfo>(o => o.OrderNum == oStatus[1].OrderNum);
                 Assert.Equal(Constants.LINE_STATUS_OPEN, oHeldLine.Status);
                 Assert.Equal(1, oHeldLine.ReleasePendingSize);
 

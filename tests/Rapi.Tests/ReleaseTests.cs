@@ -1,5 +1,4 @@
 using System;
-using System.Threading;
 using com.prideren.rapi;
 using com.prideren.zenberix.om;
 using Xunit;
@@ -134,7 +133,7 @@ namespace Rapi.Tests
                 Assert.Contains("error 1011 ", oNotHeld.Text);
                 Assert.Same(oContext, oNotHeld.Context);
                 Assert.Equal(2, oRec.All<OrderFailureReport>().Count);
-                Assert.True(SpinWait.SpinUntil(() => oRec.All<OrderFillReport>().Exists(o => o.OrderNum == sHeld), Recorder.WAIT_MS));
+                oRec.WaitForAny<OrderFillReport>(o => o.OrderNum == sHeld);
 
                 // a price on an instrument with no reference data: the release fails once the data is refused
                 ReleaseOrderParams oNoData = Params(sResting);

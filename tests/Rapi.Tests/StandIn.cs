@@ -31,7 +31,8 @@ namespace Rapi.Tests
 
         /// <summary>
         /// A new engine logged in as sUser on the named connections ("md", "ts", "or"); with
-        /// bWait it waits for LoginComplete on each of them.
+        /// bWait it waits for LoginComplete on each of them, in whatever order they come, taking
+        /// none of the callbacks (a test can still wait for one that came in between).
         /// </summary>
         public REngine Login(Recorder oRec, string sUser, string sPassword, bool bWait, params string[] asConns)
         {
@@ -40,10 +41,10 @@ namespace Rapi.Tests
             List<string> oConns = new List<string>(asConns);
             Func<string, string> oPoint = sPort => oConns.Contains(sPort) ? Point(sPort) : null;
             oEngine.login(oRec, sUser, sPassword, oPoint("md"), sUser, sPassword, oPoint("ts"), sUser, sPassword, oPoint("or"));
-            List<ConnectionId> oPending = oConns.ConvertAll(sConn => sConn == "md" ? ConnectionId.MarketData : sConn == "ts" ? ConnectionId.TradingSystem : ConnectionId.OrderRelease);
-            while (bWait && oPending.Count > 0)
+            foreach (string sConn in bWait ? oConns : new List<string>())
             {
-                oPending.Remove(oRec.WaitFor<AlertInfo>(o => o.AlertType == AlertType.LoginComplete && oPending.Contains(o.ConnectionId)).ConnectionId);
+                ConnectionId eConn = sConn == "md" ? ConnectionId.MarketData : sConn == "ts" ? ConnectionId.TradingSystem : ConnectionId.OrderRelease;
+                oRec.WaitForAny<AlertInfo>(o => o.AlertType == AlertType.LoginComplete && o.ConnectionId == eConn);
             }
             return oEngine;
         }
@@ -96,20 +97,34 @@ namespace Rapi.Tests
 
         /// <summary>
         /// Waits (up to 10 s) for the next callback of type T, after the last one taken, that
-        /// matches; the callbacks before it are passed over.
+        /// matches, and takes it; the callbacks before it are passed over.
         /// </summary>
         public T WaitFor<T>(Func<T, bool> oMatch = null)
+        {
+            return wait(oMatch, true);
+        }
+
+        /// <summary>
+        /// Waits (up to 10 s) for a callback of type T that matches, among all received so far
+        /// and to come; takes nothing, so it neither passes over nor uses up any callback.
+        /// </summary>
+        public T WaitForAny<T>(Func<T, bool> oMatch)
+        {
+            return wait(oMatch, false);
+        }
+
+        private T wait<T>(Func<T, bool> oMatch, bool bTake)
         {
             DateTime oEnd = DateTime.UtcNow.AddMilliseconds(WAIT_MS);
             lock (PRI_oItems)
             {
                 while (true)
                 {
-                    for (; PRI_iTaken < PRI_oItems.Count; PRI_iTaken++)
+                    for (int i = bTake ? PRI_iTaken : 0; i < PRI_oItems.Count; i++)
                     {
-                        if (PRI_oItems[PRI_iTaken] is T oItem && (oMatch == null || oMatch(oItem)))
+                        if (PRI_oItems[i] is T oItem && (oMatch == null || oMatch(oItem)))
                         {
-                            PRI_iTaken++;
+                            PRI_iTaken = bTake ? i + 1 : PRI_iTaken;
                             return oItem;
                         }
                     }
