@@ -7,7 +7,6 @@ using System.Net.Sockets;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading;
 using com.prideren.zenberix.om;
-using Xunit;
 
 namespace Rapi.Tests
 {
@@ -57,11 +56,7 @@ namespace Rapi.Tests
         /// </summary>
         public OMNM Next(int iFld, string sValue)
         {
-            OMNM oNM;
-            do
-                Assert.True(Received.TryTake(out oNM, 10000), "nothing received with " + iFld + " = " + sValue);
-            while (oNM.OMgetDataString(iFld, 0) != sValue);
-            return oNM;
+            return StandIn.Take(Received, oNM => oNM.OMgetDataString(iFld, 0) == sValue, "message with " + iFld + " = " + sValue);
         }
 
         public OMNM Next(string sName)

@@ -110,7 +110,7 @@ namespace Rapi.Tests
                 int iLoopThread = 0;
                 ManualResetEventSlim oPosted = new ManualResetEventSlim();
                 oVerse.OMpost(() => { iLoopThread = Thread.CurrentThread.ManagedThreadId; oPosted.Set(); });
-                Assert.True(oPosted.Wait(10000));
+                Assert.True(oPosted.Wait(Recorder.WAIT_MS));
 
                 OMCallOut oCallOut = oVerse.OMgetCallOut(false);
                 Fired oFired = new Fired();
@@ -127,7 +127,7 @@ namespace Rapi.Tests
                 oCallOut.OMdelete(oDeleted);
                 Assert.Equal(7, Assert.Throws<OMException>(() => oCallOut.OMdelete(oDeleted)).OMgetLastError());
 
-                Assert.True(oFired.Calls.TryTake(out var oCall, 10000));
+                var oCall = StandIn.Take(oFired.Calls);
                 Assert.Same(oKept, oCall.oObs);
                 Assert.Equal("ctxB", oCall.oArg);
                 Assert.Equal(iLoopThread, oCall.iThread);

@@ -120,11 +120,11 @@ namespace Rapi.Tests
 
                     Assert.Equal("0", page(s, "enable_quiet_mode"));
                     Assert.True(oEngine.TsConn.Ose.inQuietMode());
-                    waitForLog(oLog, "quiet mode enabled (TradingSystem)");
+                    StandIn.Take(oLog.Lines, sLine => sLine.Contains("quiet mode enabled (TradingSystem)"), "log " + "quiet mode enabled (TradingSystem)");
 
                     Assert.Equal("0", page(s, "disable_quiet_mode"));
                     Assert.False(oEngine.TsConn.Ose.inQuietMode());
-                    waitForLog(oLog, "quiet mode disabled (TradingSystem)");
+                    StandIn.Take(oLog.Lines, sLine => sLine.Contains("quiet mode disabled (TradingSystem)"), "log " + "quiet mode disabled (TradingSystem)");
                 }
             }
             finally
@@ -132,19 +132,6 @@ namespace Rapi.Tests
                 TraceSource.Initializing -= oInit;
                 oSources.ForEach(o => { o.Item1.Listeners.Remove(oLog); o.Item1.Switch.Level = o.Item2; });
             }
-        }
-
-        private static void waitForLog(LogListener oLog, string sText)
-        {
-            string sLine;
-            while (oLog.Lines.TryTake(out sLine, Recorder.WAIT_MS))
-            {
-                if (sLine.Contains(sText))
-                {
-                    return;
-                }
-            }
-            throw new TimeoutException("no log " + sText);
         }
     }
 }

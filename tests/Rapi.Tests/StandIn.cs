@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
@@ -58,15 +59,22 @@ namespace Rapi.Tests
         /// <summary>Waits for a line the server prints that starts with sStart.</summary>
         public string WaitForLine(string sStart)
         {
-            string sLine;
-            while (Server.Lines.TryTake(out sLine, Recorder.WAIT_MS))
+            return Take(Server.Lines, sLine => sLine.StartsWith(sStart), "line " + sStart);
+        }
+
+        /// <summary>
+        /// Takes items from the queue until one matches (the first one when oMatch is null),
+        /// waiting up to 10 s for each, and returns it; fails with "no " + sWhat.
+        /// </summary>
+        public static T Take<T>(BlockingCollection<T> oQueue, Func<T, bool> oMatch = null, string sWhat = "item")
+        {
+            T oItem;
+            do
             {
-                if (sLine.StartsWith(sStart))
-                {
-                    return sLine;
-                }
+                Assert.True(oQueue.TryTake(out oItem, Recorder.WAIT_MS), "no " + sWhat);
             }
-            throw new TimeoutException("no line " + sStart);
+            while (oMatch != null && !oMatch(oItem));
+            return oItem;
         }
 
         public void Dispose()

@@ -14,6 +14,7 @@ using com.prideren.zenberix.omnechannel;
 using com.prideren.zenberix.ose;
 using Xunit;
 using static Rapi.Tests.LoopbackPeer;
+using static Rapi.Tests.StandIn;
 
 namespace Rapi.Tests
 {
@@ -219,13 +220,6 @@ namespace Rapi.Tests
             {
                 oProxy.Stop();
             }
-        }
-
-        private static T Take<T>(BlockingCollection<T> oQueue)
-        {
-            T oItem;
-            Assert.True(oQueue.TryTake(out oItem, 10000), "nothing came");
-            return oItem;
         }
 
         private static X509Certificate2 MakeCert()
