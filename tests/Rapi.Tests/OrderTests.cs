@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using com.prideren.rapi;
 using Xunit;
+using static Rapi.Tests.StandIn;
 
 namespace Rapi.Tests
 {
@@ -12,58 +13,16 @@ namespace Rapi.Tests
     /// </summary>
     public class OrderTests
     {
-        /// <summary>alice logged in on md and ts, following the orders of her accounts asAccounts.</summary>
-        internal static REngine Follow(StandIn s, Recorder oRec, out List<AccountInfo> oAccounts, params string[] asAccounts)
-        {
-            REngine oEngine = s.Login(oRec, "alice", "alice-pw", true, "md", "ts");
-            oAccounts = new List<string>(asAccounts).ConvertAll(sId => new AccountInfo("FCM1", "IB1", sId));
-            oAccounts.ForEach(oEngine.subscribeOrder);
-            return oEngine;
-        }
-
-        internal static MarketOrderParams Market(AccountInfo oAccount, string sSymbol, string sSide, int iQty)
-        {
-            return new MarketOrderParams
-            {
-                Account = oAccount, Exchange = "EXA", Symbol = sSymbol, BuySellType = sSide, Qty = iQty,
-                Duration = Constants.ORDER_DURATION_DAY, EntryType = Constants.ORDER_ENTRY_TYPE_MANUAL, TradeRoute = "direct"
-            };
-        }
-
-        private static LimitOrderParams Limit(AccountInfo oAccount, string sSymbol, string sSide, int iQty, double dPrice)
-        {
-            return new LimitOrderParams
-            {
-                Account = oAccount, Exchange = "EXA", Symbol = sSymbol, BuySellType = sSide, Qty = iQty, Price = dPrice,
-                Duration = Constants.ORDER_DURATION_DAY, EntryType = Constants.ORDER_ENTRY_TYPE_MANUAL, TradeRoute = "direct"
-            };
-        }
-
-        /// <summary>A resting BNDZ5 buy limit at 110 (below the market); returns its status report.</summary>
-        internal static OrderStatusReport Rest(REngine oEngine, Recorder oRec, AccountInfo oAccount, int iQty)
-        {
-            oEngine.sendOrder(Limit(oAccount, "BNDZ5", "B", iQty, 110));
-            return oRec.WaitFor<OrderStatusReport>();
-        }
-
-        private static ModifyOrderParams Modify(AccountInfo oAccount, string sOrderNum, double dPrice)
-        {
-            return new ModifyOrderParams
-            {
-                Account = oAccount, Exchange = "EXA", Symbol = "BNDZ5", OrderNum = sOrderNum, Price = dPrice,
-                EntryType = Constants.ORDER_ENTRY_TYPE_MANUAL
-            };
-        }
-
         [Fact]
         public void MarketOrderGivesStatusThenFillAtTheLastPriceWithTheOrderContext()
         {
             using (StandIn s = new StandIn())
             {
                 Recorder oRec = new Recorder();
-                REngine oEngine = Follow(s, oRec, out List<AccountInfo> oAccounts, "A100");
+                REngine oEngine = s.Follow(oRec, "md ts", "A100");
+                AccountInfo oA100 = Account("A100");
                 object oContext = new object();
-                MarketOrderParams oParams = Market(oAccounts[0], "BNDZ5", Constants.BUY_SELL_TYPE_BUY, 3);
+                MarketOrderParams oParams = Market(oA100, "BNDZ5", Constants.BUY_SELL_TYPE_BUY, 3);
                 oParams.Context = oContext;
                 oEngine.sendOrder(oParams);
 
@@ -88,8 +47,9 @@ namespace Rapi.Tests
             using (StandIn s = new StandIn())
             {
                 Recorder oRec = new Recorder();
-                REngine oEngine = Follow(s, oRec, out List<AccountInfo> oAccounts, "A100");
-                oEngine.sendOrder(Limit(oAccounts[0], "BNDZ5", Constants.BUY_SELL_TYPE_SELL, 2, 113.75));
+                REngine oEngine = s.Follow(oRec, "md ts", "A100");
+                AccountInfo oA100 = Account("A100");
+                oEngine.sendOrder(Limit(oA100, "BNDZ5", Constants.BUY_SELL_TYPE_SELL, 2, 113.75));
 
                 OrderStatusReport oStatus = oRec.WaitFor<OrderStatusReport>();
                 LineInfo oLine = oRec.WaitFor<LineInfo>(o => o.OrderNum == oStatus.OrderNum);
@@ -99,7 +59,7 @@ namespace Rapi.Tests
                 Assert.Equal(new[] { "FCM1", "IB1", "A100" }, new[] { oLine.Account.FcmId, oLine.Account.IbId, oLine.Account.AccountId });
 
                 // a later order's fill is the marker: the limit order got none
-                oEngine.sendOrder(Market(oAccounts[0], "BNDZ5", Constants.BUY_SELL_TYPE_BUY, 1));
+                oEngine.sendOrder(Market(oA100, "BNDZ5", Constants.BUY_SELL_TYPE_BUY, 1));
                 Assert.NotEqual(oStatus.OrderNum, oRec.WaitFor<OrderFillReport>().OrderNum);
                 Assert.Single(oRec.All<OrderFillReport>());
             }
@@ -111,10 +71,11 @@ namespace Rapi.Tests
             using (StandIn s = new StandIn())
             {
                 Recorder oRec = new Recorder();
-                REngine oEngine = Follow(s, oRec, out List<AccountInfo> oAccounts, "A100");
+                REngine oEngine = s.Follow(oRec, "md ts", "A100");
+                AccountInfo oA100 = Account("A100");
                 oEngine.sendOrder(new StopMarketOrderParams
                 {
-                    Account = oAccounts[0], Exchange = "EXA", Symbol = "BNDZ5", BuySellType = Constants.BUY_SELL_TYPE_BUY,
+                    Account = oA100, Exchange = "EXA", Symbol = "BNDZ5", BuySellType = Constants.BUY_SELL_TYPE_BUY,
                     Qty = 2, TriggerPrice = 113, Duration = Constants.ORDER_DURATION_DAY,
                     EntryType = Constants.ORDER_ENTRY_TYPE_MANUAL, TradeRoute = "direct"
                 });
@@ -122,7 +83,7 @@ namespace Rapi.Tests
                 Assert.Equal(Constants.LINE_STATUS_TRIGGER_PENDING, oRec.WaitFor<LineInfo>().Status);
                 oEngine.sendOrder(new StopLimitOrderParams
                 {
-                    Account = oAccounts[0], Exchange = "EXA", Symbol = "BNDZ5", BuySellType = Constants.BUY_SELL_TYPE_SELL,
+                    Account = oA100, Exchange = "EXA", Symbol = "BNDZ5", BuySellType = Constants.BUY_SELL_TYPE_SELL,
                     Qty = 1, TriggerPrice = 112, Price = 111.5, Duration = Constants.ORDER_DURATION_DAY,
                     EntryType = Constants.ORDER_ENTRY_TYPE_MANUAL, TradeRoute = "direct"
                 });
@@ -154,13 +115,14 @@ namespace Rapi.Tests
             using (StandIn s = new StandIn())
             {
                 Recorder oRec = new Recorder();
-                REngine oEngine = Follow(s, oRec, out List<AccountInfo> oAccounts, "A100");
-                MarketOrderParams oOil = Market(oAccounts[0], "OILF6", Constants.BUY_SELL_TYPE_BUY, 4);
+                REngine oEngine = s.Follow(oRec, "md ts", "A100");
+                AccountInfo oA100 = Account("A100");
+                MarketOrderParams oOil = Market(oA100, "OILF6", Constants.BUY_SELL_TYPE_BUY, 4);
                 oOil.Exchange = "EXB";
-                OrderParams oHeld = new OrderParams(Market(oAccounts[0], "BNDZ5", Constants.BUY_SELL_TYPE_SELL, 1));
+                OrderParams oHeld = new OrderParams(Market(oA100, "BNDZ5", Constants.BUY_SELL_TYPE_SELL, 1));
                 oHeld.ReleaseCommand = Constants.RELEASE_COMMAND_HOLD_ORDER;
                 oEngine.sendOrderList(Array.AsReadOnly(new[] {
-                    new OrderParams(Limit(oAccounts[0], "IDXZ5", Constants.BUY_SELL_TYPE_BUY, 1, 4400)), oHeld, new OrderParams(oOil) }));
+                    new OrderParams(Limit(oA100, "IDXZ5", Constants.BUY_SELL_TYPE_BUY, 1, 4400)), oHeld, new OrderParams(oOil) }));
 
                 List<OrderStatusReport> oStatus = new List<OrderStatusReport> {
                     oRec.WaitFor<OrderStatusReport>(), oRec.WaitFor<OrderStatusReport>(), oRec.WaitFor<OrderStatusReport>() };
@@ -174,7 +136,7 @@ namespace Rapi.Tests
                 Assert.Equal(1, oHeldLine.ReleasePendingSize);
 
                 // a later order's fill is the marker: the held market order got none
-                oEngine.sendOrder(Market(oAccounts[0], "IDXZ5", Constants.BUY_SELL_TYPE_BUY, 1));
+                oEngine.sendOrder(Market(oA100, "IDXZ5", Constants.BUY_SELL_TYPE_BUY, 1));
                 Assert.Equal("IDXZ5", oRec.WaitFor<OrderFillReport>().Symbol);
                 Assert.Equal(2, oRec.All<OrderFillReport>().Count);
             }
@@ -186,16 +148,17 @@ namespace Rapi.Tests
             using (StandIn s = new StandIn())
             {
                 Recorder oRec = new Recorder();
-                REngine oEngine = Follow(s, oRec, out List<AccountInfo> oAccounts, "A100");
+                REngine oEngine = s.Follow(oRec, "md ts", "A100");
+                AccountInfo oA100 = Account("A100");
                 object oContext = new object();
-                MarketOrderParams oParams = Market(oAccounts[0], "NOPE", Constants.BUY_SELL_TYPE_BUY, 1);
+                MarketOrderParams oParams = Market(oA100, "NOPE", Constants.BUY_SELL_TYPE_BUY, 1);
                 oParams.Context = oContext;
                 oEngine.sendOrder(oParams);
                 OrderFailureReport oFailure = oRec.WaitFor<OrderFailureReport>();
                 Assert.Equal("NOPE", oFailure.Symbol);
                 Assert.Same(oContext, oFailure.Context);
 
-                AccountInfo oBob = new AccountInfo("FCM1", "IB1", "B100");
+                AccountInfo oBob = Account("B100");
                 oEngine.subscribeOrder(oBob);
                 oEngine.sendOrder(Market(oBob, "BNDZ5", Constants.BUY_SELL_TYPE_BUY, 1));
                 OrderRejectReport oReject = oRec.WaitFor<OrderRejectReport>();
@@ -213,10 +176,11 @@ namespace Rapi.Tests
             using (StandIn s = new StandIn())
             {
                 Recorder oRec = new Recorder();
-                REngine oEngine = Follow(s, oRec, out List<AccountInfo> oAccounts, "A100");
-                string sOrderNum = Rest(oEngine, oRec, oAccounts[0], 4).OrderNum;
+                REngine oEngine = s.Follow(oRec, "md ts", "A100");
+                AccountInfo oA100 = Account("A100");
+                string sOrderNum = Rest(oEngine, oRec, oA100, 4).OrderNum;
                 object oContext = new object();
-                oEngine.cancelOrder(oAccounts[0], sOrderNum, Constants.ORDER_ENTRY_TYPE_MANUAL, null, null, oContext);
+                oEngine.cancelOrder(oA100, sOrderNum, Constants.ORDER_ENTRY_TYPE_MANUAL, null, null, oContext);
 
                 OrderCancelReport oCancel = oRec.WaitFor<OrderCancelReport>();
                 LineInfo oLine = oRec.WaitFor<LineInfo>(o => o.Status == Constants.LINE_STATUS_COMPLETE);
@@ -234,23 +198,24 @@ namespace Rapi.Tests
             using (StandIn s = new StandIn())
             {
                 Recorder oRec = new Recorder();
-                REngine oEngine = Follow(s, oRec, out List<AccountInfo> oAccounts, "A100");
-                oEngine.sendOrder(Market(oAccounts[0], "BNDZ5", Constants.BUY_SELL_TYPE_BUY, 1));
+                REngine oEngine = s.Follow(oRec, "md ts", "A100");
+                AccountInfo oA100 = Account("A100");
+                oEngine.sendOrder(Market(oA100, "BNDZ5", Constants.BUY_SELL_TYPE_BUY, 1));
                 string sOrderNum = oRec.WaitFor<OrderFillReport>().OrderNum;
 
-                oEngine.cancelOrder(oAccounts[0], sOrderNum, Constants.ORDER_ENTRY_TYPE_MANUAL, null, null, null);
+                oEngine.cancelOrder(oA100, sOrderNum, Constants.ORDER_ENTRY_TYPE_MANUAL, null, null, null);
                 Assert.Equal(sOrderNum, oRec.WaitFor<OrderNotCancelledReport>().OrderNum);
                 OrderFailureReport oFailure = oRec.WaitFor<OrderFailureReport>();
                 Assert.Equal(sOrderNum, oFailure.OrderNum);
                 Assert.NotEqual(0, oFailure.RpCode);
 
-                oEngine.modifyOrder(Modify(oAccounts[0], sOrderNum, 111));
+                oEngine.modifyOrder(Modify(oA100, sOrderNum, 111));
                 Assert.Equal(sOrderNum, oRec.WaitFor<OrderNotModifiedReport>().OrderNum);
                 oFailure = oRec.WaitFor<OrderFailureReport>();
                 Assert.Equal(sOrderNum, oFailure.OrderNum);
                 Assert.Equal(111, oFailure.PriceToFill, 6);
 
-                oEngine.cancelOrder(oAccounts[0], "999", Constants.ORDER_ENTRY_TYPE_MANUAL, null, null, null);
+                oEngine.cancelOrder(oA100, "999", Constants.ORDER_ENTRY_TYPE_MANUAL, null, null, null);
                 oFailure = oRec.WaitFor<OrderFailureReport>();
                 Assert.Equal("999", oFailure.OrderNum);
                 Assert.Equal(7, oFailure.RpCode);
@@ -264,16 +229,18 @@ namespace Rapi.Tests
             using (StandIn s = new StandIn())
             {
                 Recorder oRec = new Recorder();
-                REngine oEngine = Follow(s, oRec, out List<AccountInfo> oAccounts, "A100", "A200");
-                string sFirst = Rest(oEngine, oRec, oAccounts[0], 1).OrderNum;
-                string sSecond = Rest(oEngine, oRec, oAccounts[0], 2).OrderNum;
-                string sOther = Rest(oEngine, oRec, oAccounts[1], 3).OrderNum;
-                oEngine.cancelAllOrders(oAccounts[0], Constants.ORDER_ENTRY_TYPE_MANUAL, null);
+                REngine oEngine = s.Follow(oRec, "md ts", "A100", "A200");
+                AccountInfo oA100 = Account("A100");
+                AccountInfo oA200 = Account("A200");
+                string sFirst = Rest(oEngine, oRec, oA100, 1).OrderNum;
+                string sSecond = Rest(oEngine, oRec, oA100, 2).OrderNum;
+                string sOther = Rest(oEngine, oRec, oA200, 3).OrderNum;
+                oEngine.cancelAllOrders(oA100, Constants.ORDER_ENTRY_TYPE_MANUAL, null);
                 Assert.Equal(sFirst, oRec.WaitFor<OrderCancelReport>().OrderNum);
                 Assert.Equal(sSecond, oRec.WaitFor<OrderCancelReport>().OrderNum);
 
                 // the A200 order's own cancel is the marker: cancel all left it open
-                oEngine.cancelOrder(oAccounts[1], sOther, Constants.ORDER_ENTRY_TYPE_MANUAL, null, null, null);
+                oEngine.cancelOrder(oA200, sOther, Constants.ORDER_ENTRY_TYPE_MANUAL, null, null, null);
                 Assert.Equal(sOther, oRec.WaitFor<OrderCancelReport>().OrderNum);
                 Assert.Equal(3, oRec.All<OrderCancelReport>().Count);
             }
@@ -285,9 +252,10 @@ namespace Rapi.Tests
             using (StandIn s = new StandIn())
             {
                 Recorder oRec = new Recorder();
-                REngine oEngine = Follow(s, oRec, out List<AccountInfo> oAccounts, "A100");
-                string sOrderNum = Rest(oEngine, oRec, oAccounts[0], 2).OrderNum;
-                ModifyOrderParams oParams = Modify(oAccounts[0], sOrderNum, 111.25);
+                REngine oEngine = s.Follow(oRec, "md ts", "A100");
+                AccountInfo oA100 = Account("A100");
+                string sOrderNum = Rest(oEngine, oRec, oA100, 2).OrderNum;
+                ModifyOrderParams oParams = Modify(oA100, sOrderNum, 111.25);
                 oParams.QtyFlag = true;
                 oParams.Qty = 5;
                 oEngine.modifyOrder(oParams);
@@ -301,7 +269,7 @@ namespace Rapi.Tests
                 Assert.Equal(5, oLine.QuantityToFill);
 
                 // a buy limit at 113 reaches the last price 112.5
-                oEngine.modifyOrder(Modify(oAccounts[0], sOrderNum, 113));
+                oEngine.modifyOrder(Modify(oA100, sOrderNum, 113));
                 OrderFillReport oFill = oRec.WaitFor<OrderFillReport>();
                 Assert.Equal(sOrderNum, oFill.OrderNum);
                 Assert.Equal(112.5, oFill.FillPrice, 6);
@@ -315,16 +283,17 @@ namespace Rapi.Tests
             using (StandIn s = new StandIn())
             {
                 Recorder oRec = new Recorder();
-                REngine oEngine = Follow(s, oRec, out List<AccountInfo> oAccounts, "A100");
-                string sOrderNum = Rest(oEngine, oRec, oAccounts[0], 1).OrderNum;
-                oEngine.modifyOrderRefData(oAccounts[0], sOrderNum, "hedge", "t-7");
+                REngine oEngine = s.Follow(oRec, "md ts", "A100");
+                AccountInfo oA100 = Account("A100");
+                string sOrderNum = Rest(oEngine, oRec, oA100, 1).OrderNum;
+                oEngine.modifyOrderRefData(oA100, sOrderNum, "hedge", "t-7");
 
                 LineInfo oLine = oRec.WaitFor<LineInfo>(o => o.UserMsg == "hedge");
                 Assert.Equal(sOrderNum, oLine.OrderNum);
                 Assert.Equal("t-7", oLine.UserTag);
                 Assert.Equal(Constants.LINE_STATUS_OPEN, oLine.Status);
 
-                oEngine.modifyOrderRefData(oAccounts[0], "999", "hedge", null);
+                oEngine.modifyOrderRefData(oA100, "999", "hedge", null);
                 AlertInfo oAlert = oRec.WaitFor<AlertInfo>(o => o.AlertType == AlertType.ServiceError);
                 Assert.Equal(7, oAlert.RpCode);
             }

@@ -15,15 +15,6 @@ namespace Rapi.Tests
                 Math.Round(o.BidPrice, 8), o.BidQty, o.UserMsg, o.Status, o.CallbackType);
         }
 
-        /// <summary>Logs in as alice on md and ts and subscribes to the quotes of her account A100.</summary>
-        private static REngine Login(StandIn s, Recorder oRec, out AccountInfo oAccount)
-        {
-            REngine oEngine = s.Login(oRec, "alice", "alice-pw", true, "md", "ts");
-            oAccount = new List<AccountInfo>(oRec.WaitFor<AccountListInfo>().Accounts).Find(o => o.AccountId == "A100");
-            oEngine.subscribeOrder(oAccount);
-            return oEngine;
-        }
-
         /// <summary>A quote in "EXCH SYM"; two-sided when a bid is given.</summary>
         private static QuoteParams Quote(AccountInfo oAccount, string sInstr, double dAsk, int iAskQty, double dBid = double.NaN, int iBidQty = 0, string sUserMsg = null)
         {
@@ -59,7 +50,8 @@ namespace Rapi.Tests
             using (StandIn s = new StandIn())
             {
                 Recorder oRec = new Recorder();
-                REngine oEngine = Login(s, oRec, out AccountInfo oAccount);
+                REngine oEngine = s.Follow(oRec, "md ts", "A100");
+                AccountInfo oAccount = StandIn.Account("A100");
                 Send(oEngine, Quote(oAccount, "EXA BNDZ5", 112.75, 3, 112.25, 5, "mm"));
                 Assert.Equal("A100 EXA BNDZ5 112.75 3 112.25 5 mm open Update", Text(oRec.WaitFor<QuoteReport>()));
                 Cancel(oEngine, oAccount, "EXA BNDZ5", "pull");
@@ -73,7 +65,8 @@ namespace Rapi.Tests
             using (StandIn s = new StandIn())
             {
                 Recorder oRec = new Recorder();
-                REngine oEngine = Login(s, oRec, out AccountInfo oAccount);
+                REngine oEngine = s.Follow(oRec, "md ts", "A100");
+                AccountInfo oAccount = StandIn.Account("A100");
                 // Both instruments' prices are fetched before the list goes out.
                 Send(oEngine, Quote(oAccount, "EXA BNDZ5", 112.75, 3, 112.25, 5), Quote(oAccount, "EXB OILF6", 71.5, 2));
                 Assert.Equal("A100 EXA BNDZ5 112.75 3 112.25 5  open Update", Text(oRec.WaitFor<QuoteReport>()));
@@ -90,13 +83,15 @@ namespace Rapi.Tests
             using (StandIn s = new StandIn())
             {
                 Recorder oRec = new Recorder();
-                REngine oEngine = Login(s, oRec, out AccountInfo oAccount);
+                REngine oEngine = s.Follow(oRec, "md ts", "A100");
+                AccountInfo oAccount = StandIn.Account("A100");
                 Send(oEngine, Quote(oAccount, "EXA BNDZ5", 112.75, 3, 112.25, 5), Quote(oAccount, "EXB GLDG6", 2011.5, 1, 2010.3, 2));
                 oRec.WaitFor<QuoteReport>(o => o.Symbol == "GLDG6");
 
                 // A second session of the account knows none of these instruments' prices yet.
                 Recorder oRec2 = new Recorder();
-                REngine oEngine2 = Login(s, oRec2, out AccountInfo oAccount2);
+                REngine oEngine2 = s.Follow(oRec2, "md ts", "A100");
+                AccountInfo oAccount2 = StandIn.Account("A100");
                 Cancel(oEngine2, oAccount2, "EXB GLDG6");
                 Assert.Equal("A100 EXB GLDG6 2011.5 1 2010.3 2  cancelled Update", Text(oRec2.WaitFor<QuoteReport>()));
                 Assert.Equal(new[] { "A100 EXA BNDZ5 112.75 3 112.25 5  open Image" }, Replay(oEngine2, oRec2, oAccount2));
@@ -111,7 +106,8 @@ namespace Rapi.Tests
             using (StandIn s = new StandIn())
             {
                 Recorder oRec = new Recorder();
-                REngine oEngine = Login(s, oRec, out AccountInfo oAccount);
+                REngine oEngine = s.Follow(oRec, "md ts", "A100");
+                AccountInfo oAccount = StandIn.Account("A100");
                 Send(oEngine, Quote(oAccount, "EXA NOPE", 112.75, 3));
                 AlertInfo oAlert = oRec.WaitFor<AlertInfo>(o => o.AlertType == AlertType.ServiceError);
                 Assert.Equal((7, "EXA", "NOPE"), (oAlert.RpCode, oAlert.Exchange, oAlert.Symbol));
@@ -127,9 +123,10 @@ namespace Rapi.Tests
             using (StandIn s = new StandIn())
             {
                 Recorder oRec = new Recorder();
-                REngine oEngine = Login(s, oRec, out AccountInfo oAccount);
+                REngine oEngine = s.Follow(oRec, "md ts", "A100");
+                AccountInfo oAccount = StandIn.Account("A100");
                 // bob's account: the watch would show a quote line in it.
-                AccountInfo oBobs = new AccountInfo("FCM1", "IB1", "B100");
+                AccountInfo oBobs = StandIn.Account("B100");
                 oEngine.subscribeOrder(oBobs);
 
                 Send(oEngine, Quote(oAccount, "EXA IDXZ5", 4501, 1, 4500, 1), Quote(oBobs, "EXA IDXZ5", 4501, 1, 4500, 1));
@@ -152,7 +149,8 @@ namespace Rapi.Tests
             using (StandIn s = new StandIn())
             {
                 Recorder oRec = new Recorder();
-                REngine oEngine = Login(s, oRec, out AccountInfo oAccount);
+                REngine oEngine = s.Follow(oRec, "md ts", "A100");
+                AccountInfo oAccount = StandIn.Account("A100");
                 Send(oEngine, Quote(oAccount, "EXA BNDZ5", 112.75, 3));
                 oRec.WaitFor<QuoteReport>();
 

@@ -2,6 +2,7 @@ using System;
 using com.prideren.rapi;
 using com.prideren.zenberix.om;
 using Xunit;
+using static Rapi.Tests.StandIn;
 
 namespace Rapi.Tests
 {
@@ -22,14 +23,11 @@ namespace Rapi.Tests
 
         private static void Send(REngine oEngine, string sExchange, string sSymbol, double dPrice, string sReleaseCmd, object oContext)
         {
-            AccountInfo oAccount = new AccountInfo("FCM1", "IB1", "A100");
             OrderParams oParams = Double.IsNaN(dPrice)
-                ? new OrderParams(new MarketOrderParams { Account = oAccount, Exchange = sExchange, Symbol = sSymbol,
-                    BuySellType = Constants.BUY_SELL_TYPE_BUY, Qty = 2, Duration = Constants.ORDER_DURATION_DAY,
-                    EntryType = Constants.ORDER_ENTRY_TYPE_MANUAL, TradeRoute = "direct", Context = oContext })
-                : new OrderParams(new LimitOrderParams { Account = oAccount, Exchange = sExchange, Symbol = sSymbol,
-                    BuySellType = Constants.BUY_SELL_TYPE_BUY, Qty = 2, Price = dPrice, Duration = Constants.ORDER_DURATION_DAY,
-                    EntryType = Constants.ORDER_ENTRY_TYPE_MANUAL, TradeRoute = "direct", Context = oContext });
+                ? new OrderParams(Market(Account("A100"), sSymbol, Constants.BUY_SELL_TYPE_BUY, 2))
+                : new OrderParams(Limit(Account("A100"), sSymbol, Constants.BUY_SELL_TYPE_BUY, 2, dPrice));
+            oParams.Exchange = sExchange;
+            oParams.Context = oContext;
             oParams.ReleaseCommand = sReleaseCmd;
             oEngine.sendOrderList(Array.AsReadOnly(new[] { oParams }));
         }
@@ -44,21 +42,13 @@ namespace Rapi.Tests
             oEngine.releaseHeldOrders(Array.AsReadOnly(aParams));
         }
 
-        /// <summary>alice on md, ts and or, following A100.</summary>
-        private static REngine Trader(StandIn s, Recorder oRec)
-        {
-            REngine oEngine = s.Login(oRec, "alice", "alice-pw", true, "md", "ts", "or");
-            oEngine.subscribeOrder(new AccountInfo("FCM1", "IB1", "A100"));
-            return oEngine;
-        }
-
         [Fact]
         public void HeldOrderIsReleasedThenFills()
         {
             using (StandIn s = new StandIn())
             {
                 Recorder oRec = new Recorder();
-                REngine oEngine = Trader(s, oRec);
+                REngine oEngine = s.Follow(oRec, "md ts or", "A100");
                 string sNum = Hold(oEngine, oRec, "EXA", "BNDZ5", Double.NaN);
                 Assert.Equal(2, oRec.WaitFor<LineInfo>(o => o.OrderNum == sNum).ReleasePendingSize);
 
@@ -79,8 +69,7 @@ namespace Rapi.Tests
             using (StandIn s = new StandIn())
             {
                 Recorder oRec = new Recorder();
-                REngine oEngine = s.Login(oRec, "alice", "alice-pw", true, "md", "ts");
-                oEngine.subscribeOrder(new AccountInfo("FCM1", "IB1", "A100"));
+                REngine oEngine = s.Follow(oRec, "md ts", "A100");
                 string sBond = Hold(oEngine, oRec, "EXA", "BNDZ5", 110);
                 string sOil = Hold(oEngine, oRec, "EXB", "OILF6", 70);
 
@@ -117,7 +106,7 @@ namespace Rapi.Tests
             using (StandIn s = new StandIn())
             {
                 Recorder oRec = new Recorder();
-                REngine oEngine = Trader(s, oRec);
+                REngine oEngine = s.Follow(oRec, "md ts or", "A100");
                 string sHeld = Hold(oEngine, oRec, "EXA", "BNDZ5", Double.NaN);
                 object oContext = new object();
                 Send(oEngine, "EXA", "IDXZ5", 4400, null, oContext);
@@ -158,7 +147,7 @@ namespace Rapi.Tests
                     Assert.ThrowsAny<OMException>(() => Release(oTsOnly, Params("1"))).OMgetLastError());
 
                 Recorder oRec = new Recorder();
-                REngine oEngine = Trader(s, oRec);
+                REngine oEngine = s.Follow(oRec, "md ts or", "A100");
                 Assert.Contains(oRec.All<AlertInfo>(), o => o.AlertType == AlertType.TradingEnabled);
                 string sNum = Hold(oEngine, oRec, "EXA", "BNDZ5", Double.NaN);
 

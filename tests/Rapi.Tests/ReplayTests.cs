@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading;
 using com.prideren.rapi;
 using Xunit;
+using static Rapi.Tests.StandIn;
 
 namespace Rapi.Tests
 {
@@ -16,14 +17,6 @@ namespace Rapi.Tests
     /// </summary>
     public class ReplayTests
     {
-        private static readonly AccountInfo A100 = new AccountInfo("FCM1", "IB1", "A100");
-
-        /// <summary>A second session of alice on md and ts, following no account.</summary>
-        private static REngine Replayer(StandIn s, Recorder oRec)
-        {
-            return s.Login(oRec, "alice", "alice-pw", true, "md", "ts");
-        }
-
         private static string Date(int iSsboe)
         {
             return DateTimeOffset.FromUnixTimeSeconds(iSsboe).UtcDateTime.ToString("yyyyMMdd", CultureInfo.InvariantCulture);
@@ -35,19 +28,21 @@ namespace Rapi.Tests
             using (StandIn s = new StandIn())
             {
                 Recorder oRec = new Recorder();
-                REngine oEngine = OrderTests.Follow(s, oRec, out List<AccountInfo> oAccounts, "A100", "A200");
-                oEngine.sendOrder(OrderTests.Market(oAccounts[0], "BNDZ5", Constants.BUY_SELL_TYPE_BUY, 2));
+                REngine oEngine = s.Follow(oRec, "md ts", "A100", "A200");
+                AccountInfo oA100 = Account("A100");
+                AccountInfo oA200 = Account("A200");
+                oEngine.sendOrder(Market(oA100, "BNDZ5", Constants.BUY_SELL_TYPE_BUY, 2));
                 string sFilled = oRec.WaitFor<OrderFillReport>().OrderNum;
-                string sWorking = OrderTests.Rest(oEngine, oRec, oAccounts[0], 3).OrderNum;
-                string sCancelled = OrderTests.Rest(oEngine, oRec, oAccounts[0], 1).OrderNum;
-                oEngine.cancelOrder(oAccounts[0], sCancelled, Constants.ORDER_ENTRY_TYPE_MANUAL, null, null, null);
+                string sWorking = Rest(oEngine, oRec, oA100, 3).OrderNum;
+                string sCancelled = Rest(oEngine, oRec, oA100, 1).OrderNum;
+                oEngine.cancelOrder(oA100, sCancelled, Constants.ORDER_ENTRY_TYPE_MANUAL, null, null, null);
                 oRec.WaitFor<OrderCancelReport>();
-                OrderTests.Rest(oEngine, oRec, oAccounts[1], 1);
+                Rest(oEngine, oRec, oA200, 1);
 
                 Recorder oReplay = new Recorder();
-                REngine oReplayer = Replayer(s, oReplay);
+                REngine oReplayer = s.Follow(oReplay, "md ts");
                 object oContext = new object();
-                oReplayer.replayOpenOrders(A100, oContext);
+                oReplayer.replayOpenOrders(oA100, oContext);
                 OrderReplayInfo oOpen = oReplay.WaitFor<OrderReplayInfo>();
                 Assert.Equal(0, oOpen.RpCode);
                 Assert.Same(oContext, oOpen.Context);
@@ -58,7 +53,7 @@ namespace Rapi.Tests
                 Assert.Equal(3, oLine.QuantityToFill);
                 Assert.Equal(CallbackType.Image, oLine.CallbackType);
 
-                oReplayer.replayAllOrders(A100, 0, 0, null);
+                oReplayer.replayAllOrders(oA100, 0, 0, null);
                 OrderReplayInfo oAll = oReplay.WaitFor<OrderReplayInfo>();
                 Assert.Equal(new[] { sFilled, sWorking, sCancelled }, oAll.Orders.Select(o => o.OrderNum));
                 Assert.Equal(112.5, oAll.Orders[0].AvgFillPrice, 6);
@@ -73,21 +68,22 @@ namespace Rapi.Tests
             using (StandIn s = new StandIn())
             {
                 Recorder oRec = new Recorder();
-                REngine oEngine = OrderTests.Follow(s, oRec, out List<AccountInfo> oAccounts, "A100");
-                oEngine.sendOrder(OrderTests.Market(oAccounts[0], "BNDZ5", Constants.BUY_SELL_TYPE_BUY, 2));
+                REngine oEngine = s.Follow(oRec, "md ts", "A100");
+                AccountInfo oA100 = Account("A100");
+                oEngine.sendOrder(Market(oA100, "BNDZ5", Constants.BUY_SELL_TYPE_BUY, 2));
                 OrderFillReport oFill = oRec.WaitFor<OrderFillReport>();
-                string sWorking = OrderTests.Rest(oEngine, oRec, oAccounts[0], 3).OrderNum;
+                string sWorking = Rest(oEngine, oRec, oA100, 3).OrderNum;
                 string sToday = Date(oFill.Ssboe);
 
                 Recorder oReplay = new Recorder();
-                REngine oReplayer = Replayer(s, oReplay);
+                REngine oReplayer = s.Follow(oReplay, "md ts");
                 oReplayer.listOrderHistoryDates("dates");
                 OrderHistoryDatesInfo oDates = oReplay.WaitFor<OrderHistoryDatesInfo>();
                 Assert.Equal(0, oDates.RpCode);
                 Assert.Equal("dates", oDates.Context);
                 Assert.Contains(sToday, oDates.Dates);
 
-                oReplayer.replayHistoricalOrders(A100, sToday, null);
+                oReplayer.replayHistoricalOrders(oA100, sToday, null);
                 OrderReplayInfo oSummary = oReplay.WaitFor<OrderReplayInfo>();
                 Assert.Equal(0, oSummary.RpCode);
                 Assert.Equal(sToday, oSummary.Date);
@@ -104,23 +100,20 @@ namespace Rapi.Tests
             using (StandIn s = new StandIn())
             {
                 Recorder oRec = new Recorder();
-                REngine oEngine = OrderTests.Follow(s, oRec, out List<AccountInfo> oAccounts, "A100");
-                string sOrderNum = OrderTests.Rest(oEngine, oRec, oAccounts[0], 2).OrderNum;
+                REngine oEngine = s.Follow(oRec, "md ts", "A100");
+                AccountInfo oA100 = Account("A100");
+                string sOrderNum = Rest(oEngine, oRec, oA100, 2).OrderNum;
                 // a buy limit at 113 reaches the last price 112.5: modify, then fill
-                oEngine.modifyOrder(new ModifyOrderParams
-                {
-                    Account = oAccounts[0], Exchange = "EXA", Symbol = "BNDZ5", OrderNum = sOrderNum, Price = 113,
-                    EntryType = Constants.ORDER_ENTRY_TYPE_MANUAL
-                });
+                oEngine.modifyOrder(Modify(oA100, sOrderNum, 113));
                 string sToday = Date(oRec.WaitFor<OrderFillReport>().Ssboe);
 
                 Recorder oReplay = new Recorder();
-                REngine oReplayer = Replayer(s, oReplay);
+                REngine oReplayer = s.Follow(oReplay, "md ts");
                 // without a date the whole history, with one that date's
                 foreach (string sDate in new[] { null, sToday })
                 {
                     int iBefore = oReplay.All<object>().Count;
-                    oReplayer.replaySingleOrder(A100, sOrderNum, sDate, null);
+                    oReplayer.replaySingleOrder(oA100, sOrderNum, sDate, null);
                     oReplay.WaitFor<LineInfo>(o => o.Status == Constants.LINE_STATUS_COMPLETE);
                     List<object> oRows = oReplay.All<object>().Skip(iBefore)
                         .Where(o => o is LineInfo || (o is OrderReport && !(o is OrderFailureReport))).ToList();
@@ -142,23 +135,25 @@ namespace Rapi.Tests
             using (StandIn s = new StandIn())
             {
                 Recorder oRec = new Recorder();
-                REngine oEngine = OrderTests.Follow(s, oRec, out List<AccountInfo> oAccounts, "A100", "A200");
-                oEngine.sendOrder(OrderTests.Market(oAccounts[0], "BNDZ5", Constants.BUY_SELL_TYPE_BUY, 2));
+                REngine oEngine = s.Follow(oRec, "md ts", "A100", "A200");
+                AccountInfo oA100 = Account("A100");
+                AccountInfo oA200 = Account("A200");
+                oEngine.sendOrder(Market(oA100, "BNDZ5", Constants.BUY_SELL_TYPE_BUY, 2));
                 OrderFillReport oFirst = oRec.WaitFor<OrderFillReport>();
-                oEngine.sendOrder(OrderTests.Market(oAccounts[1], "BNDZ5", Constants.BUY_SELL_TYPE_BUY, 1));
+                oEngine.sendOrder(Market(oA200, "BNDZ5", Constants.BUY_SELL_TYPE_BUY, 1));
                 oRec.WaitFor<OrderFillReport>();
                 // the next fill comes in a later second than the first
                 while (DateTimeOffset.UtcNow.ToUnixTimeSeconds() <= oFirst.Ssboe)
                 {
                     Thread.Sleep(20);
                 }
-                oEngine.sendOrder(OrderTests.Market(oAccounts[0], "BNDZ5", Constants.BUY_SELL_TYPE_SELL, 3));
+                oEngine.sendOrder(Market(oA100, "BNDZ5", Constants.BUY_SELL_TYPE_SELL, 3));
                 OrderFillReport oSecond = oRec.WaitFor<OrderFillReport>();
 
                 Recorder oReplay = new Recorder();
-                REngine oReplayer = Replayer(s, oReplay);
+                REngine oReplayer = s.Follow(oReplay, "md ts");
                 object oContext = new object();
-                oReplayer.replayExecutions(A100, 0, 0, oContext);
+                oReplayer.replayExecutions(oA100, 0, 0, oContext);
                 ExecutionReplayInfo oAll = oReplay.WaitFor<ExecutionReplayInfo>();
                 Assert.Equal(0, oAll.RpCode);
                 Assert.Same(oContext, oAll.Context);
@@ -167,9 +162,9 @@ namespace Rapi.Tests
                 Assert.All(oAll.Fills, o => Assert.Equal(112.5, o.FillPrice, 6));
                 Assert.All(oAll.Fills, o => Assert.Equal(CallbackType.History, o.CallbackType));
 
-                oReplayer.replayExecutions(A100, oSecond.Ssboe, 0, null);
+                oReplayer.replayExecutions(oA100, oSecond.Ssboe, 0, null);
                 Assert.Equal(new[] { oSecond.OrderNum }, oReplay.WaitFor<ExecutionReplayInfo>().Fills.Select(o => o.OrderNum));
-                oReplayer.replayExecutions(A100, 0, oFirst.Ssboe, null);
+                oReplayer.replayExecutions(oA100, 0, oFirst.Ssboe, null);
                 ExecutionReplayInfo oUntil = oReplay.WaitFor<ExecutionReplayInfo>();
                 Assert.Equal(new[] { oFirst.OrderNum }, oUntil.Fills.Select(o => o.OrderNum));
             }
@@ -181,8 +176,8 @@ namespace Rapi.Tests
             using (StandIn s = new StandIn())
             {
                 Recorder oRec = new Recorder();
-                REngine oEngine = Replayer(s, oRec);
-                AccountInfo oBob = new AccountInfo("FCM1", "IB1", "B100");
+                REngine oEngine = s.Follow(oRec, "md ts");
+                AccountInfo oBob = Account("B100");
                 oEngine.replayAllOrders(oBob, 0, 0, null);
                 OrderReplayInfo oOrders = oRec.WaitFor<OrderReplayInfo>();
                 Assert.Equal(7, oOrders.RpCode);
@@ -191,7 +186,7 @@ namespace Rapi.Tests
                 oEngine.replayExecutions(oBob, 0, 0, null);
                 Assert.Equal(7, oRec.WaitFor<ExecutionReplayInfo>().RpCode);
 
-                oEngine.replaySingleOrder(A100, "999", null, null);
+                oEngine.replaySingleOrder(Account("A100"), "999", null, null);
                 Assert.Equal(7, oRec.WaitFor<AlertInfo>(o => o.AlertType == AlertType.ServiceError).RpCode);
             }
         }

@@ -50,6 +50,63 @@ namespace Rapi.Tests
             return oEngine;
         }
 
+        /// <summary>
+        /// alice logged in on the connections named in sConns ("md ts", "md ts or"), following
+        /// the orders of her accounts asAccounts.
+        /// </summary>
+        public REngine Follow(Recorder oRec, string sConns, params string[] asAccounts)
+        {
+            REngine oEngine = Login(oRec, "alice", "alice-pw", true, sConns.Split(' '));
+            foreach (string sId in asAccounts)
+            {
+                oEngine.subscribeOrder(Account(sId));
+            }
+            return oEngine;
+        }
+
+        /// <summary>The account sId of FCM1/IB1, as the data file has every account.</summary>
+        public static AccountInfo Account(string sId)
+        {
+            return new AccountInfo("FCM1", "IB1", sId);
+        }
+
+        /// <summary>A day market order on EXA, entered by hand, on the "direct" route.</summary>
+        public static MarketOrderParams Market(AccountInfo oAccount, string sSymbol, string sSide, int iQty)
+        {
+            return new MarketOrderParams
+            {
+                Account = oAccount, Exchange = "EXA", Symbol = sSymbol, BuySellType = sSide, Qty = iQty,
+                Duration = Constants.ORDER_DURATION_DAY, EntryType = Constants.ORDER_ENTRY_TYPE_MANUAL, TradeRoute = "direct"
+            };
+        }
+
+        /// <summary>As Market, a limit order at dPrice.</summary>
+        public static LimitOrderParams Limit(AccountInfo oAccount, string sSymbol, string sSide, int iQty, double dPrice)
+        {
+            return new LimitOrderParams
+            {
+                Account = oAccount, Exchange = "EXA", Symbol = sSymbol, BuySellType = sSide, Qty = iQty, Price = dPrice,
+                Duration = Constants.ORDER_DURATION_DAY, EntryType = Constants.ORDER_ENTRY_TYPE_MANUAL, TradeRoute = "direct"
+            };
+        }
+
+        /// <summary>Sends a resting BNDZ5 buy limit at 110 (below the market); returns its status report.</summary>
+        public static OrderStatusReport Rest(REngine oEngine, Recorder oRec, AccountInfo oAccount, int iQty)
+        {
+            oEngine.sendOrder(Limit(oAccount, "BNDZ5", Constants.BUY_SELL_TYPE_BUY, iQty, 110));
+            return oRec.WaitFor<OrderStatusReport>();
+        }
+
+        /// <summary>A modify of the EXA BNDZ5 order sOrderNum to the price dPrice.</summary>
+        public static ModifyOrderParams Modify(AccountInfo oAccount, string sOrderNum, double dPrice)
+        {
+            return new ModifyOrderParams
+            {
+                Account = oAccount, Exchange = "EXA", Symbol = "BNDZ5", OrderNum = sOrderNum, Price = dPrice,
+                EntryType = Constants.ORDER_ENTRY_TYPE_MANUAL
+            };
+        }
+
         /// <summary>Runs a standard-input command on the server.</summary>
         public void Command(string sLine)
         {
