@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Threading;
 using com.prideren.rapi;
 using com.prideren.zenberix.om;
 using TradingServer;
@@ -151,9 +150,7 @@ namespace Rapi.Tests
                 s.Command("logout alice");
                 oInd.Rec.WaitFor<AlertInfo>(o => o.AlertType == AlertType.ForcedLogout && o.ConnectionId == ConnectionId.Indicator);
                 // The logout runs on the loop right after the alert: a job posted now runs once it is over.
-                ManualResetEventSlim oDone = new ManualResetEventSlim();
-                oEngine.ZENBERIXVerse.OMpost(oDone.Set);
-                Assert.True(oDone.Wait(Recorder.WAIT_MS));
+                StandIn.WaitForLoop(oEngine);
                 OMException oEx = Assert.ThrowsAny<OMException>(() => oConn.listIndicators("SRC1", null));
                 Assert.Equal(11, oEx.OMgetLastError());
             }

@@ -30,7 +30,9 @@ namespace Rapi.Tests
                 AlertInfo oAlert = oRec.WaitFor<AlertInfo>(o => o.AlertType == AlertType.LoginFailed || o.AlertType == AlertType.LoginComplete);
                 Assert.Equal(AlertType.LoginFailed, oAlert.AlertType);
                 Assert.Equal(13, oAlert.RpCode);
-                Assert.True(SpinWait.SpinUntil(() => oEngine.SessionState == SessionState.NotLoggedIn, Recorder.WAIT_MS));
+                // The logout runs on the loop right after the alert: a job posted now runs once it is over.
+                StandIn.WaitForLoop(oEngine);
+                Assert.Equal(SessionState.NotLoggedIn, oEngine.SessionState);
             }
         }
 
@@ -42,10 +44,13 @@ namespace Rapi.Tests
                 Recorder oRec = new Recorder();
                 REngine oEngine = s.Login(oRec, "alice", "alice-pw", true, "ts");
                 oRec.WaitFor<AccountListInfo>();
+                // Each change is published before the route list's reply, so it has been handled when the list comes.
                 s.Command("assign alice B100");
-                Assert.True(SpinWait.SpinUntil(() => accountIds(oEngine).Contains("B100"), Recorder.WAIT_MS));
+                StandIn.ListRoutes(oEngine, oRec);
+                Assert.Contains("B100", accountIds(oEngine));
                 s.Command("remove alice A100");
-                Assert.True(SpinWait.SpinUntil(() => !accountIds(oEngine).Contains("A100"), Recorder.WAIT_MS));
+                StandIn.ListRoutes(oEngine, oRec);
+                Assert.DoesNotContain("A100", accountIds(oEngine));
                 Assert.Equal(new[] { "A200", "B100" }, accountIds(oEngine));
             }
         }
@@ -60,7 +65,9 @@ namespace Rapi.Tests
                 s.Command("logout alice");
                 Assert.Equal("logout alice sent to 1", s.WaitForLine("logout alice"));
                 oRec.WaitFor<AlertInfo>(o => o.AlertType == AlertType.ForcedLogout && o.ConnectionId == ConnectionId.TradingSystem);
-                Assert.True(SpinWait.SpinUntil(() => oEngine.SessionState == SessionState.NotLoggedIn, Recorder.WAIT_MS));
+                StandIn.WaitForLoop(oEngine);
+                Assert.Equal(SessionState.NotLoggedIn, oEngine.SessionState);
+                // the server has no event for a closed connection: poll its client list
                 Assert.True(SpinWait.SpinUntil(() => s.Server.clients("ts").Count == 0, Recorder.WAIT_MS));
             }
         }

@@ -3,6 +3,7 @@ using com.prideren.rapi;
 using com.prideren.zenberix.om;
 using TradingServer;
 using Xunit;
+using static Rapi.Tests.StandIn;
 
 namespace Rapi.Tests
 {
@@ -11,13 +12,6 @@ namespace Rapi.Tests
         private static string Text(TradeRouteInfo o)
         {
             return string.Join(" ", o.FcmId, o.IbId, o.Exchange, o.TradeRoute, o.Status);
-        }
-
-        /// <summary>Asks for the route list and waits for it: every earlier message of the connection has been handled.</summary>
-        private static TradeRouteListInfo ListRoutes(REngine oEngine, Recorder oRec, object oContext = null)
-        {
-            oEngine.listTradeRoutes(oContext);
-            return oRec.WaitFor<TradeRouteListInfo>();
         }
 
         [Fact]

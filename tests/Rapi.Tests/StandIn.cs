@@ -107,6 +107,24 @@ namespace Rapi.Tests
             };
         }
 
+        /// <summary>
+        /// Asks for the route list on ts and waits for it; when it comes, every message the server
+        /// sent on ts before it has been handled.
+        /// </summary>
+        public static TradeRouteListInfo ListRoutes(REngine oEngine, Recorder oRec, object oContext = null)
+        {
+            oEngine.listTradeRoutes(oContext);
+            return oRec.WaitFor<TradeRouteListInfo>();
+        }
+
+        /// <summary>Waits until the engine's event loop has run everything posted to it before now.</summary>
+        public static void WaitForLoop(REngine oEngine)
+        {
+            ManualResetEventSlim oDone = new ManualResetEventSlim();
+            oEngine.ZENBERIXVerse.OMpost(oDone.Set);
+            Assert.True(oDone.Wait(Recorder.WAIT_MS), "the engine's loop did not come round");
+        }
+
         /// <summary>Runs a standard-input command on the server.</summary>
         public void Command(string sLine)
         {
