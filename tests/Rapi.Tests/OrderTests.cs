@@ -239,9 +239,13 @@ namespace Rapi.Tests
                 Assert.Equal(sFirst, oRec.WaitFor<OrderCancelReport>().OrderNum);
                 Assert.Equal(sSecond, oRec.WaitFor<OrderCancelReport>().OrderNum);
 
-                // the A200 order's own cancel is the marker: cancel all left it open
-                oEngine.cancelOrder(oA200, sOther, Constants.ORDER_ENTRY_TYPE_MANUAL, null, null, null);
-                Assert.Equal(sOther, oRec.WaitFor<OrderCancelReport>().OrderNum);
+                // the A200 order's own cancel is the marker: cancel all left it open, so the next
+                // cancel report is the one this cancel (its context) caused
+                object oMarker = new object();
+                oEngine.cancelOrder(oA200, sOther, Constants.ORDER_ENTRY_TYPE_MANUAL, null, null, oMarker);
+                OrderCancelReport oOther = oRec.WaitFor<OrderCancelReport>();
+                Assert.Equal(sOther, oOther.OrderNum);
+                Assert.Same(oMarker, oOther.Context);
                 Assert.Equal(3, oRec.All<OrderCancelReport>().Count);
             }
         }

@@ -96,7 +96,12 @@ namespace Rapi.Tests
                 OrderFillReport oFill = oRec.WaitFor<OrderFillReport>();
                 Assert.Equal(sOil, oFill.OrderNum);
                 Assert.Equal(71.3, oFill.FillPrice, 6);
-                Assert.Empty(oReleaseRec.All<OrderFailureReport>());
+
+                // a later release of an unknown order is the marker on the releaser's connection: its
+                // failure comes after any the first release would have had
+                Release(oReleaser, Params("999"));
+                Assert.Equal("999", oReleaseRec.WaitFor<OrderFailureReport>().OrderNum);
+                Assert.Single(oReleaseRec.All<OrderFailureReport>());
             }
         }
 
