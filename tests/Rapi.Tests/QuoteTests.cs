@@ -45,22 +45,7 @@ namespace Rapi.Tests
         }
 
         [Fact]
-        public void SubmittedQuoteAndItsCancelComeBackOnTheQuoteWatchInUserPrices()
-        {
-            using (StandIn s = new StandIn())
-            {
-                Recorder oRec = new Recorder();
-                REngine oEngine = s.Follow(oRec, "md ts", "A100");
-                AccountInfo oAccount = StandIn.Account("A100");
-                Send(oEngine, Quote(oAccount, "EXA BNDZ5", 112.75, 3, 112.25, 5, "mm"));
-                Assert.Equal("A100 EXA BNDZ5 112.75 3 112.25 5 mm open Update", Text(oRec.WaitFor<QuoteReport>()));
-                Cancel(oEngine, oAccount, "EXA BNDZ5", "pull");
-                Assert.Equal("A100 EXA BNDZ5 112.75 3 112.25 5 pull cancelled Update", Text(oRec.WaitFor<QuoteReport>()));
-            }
-        }
-
-        [Fact]
-        public void ReplayShowsTheLiveQuotesOnlyAndAOneSidedQuoteHasNoBid()
+        public void SubmittedQuotesAndTheirCancelComeBackOnTheQuoteWatchInUserPricesAndReplayShowsTheLiveOnes()
         {
             using (StandIn s = new StandIn())
             {
@@ -68,11 +53,12 @@ namespace Rapi.Tests
                 REngine oEngine = s.Follow(oRec, "md ts", "A100");
                 AccountInfo oAccount = StandIn.Account("A100");
                 // Both instruments' prices are fetched before the list goes out.
-                Send(oEngine, Quote(oAccount, "EXA BNDZ5", 112.75, 3, 112.25, 5), Quote(oAccount, "EXB OILF6", 71.5, 2));
-                Assert.Equal("A100 EXA BNDZ5 112.75 3 112.25 5  open Update", Text(oRec.WaitFor<QuoteReport>()));
+                Send(oEngine, Quote(oAccount, "EXA BNDZ5", 112.75, 3, 112.25, 5, "mm"), Quote(oAccount, "EXB OILF6", 71.5, 2));
+                Assert.Equal("A100 EXA BNDZ5 112.75 3 112.25 5 mm open Update", Text(oRec.WaitFor<QuoteReport>()));
+                // one-sided: no bid
                 Assert.Equal("A100 EXB OILF6 71.5 2 NaN 0  open Update", Text(oRec.WaitFor<QuoteReport>()));
-                Cancel(oEngine, oAccount, "EXA BNDZ5");
-                Assert.Equal("cancelled", oRec.WaitFor<QuoteReport>().Status);
+                Cancel(oEngine, oAccount, "EXA BNDZ5", "pull");
+                Assert.Equal("A100 EXA BNDZ5 112.75 3 112.25 5 pull cancelled Update", Text(oRec.WaitFor<QuoteReport>()));
                 Assert.Equal(new[] { "A100 EXB OILF6 71.5 2 NaN 0  open Image" }, Replay(oEngine, oRec, oAccount));
             }
         }

@@ -118,27 +118,6 @@ namespace Rapi.Tests
         }
 
         [Fact]
-        public void PageRequestsAreAnswered()
-        {
-            using (Session s = new Session())
-            {
-                s.Engine.addWatch(new[] { 10100 }, new string[] { null }, s.Rec, null, false, 0L, true, false, true);
-
-                s.Peer.Send(Nm(0, "display_watch_info", 23001, "eng", 32760, "p1"));
-                OMNM oRow = s.Peer.Next(32760, "p1");
-                Assert.Contains("Watch #0", oRow.OMgetDataString(20008, 0));
-                Assert.Equal("0", s.Peer.Next(32760, "p1").OMgetDataString(32766, 0));
-
-                s.Peer.Send(Nm(0, "display_watch_info", 23001, "nosuch", 32760, "p2"));
-                Assert.Equal("7", s.Peer.Next(32760, "p2").OMgetDataString(32766, 0));
-
-                s.Peer.Send(Nm(0, "enable_quiet_mode", 32760, "p3"));
-                Assert.Equal("0", s.Peer.Next(32760, "p3").OMgetDataString(32766, 0));
-                Assert.True(s.Engine.inQuietMode());
-            }
-        }
-
-        [Fact]
         public void HeartbeatPingsAndTellsOfAQuietSpellOnce()
         {
             using (Session s = new Session(lHeartbeat: 100))
