@@ -47,11 +47,11 @@ namespace Rapi.Tests
                 // Each change is published before the route list's reply, so it has been handled when the list comes.
                 s.Command("assign alice B100");
                 StandIn.ListRoutes(oEngine, oRec);
-                Assert.Contains("B100", accountIds(oEngine));
+                Assert.Contains("B100", StandIn.AccountIds(oEngine));
                 s.Command("remove alice A100");
                 StandIn.ListRoutes(oEngine, oRec);
-                Assert.DoesNotContain("A100", accountIds(oEngine));
-                Assert.Equal(new[] { "A200", "B100" }, accountIds(oEngine));
+                Assert.DoesNotContain("A100", StandIn.AccountIds(oEngine));
+                Assert.Equal(new[] { "A200", "B100" }, StandIn.AccountIds(oEngine));
             }
         }
 
@@ -96,16 +96,6 @@ namespace Rapi.Tests
                 OMException oEx = Assert.Throws<OMException>(() => oEngine.TsConn.login("alice", "alice-pw", s.Point("ts"), null, 1, true, 0));
                 Assert.Equal(8, oEx.OMgetLastError());
                 Assert.Equal(ConnState.LoggedIn, oEngine.TsConn.ConnState);
-            }
-        }
-
-        private static List<string> accountIds(REngine oEngine)
-        {
-            lock (oEngine.INT_oAccounts)
-            {
-                List<string> oIds = new List<AccountInfo>(oEngine.INT_oAccounts.Values).ConvertAll(o => o.AccountId);
-                oIds.Sort();
-                return oIds;
             }
         }
     }

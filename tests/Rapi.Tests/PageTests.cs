@@ -89,10 +89,7 @@ namespace Rapi.Tests
                 // marks the update as handled
                 page(s, "display_watch_meters " + TS);
 
-                lock (oEngine.INT_oAccounts)
-                {
-                    Assert.Equal(new[] { "A200", "B100" }, oEngine.INT_oAccounts.Values.Select(o => o.AccountId).OrderBy(o => o));
-                }
+                Assert.Equal(new[] { "A200", "B100" }, StandIn.AccountIds(oEngine));
             }
         }
 

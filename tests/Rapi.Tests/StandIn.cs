@@ -125,6 +125,17 @@ namespace Rapi.Tests
             Assert.True(oDone.Wait(Recorder.WAIT_MS), "the engine's loop did not come round");
         }
 
+        /// <summary>The ids of the accounts the engine knows, sorted.</summary>
+        public static List<string> AccountIds(REngine oEngine)
+        {
+            lock (oEngine.INT_oAccounts)
+            {
+                List<string> oIds = new List<AccountInfo>(oEngine.INT_oAccounts.Values).ConvertAll(o => o.AccountId);
+                oIds.Sort();
+                return oIds;
+            }
+        }
+
         /// <summary>Runs a standard-input command on the server.</summary>
         public void Command(string sLine)
         {
