@@ -15,8 +15,6 @@ namespace TradingServer
         public class User
         {
             public string Name { get; set; }
-            /// <summary>The password as in the data file.</summary>
-            public string Password { get; set; }
             /// <summary>What a login's password hash must equal; a password change replaces it.</summary>
             public string PasswordHash { get; set; }
             public string Type { get; set; }
@@ -48,7 +46,19 @@ namespace TradingServer
             public string TickType { get; set; }
             /// <summary>The last price, in user units.</summary>
             public double LastPrice { get; set; }
-            public string Description { get; set; }
+
+            /// <summary>A user price in feed units, as invariant text; null for NaN (no price).</summary>
+            public string feed(double dPrice)
+            {
+                return double.IsNaN(dPrice) ? null : Math.Round(dPrice * Qtof, 8).ToString(CultureInfo.InvariantCulture);
+            }
+
+            /// <summary>A feed price as a user price; NaN when the text is empty or no number.</summary>
+            public double user(string sFeed)
+            {
+                double dFeed;
+                return double.TryParse(sFeed, NumberStyles.Float, CultureInfo.InvariantCulture, out dFeed) ? Math.Round(dFeed * Ftoq, 8) : double.NaN;
+            }
         }
 
         /// <summary>One band of a tick size table; "-inf" / "+inf" is an open bound.</summary>
@@ -123,6 +133,26 @@ namespace TradingServer
             return Instruments.Find(oInstr => oInstr.Exchange == sExchange && oInstr.Symbol == sSymbol);
         }
 
+        /// <summary>The instrument of a message's iIdx-th exchange (10101) and symbol (10100), or null.</summary>
+        public Instrument findInstrument(Msg oMsg, int iIdx = 0)
+        {
+            return findInstrument(oMsg.at(10101, iIdx), oMsg.at(10100, iIdx));
+        }
+
+        /// <summary>The account sAccount when its fcm and ib are sFcm and sIb, else null.</summary>
+        public Account findAccount(string sFcm, string sIb, string sAccount)
+        {
+            Account oAccount;
+            return Accounts.TryGetValue(sAccount ?? "", out oAccount) && oAccount.FcmId == sFcm && oAccount.IbId == sIb ? oAccount : null;
+        }
+
+        /// <summary>The account as findAccount finds it, when it is one of user sUser's; else null.</summary>
+        public Account accountOf(string sUser, string sFcm, string sIb, string sAccount)
+        {
+            Account oAccount = findAccount(sFcm, sIb, sAccount);
+            return oAccount != null && Users[sUser].Accounts.Contains(oAccount.Id) ? oAccount : null;
+        }
+
         internal static Data load(string sFile)
         {
             Data oData = new Data();
@@ -144,7 +174,7 @@ namespace TradingServer
                 switch (iKind)
                 {
                     case 0:
-                        oData.Users[asW[1]] = new User { Name = asW[1], Password = asW[2], PasswordHash = Login.hash(asW[2]), Type = asW[3], FcmId = asW[4], IbId = asW[5] };
+                        oData.Users[asW[1]] = new User { Name = asW[1], PasswordHash = Login.hash(asW[2]), Type = asW[3], FcmId = asW[4], IbId = asW[5] };
                         break;
                     case 1:
                         oData.Accounts[asW[4]] = new Account { FcmId = asW[2], IbId = asW[3], Id = asW[4], Currency = asW[5],
@@ -153,8 +183,7 @@ namespace TradingServer
                         break;
                     case 2:
                         oData.Instruments.Add(new Instrument { Exchange = asW[1], Symbol = asW[2], ProductCode = asW[3],
-                            Ftoq = number(asW[4]), Qtof = number(asW[5]), TickType = asW[6], LastPrice = number(asW[7]),
-                            Description = string.Join(" ", asW, 8, asW.Length - 8) });
+                            Ftoq = number(asW[4]), Qtof = number(asW[5]), TickType = asW[6], LastPrice = number(asW[7]) });
                         break;
                     case 3:
                         oData.TickBands.Add(new TickBand { Type = asW[1], MinTick = asW[2], LowerOp = asW[3], LowerPrice = asW[4],

@@ -30,72 +30,57 @@ namespace TradingServer
         internal static void register(Server oServer)
         {
             Dictionary<Data.Instrument, Market> oMarkets = new Dictionary<Data.Instrument, Market>();
-            oServer.addHandler("md", "market_data_image", (oClient, oRq) => image(oServer, oMarkets, oClient, oRq));
-            oServer.addHandler("md", "get_order_book", (oClient, oRq) => orderBook(oServer, oMarkets, oClient, oRq));
+            oServer.addHandler("md", "market_data_image", (oClient, oRq) => reply(oServer, oMarkets, oClient, oRq, image));
+            oServer.addHandler("md", "get_order_book", (oClient, oRq) => reply(oServer, oMarkets, oClient, oRq, orderBook));
             oServer.addCommand("quote", asWords => quote(oServer, oMarkets, asWords));
             oServer.Traded += (oInstr, dPrice, iSize) => traded(oServer, oMarkets, oInstr, dPrice, iSize);
         }
 
-        /// <summary>
-        /// One row: 6 last price (178 its size once traded), 32 total volume, 65008/65009/13 open,
-        /// high and low once traded, 22/60002 best bid and 25/31 best ask once quoted; final "7"
-        /// for an unknown instrument.
-        /// </summary>
-        private static void image(Server oServer, Dictionary<Data.Instrument, Market> oMarkets, Client oClient, Msg oRq)
+        /// <summary>Replies the one row oRow makes of the request's instrument and its market; final "7" for an unknown instrument.</summary>
+        private static void reply(Server oServer, Dictionary<Data.Instrument, Market> oMarkets, Client oClient, Msg oRq,
+                                  Func<Data.Instrument, Market, Msg> oRow)
         {
-            Msg oRow;
+            Msg oMsg = null;
             lock (oServer.Data)
             {
-                Data.Instrument oInstr = oServer.Data.findInstrument(oRq.get(10101), oRq.get(10100));
-                if (oInstr == null)
+                Data.Instrument oInstr = oServer.Data.findInstrument(oRq);
+                if (oInstr != null)
                 {
-                    oClient.reply(oRq, null, "7");
-                    return;
-                }
-                Market oMarket = market(oMarkets, oInstr);
-                oRow = head(oInstr).add(6, feed(oInstr, oInstr.LastPrice));
-                if (oMarket.LastSize > 0)
-                {
-                    oRow.add(178, oMarket.LastSize.ToString(CultureInfo.InvariantCulture));
-                }
-                oRow.add(32, oMarket.Volume.ToString(CultureInfo.InvariantCulture));
-                if (!double.IsNaN(oMarket.Open))
-                {
-                    oRow.add(65008, feed(oInstr, oMarket.Open)).add(65009, feed(oInstr, oMarket.High)).add(13, feed(oInstr, oMarket.Low));
-                }
-                if (!double.IsNaN(oMarket.Bid))
-                {
-                    addBest(oRow, oInstr, oMarket);
+                    oMsg = oRow(oInstr, market(oMarkets, oInstr));
                 }
             }
-            oClient.reply(oRq, new List<Msg> { oRow }, "0");
+            oClient.reply(oRq, oMsg == null ? null : new List<Msg> { oMsg }, oMsg == null ? "7" : "0");
         }
 
         /// <summary>
-        /// One row with the book's number of levels (65015) and its levels, best first:
-        /// 65002/65003 bids, 54284/54285 asks (one level each side, from the last quote; none
-        /// before a quote); final "7" for an unknown instrument.
+        /// The image row: 6 last price (178 its size once traded), 32 total volume, 65008/65009/13
+        /// open, high and low once traded, 22/60002 best bid and 25/31 best ask once quoted.
         /// </summary>
-        private static void orderBook(Server oServer, Dictionary<Data.Instrument, Market> oMarkets, Client oClient, Msg oRq)
+        private static Msg image(Data.Instrument oInstr, Market oMarket)
         {
-            Msg oRow;
-            lock (oServer.Data)
+            Msg oRow = head(oInstr).add(6, oInstr.feed(oInstr.LastPrice));
+            if (oMarket.LastSize > 0)
             {
-                Data.Instrument oInstr = oServer.Data.findInstrument(oRq.get(10101), oRq.get(10100));
-                if (oInstr == null)
-                {
-                    oClient.reply(oRq, null, "7");
-                    return;
-                }
-                Market oMarket = market(oMarkets, oInstr);
-                bool bQuoted = !double.IsNaN(oMarket.Bid);
-                oRow = head(oInstr).add(65015, bQuoted ? "1" : "0");
-                if (bQuoted)
-                {
-                    addDepth(oRow, oInstr, oMarket);
-                }
+                oRow.add(178, oMarket.LastSize);
             }
-            oClient.reply(oRq, new List<Msg> { oRow }, "0");
+            oRow.add(32, oMarket.Volume);
+            if (!double.IsNaN(oMarket.Open))
+            {
+                oRow.add(65008, oInstr.feed(oMarket.Open)).add(65009, oInstr.feed(oMarket.High)).add(13, oInstr.feed(oMarket.Low));
+            }
+            return double.IsNaN(oMarket.Bid) ? oRow : addBest(oRow, oInstr, oMarket);
+        }
+
+        /// <summary>
+        /// The order book row: the book's number of levels (65015) and its levels, best first:
+        /// 65002/65003 bids, 54284/54285 asks (one level each side, from the last quote; none
+        /// before a quote).
+        /// </summary>
+        private static Msg orderBook(Data.Instrument oInstr, Market oMarket)
+        {
+            bool bQuoted = !double.IsNaN(oMarket.Bid);
+            Msg oRow = head(oInstr).add(65015, bQuoted ? "1" : "0");
+            return bQuoted ? addDepth(oRow, oInstr, oMarket) : oRow;
         }
 
         /// <summary>
@@ -136,22 +121,22 @@ namespace TradingServer
                 Market oMarket = market(oMarkets, oInstr);
                 oMarket.LastSize = iSize;
                 oMarket.Volume += iSize;
-                oUpdate = head(oInstr).add(6, feed(oInstr, dPrice)).add(178, iSize.ToString(CultureInfo.InvariantCulture))
-                    .add(32, oMarket.Volume.ToString(CultureInfo.InvariantCulture));
+                oUpdate = head(oInstr).add(6, oInstr.feed(dPrice)).add(178, iSize)
+                    .add(32, oMarket.Volume);
                 if (double.IsNaN(oMarket.Open))
                 {
                     oMarket.Open = dPrice;
-                    oUpdate.add(65008, feed(oInstr, dPrice));
+                    oUpdate.add(65008, oInstr.feed(dPrice));
                 }
                 if (!(dPrice <= oMarket.High))
                 {
                     oMarket.High = dPrice;
-                    oUpdate.add(65009, feed(oInstr, dPrice));
+                    oUpdate.add(65009, oInstr.feed(dPrice));
                 }
                 if (!(dPrice >= oMarket.Low))
                 {
                     oMarket.Low = dPrice;
-                    oUpdate.add(13, feed(oInstr, dPrice));
+                    oUpdate.add(13, oInstr.feed(dPrice));
                 }
             }
             oServer.publish("md", oUpdate);
@@ -168,31 +153,22 @@ namespace TradingServer
             return oMarket;
         }
 
-        /// <summary>10101, 10100 and the time now in 50100 (seconds since the epoch) and 50101 (microseconds).</summary>
+        /// <summary>10101, 10100 and the time now.</summary>
         private static Msg head(Data.Instrument oInstr)
         {
-            long lTicks = DateTime.UtcNow.Ticks - DateTime.UnixEpoch.Ticks;
-            return new Msg().add(10101, oInstr.Exchange).add(10100, oInstr.Symbol)
-                .add(50100, (lTicks / TimeSpan.TicksPerSecond).ToString(CultureInfo.InvariantCulture))
-                .add(50101, (lTicks % TimeSpan.TicksPerSecond / 10).ToString(CultureInfo.InvariantCulture));
+            return new Msg().add(10101, oInstr.Exchange).add(10100, oInstr.Symbol).stamp();
         }
 
         private static Msg addBest(Msg oMsg, Data.Instrument oInstr, Market oMarket)
         {
-            return oMsg.add(22, feed(oInstr, oMarket.Bid)).add(60002, oMarket.BidSize.ToString(CultureInfo.InvariantCulture))
-                .add(25, feed(oInstr, oMarket.Ask)).add(31, oMarket.AskSize.ToString(CultureInfo.InvariantCulture));
+            return oMsg.add(22, oInstr.feed(oMarket.Bid)).add(60002, oMarket.BidSize)
+                .add(25, oInstr.feed(oMarket.Ask)).add(31, oMarket.AskSize);
         }
 
         private static Msg addDepth(Msg oMsg, Data.Instrument oInstr, Market oMarket)
         {
-            return oMsg.add(65002, feed(oInstr, oMarket.Bid)).add(65003, oMarket.BidSize.ToString(CultureInfo.InvariantCulture))
-                .add(54284, feed(oInstr, oMarket.Ask)).add(54285, oMarket.AskSize.ToString(CultureInfo.InvariantCulture));
-        }
-
-        /// <summary>A user price in feed units, as invariant text.</summary>
-        private static string feed(Data.Instrument oInstr, double dPrice)
-        {
-            return Math.Round(dPrice * oInstr.Qtof, 8).ToString(CultureInfo.InvariantCulture);
+            return oMsg.add(65002, oInstr.feed(oMarket.Bid)).add(65003, oMarket.BidSize)
+                .add(54284, oInstr.feed(oMarket.Ask)).add(54285, oMarket.AskSize);
         }
     }
 }

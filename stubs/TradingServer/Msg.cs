@@ -1,5 +1,7 @@
 // Part of the stand-in for the trading system's servers, used to run and test the library.
+using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace TradingServer
 {
@@ -18,6 +20,26 @@ namespace TradingServer
             return this;
         }
 
+        /// <summary>Appends the time now: 50100 seconds since the epoch, 50101 microseconds; returns this message.</summary>
+        public Msg stamp()
+        {
+            long lTicks = DateTime.UtcNow.Ticks - DateTime.UnixEpoch.Ticks;
+            return add(50100, lTicks / TimeSpan.TicksPerSecond).add(50101, lTicks % TimeSpan.TicksPerSecond / 10);
+        }
+
+        /// <summary>Appends a whole number as invariant text; returns this message.</summary>
+        public Msg add(int iFid, long lValue)
+        {
+            return add(iFid, lValue.ToString(CultureInfo.InvariantCulture));
+        }
+
+        /// <summary>A whole number's text as the number; 0 when it is empty or no whole number.</summary>
+        public static long number(string sValue)
+        {
+            long lValue;
+            return long.TryParse(sValue, NumberStyles.Integer, CultureInfo.InvariantCulture, out lValue) ? lValue : 0;
+        }
+
         public bool has(int iFid)
         {
             return Entries.Exists(oEntry => oEntry.Key == iFid);
@@ -33,6 +55,13 @@ namespace TradingServer
         public List<string> values(int iFid)
         {
             return Entries.FindAll(oEntry => oEntry.Key == iFid).ConvertAll(oEntry => oEntry.Value);
+        }
+
+        /// <summary>The iIdx-th value of a field repeated once per item of a list request, or null.</summary>
+        public string at(int iFid, int iIdx)
+        {
+            List<string> asValues = values(iFid);
+            return iIdx < asValues.Count ? asValues[iIdx] : null;
         }
     }
 }

@@ -91,10 +91,11 @@ namespace TradingServer
         }
 
         /// <summary>
-        /// Releases a held order: it is no longer held, its line is sent, and it runs as a new
-        /// order would (fills, rests or waits for its trigger). False when it is not held and open.
+        /// Releases a held order: the price (feed units) and duration given, when not empty,
+        /// replace the order's; it is no longer held, its line is sent, and it runs as a new order
+        /// would (fills, rests or waits for its trigger). False when it is not held and open.
         /// </summary>
-        internal static bool release(Server oServer, Order oOrder)
+        internal static bool release(Server oServer, Order oOrder, string sPrice, string sDuration)
         {
             List<Order> oFilled = new List<Order>();
             lock (oServer.Data)
@@ -103,6 +104,9 @@ namespace TradingServer
                 {
                     return false;
                 }
+                double dPrice = oOrder.Instrument.user(sPrice);
+                oOrder.Price = double.IsNaN(dPrice) ? oOrder.Price : dPrice;
+                oOrder.Duration = string.IsNullOrEmpty(sDuration) ? oOrder.Duration : sDuration;
                 oOrder.Held = false;
                 emit(oServer, oOrder, line(oOrder));
                 match(oServer, oOrder, oFilled);
@@ -124,13 +128,13 @@ namespace TradingServer
         internal static Msg line(Order oOrder)
         {
             Msg oMsg = fields(oOrder, new Msg()).add(60010, "1").add(61001, oOrder.Status)
-                .add(61017, text(oOrder.Qty)).add(61019, text(oOrder.Cancelled));
+                .add(61017, oOrder.Qty).add(61019, oOrder.Cancelled);
             optional(oMsg, 61002, oOrder.CloseReason);
             optional(oMsg, 61008, oOrder.TradeRoute);
             optional(oMsg, 61016, oOrder.Algorithm);
             optional(oMsg, 61006, oOrder.ReleaseCmd);
             optional(oMsg, 20008, oOrder.Text);
-            return oOrder.Held ? oMsg.add(61022, text(oOrder.Qty)) : oMsg;
+            return oOrder.Held ? oMsg.add(61022, oOrder.Qty) : oMsg;
         }
 
         /// <summary>
@@ -150,18 +154,18 @@ namespace TradingServer
                 {
                     Order oOrder = new Order
                     {
-                        Number = text(oServer.Data.Orders.Count + 1), Sender = oClient, User = oClient.User,
-                        FcmId = at(oRq, 54013, i), IbId = at(oRq, 54014, i), AccountId = at(oRq, 54008, i),
-                        Exchange = at(oRq, 10101, i), Symbol = at(oRq, 10100, i),
-                        Instrument = oServer.Data.findInstrument(at(oRq, 10101, i), at(oRq, 10100, i)),
-                        BuySell = at(oRq, 12003, i), OrderType = at(oRq, 12008, i), Duration = at(oRq, 12005, i),
-                        EntryType = at(oRq, 54710, i), TradeRoute = at(oRq, 60025, i), Algorithm = at(oRq, 60004, i),
-                        Tag = at(oRq, 54120, i), UserTag = at(oRq, 54119, i), UserMsg = at(oRq, 54347, i),
-                        PlatformCtx = at(oRq, 60015, i), ReleaseCmd = at(oRq, 60019, i), Qty = number(at(oRq, 60016, i))
+                        Number = (oServer.Data.Orders.Count + 1).ToString(CultureInfo.InvariantCulture), Sender = oClient, User = oClient.User,
+                        FcmId = oRq.at(54013, i), IbId = oRq.at(54014, i), AccountId = oRq.at(54008, i),
+                        Exchange = oRq.at(10101, i), Symbol = oRq.at(10100, i),
+                        Instrument = oServer.Data.findInstrument(oRq, i),
+                        BuySell = oRq.at(12003, i), OrderType = oRq.at(12008, i), Duration = oRq.at(12005, i),
+                        EntryType = oRq.at(54710, i), TradeRoute = oRq.at(60025, i), Algorithm = oRq.at(60004, i),
+                        Tag = oRq.at(54120, i), UserTag = oRq.at(54119, i), UserMsg = oRq.at(54347, i),
+                        PlatformCtx = oRq.at(60015, i), ReleaseCmd = oRq.at(60019, i), Qty = (int)Msg.number(oRq.at(60016, i))
                     };
-                    oOrder.Price = userPrice(oOrder, at(oRq, 10306, i));
-                    oOrder.TriggerPrice = userPrice(oOrder, at(oRq, 49247, i));
-                    oOrder.Private = !owns(oServer, oClient, oOrder.FcmId, oOrder.IbId, oOrder.AccountId);
+                    oOrder.Price = oOrder.Instrument?.user(oRq.at(10306, i)) ?? double.NaN;
+                    oOrder.TriggerPrice = oOrder.Instrument?.user(oRq.at(49247, i)) ?? double.NaN;
+                    oOrder.Private = oServer.Data.accountOf(oClient.User, oOrder.FcmId, oOrder.IbId, oOrder.AccountId) == null;
                     oServer.Data.Orders.Add(oOrder);
                     oOrder.Text = oOrder.Private ? "unknown account " + oOrder.AccountId
                         : oOrder.Instrument == null ? "unknown instrument " + oOrder.Exchange + " " + oOrder.Symbol : null;
@@ -169,7 +173,7 @@ namespace TradingServer
                     {
                         oOrder.Status = COMPLETE;
                         oOrder.CloseReason = "FA";
-                        emit(oServer, oOrder, report(oOrder, "reject").add(10321, reportId(oOrder)).add(10318, text(oOrder.Qty))
+                        emit(oServer, oOrder, report(oOrder, "reject").add(10321, reportId(oOrder)).add(10318, oOrder.Qty)
                             .add(20008, oOrder.Text));
                         emit(oServer, oOrder, line(oOrder));
                         oRows.Add(new Msg().add(32764, "7").add(20008, oOrder.Text));
@@ -177,7 +181,7 @@ namespace TradingServer
                     }
                     oOrder.Held = !string.IsNullOrEmpty(oOrder.ReleaseCmd);
                     oOrder.Status = isStop(oOrder) ? TRIGGER_PENDING : OPEN;
-                    emit(oServer, oOrder, report(oOrder, "status").add(10330, reportId(oOrder)).add(10329, text(oOrder.Qty)));
+                    emit(oServer, oOrder, report(oOrder, "status").add(10330, reportId(oOrder)).add(10329, oOrder.Qty));
                     emit(oServer, oOrder, line(oOrder));
                     match(oServer, oOrder, oFilled);
                     oRows.Add(new Msg().add(32764, "0"));
@@ -203,7 +207,7 @@ namespace TradingServer
                 List<string> asNums = oRq.values(10300);
                 for (int i = 0; i < asNums.Count; i++)
                 {
-                    Order oOrder = find(oServer, oClient, at(oRq, 54013, i), at(oRq, 54014, i), at(oRq, 54008, i), asNums[i]);
+                    Order oOrder = find(oServer, oClient, oRq.at(54013, i), oRq.at(54014, i), oRq.at(54008, i), asNums[i]);
                     string sCode = oOrder == null ? "7" : oOrder.Open ? "0" : "1011";
                     if (sCode == "0")
                     {
@@ -227,7 +231,7 @@ namespace TradingServer
             oOrder.Cancelled = oOrder.Qty - oOrder.Filled;
             oOrder.Status = COMPLETE;
             oOrder.CloseReason = "C";
-            emit(oServer, oOrder, report(oOrder, "cancel").add(10321, reportId(oOrder)).add(10318, text(oOrder.Cancelled)));
+            emit(oServer, oOrder, report(oOrder, "cancel").add(10321, reportId(oOrder)).add(10318, oOrder.Cancelled));
             emit(oServer, oOrder, line(oOrder));
         }
 
@@ -238,21 +242,21 @@ namespace TradingServer
         /// </summary>
         private static void modify(Server oServer, Msg oRq, int i, Order oOrder, List<Order> oFilled)
         {
-            if (!string.IsNullOrEmpty(at(oRq, 60016, i)))
+            if (!string.IsNullOrEmpty(oRq.at(60016, i)))
             {
-                oOrder.Qty = number(at(oRq, 60016, i));
+                oOrder.Qty = (int)Msg.number(oRq.at(60016, i));
             }
-            if (!string.IsNullOrEmpty(at(oRq, 10306, i)))
+            if (!string.IsNullOrEmpty(oRq.at(10306, i)))
             {
-                oOrder.Price = userPrice(oOrder, at(oRq, 10306, i));
+                oOrder.Price = oOrder.Instrument.user(oRq.at(10306, i));
             }
-            if (!string.IsNullOrEmpty(at(oRq, 49247, i)))
+            if (!string.IsNullOrEmpty(oRq.at(49247, i)))
             {
-                oOrder.TriggerPrice = userPrice(oOrder, at(oRq, 49247, i));
+                oOrder.TriggerPrice = oOrder.Instrument.user(oRq.at(49247, i));
             }
-            oOrder.OrderType = string.IsNullOrEmpty(at(oRq, 12008, i)) ? oOrder.OrderType : at(oRq, 12008, i);
-            oOrder.Duration = string.IsNullOrEmpty(at(oRq, 12005, i)) ? oOrder.Duration : at(oRq, 12005, i);
-            oOrder.UserMsg = string.IsNullOrEmpty(at(oRq, 54347, i)) ? oOrder.UserMsg : at(oRq, 54347, i);
+            oOrder.OrderType = string.IsNullOrEmpty(oRq.at(12008, i)) ? oOrder.OrderType : oRq.at(12008, i);
+            oOrder.Duration = string.IsNullOrEmpty(oRq.at(12005, i)) ? oOrder.Duration : oRq.at(12005, i);
+            oOrder.UserMsg = string.IsNullOrEmpty(oRq.at(54347, i)) ? oOrder.UserMsg : oRq.at(54347, i);
             emit(oServer, oOrder, report(oOrder, "modify"));
             emit(oServer, oOrder, line(oOrder));
             match(oServer, oOrder, oFilled);
@@ -269,7 +273,7 @@ namespace TradingServer
             string sAlgorithm = oRq.get(60004);
             lock (oServer.Data)
             {
-                if (owns(oServer, oClient, oRq.get(54013), oRq.get(54014), oRq.get(54008)))
+                if (oServer.Data.accountOf(oClient.User, oRq.get(54013), oRq.get(54014), oRq.get(54008)) != null)
                 {
                     sCode = "0";
                     foreach (Order oOrder in oServer.Data.Orders.FindAll(o => !o.Private && o.Open && o.AccountId == oRq.get(54008)
@@ -346,7 +350,7 @@ namespace TradingServer
             oOrder.AvgFillPrice = dLast;
             oOrder.Status = COMPLETE;
             oOrder.CloseReason = "F";
-            emit(oServer, oOrder, report(oOrder, "fill").add(10307, feedPrice(oOrder, dLast)).add(10308, text(oOrder.Qty))
+            emit(oServer, oOrder, report(oOrder, "fill").add(10307, oOrder.Instrument.feed(dLast)).add(10308, oOrder.Qty)
                 .add(10311, reportId(oOrder)).add(54054, "F").add(54132, sDate)
                 .add(54143, oServer.Data.Accounts[oOrder.AccountId].Currency).add(16, sDate));
             emit(oServer, oOrder, line(oOrder));
@@ -365,9 +369,7 @@ namespace TradingServer
         /// <summary>Stamps an update with the time, keeps it in the order's history and publishes it on ts.</summary>
         private static void emit(Server oServer, Order oOrder, Msg oMsg)
         {
-            TimeSpan oNow = DateTime.UtcNow - DateTime.UnixEpoch;
-            oMsg.add(50100, text((long)oNow.TotalSeconds)).add(50101, text(oNow.Ticks / 10 % 1000000));
-            oOrder.History.Add(oMsg);
+            oOrder.History.Add(oMsg.stamp());
             if (!oOrder.Private)
             {
                 oServer.publish("ts", oMsg);
@@ -385,27 +387,19 @@ namespace TradingServer
                 (10101, oOrder.Exchange), (10100, oOrder.Symbol), (10300, oOrder.Number), (12003, oOrder.BuySell),
                 (12005, oOrder.Duration), (12008, oOrder.OrderType), (54710, oOrder.EntryType), (31003, oOrder.User),
                 (54347, oOrder.UserMsg), (54119, oOrder.UserTag), (54120, oOrder.Tag), (60015, oOrder.PlatformCtx),
-                (10306, feedPrice(oOrder, oOrder.Price)), (49247, feedPrice(oOrder, oOrder.TriggerPrice)),
-                (10322, feedPrice(oOrder, oOrder.AvgFillPrice)) })
+                (10306, oOrder.Instrument?.feed(oOrder.Price)), (49247, oOrder.Instrument?.feed(oOrder.TriggerPrice)),
+                (10322, oOrder.Instrument?.feed(oOrder.AvgFillPrice)) })
             {
                 optional(oMsg, oField.Item1, oField.Item2);
             }
-            return oMsg.add(54111, text(oOrder.Filled)).add(54112, text(oOrder.Open ? oOrder.Qty - oOrder.Filled : 0));
+            return oMsg.add(54111, oOrder.Filled).add(54112, oOrder.Open ? oOrder.Qty - oOrder.Filled : 0);
         }
 
         /// <summary>The order numbered sNumber of the account, when the account is one of the client's user's.</summary>
-        private static Order find(Server oServer, Client oClient, string sFcm, string sIb, string sAccount, string sNumber)
+        internal static Order find(Server oServer, Client oClient, string sFcm, string sIb, string sAccount, string sNumber)
         {
-            return owns(oServer, oClient, sFcm, sIb, sAccount)
+            return oServer.Data.accountOf(oClient.User, sFcm, sIb, sAccount) != null
                 ? oServer.Data.Orders.Find(o => !o.Private && o.Number == sNumber && o.AccountId == sAccount) : null;
-        }
-
-        /// <summary>True when the account (with that fcm and ib) is one of the client's user's.</summary>
-        internal static bool owns(Server oServer, Client oClient, string sFcm, string sIb, string sAccount)
-        {
-            Data.Account oAccount;
-            return sAccount != null && oServer.Data.Users[oClient.User].Accounts.Contains(sAccount)
-                && oServer.Data.Accounts.TryGetValue(sAccount, out oAccount) && oAccount.FcmId == sFcm && oAccount.IbId == sIb;
         }
 
         private static bool isStop(Order oOrder)
@@ -416,39 +410,7 @@ namespace TradingServer
         /// <summary>A report id unique on the server: the order number and the update's place in its history.</summary>
         private static string reportId(Order oOrder)
         {
-            return oOrder.Number + "." + text(oOrder.History.Count + 1);
-        }
-
-        /// <summary>The iIdx-th value of a field repeated once per order, or null.</summary>
-        private static string at(Msg oMsg, int iFid, int iIdx)
-        {
-            List<string> asValues = oMsg.values(iFid);
-            return iIdx < asValues.Count ? asValues[iIdx] : null;
-        }
-
-        /// <summary>A feed price as a user price; NaN when empty or the instrument is unknown.</summary>
-        private static double userPrice(Order oOrder, string sFeed)
-        {
-            double dFeed;
-            return oOrder.Instrument != null && double.TryParse(sFeed, NumberStyles.Float, CultureInfo.InvariantCulture, out dFeed)
-                ? Math.Round(dFeed * oOrder.Instrument.Ftoq, 8) : double.NaN;
-        }
-
-        /// <summary>A user price in feed units; null when NaN.</summary>
-        private static string feedPrice(Order oOrder, double dPrice)
-        {
-            return double.IsNaN(dPrice) ? null : Math.Round(dPrice * oOrder.Instrument.Qtof, 8).ToString(CultureInfo.InvariantCulture);
-        }
-
-        private static int number(string sValue)
-        {
-            int iValue;
-            return int.TryParse(sValue, NumberStyles.Integer, CultureInfo.InvariantCulture, out iValue) ? iValue : 0;
-        }
-
-        private static string text(long lValue)
-        {
-            return lValue.ToString(CultureInfo.InvariantCulture);
+            return oOrder.Number + "." + (oOrder.History.Count + 1).ToString(CultureInfo.InvariantCulture);
         }
 
         private static void optional(Msg oMsg, int iFid, string sValue)

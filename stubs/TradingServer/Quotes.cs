@@ -1,6 +1,5 @@
 // Part of the stand-in for the trading system's servers, used to run and test the library.
 using System.Collections.Generic;
-using System.Globalization;
 
 namespace TradingServer
 {
@@ -60,11 +59,11 @@ namespace TradingServer
             {
                 for (int i = 0; i < oRq.values(54008).Count; i++)
                 {
-                    Data.Account oAccount = account(oServer, oClient, oRq, i);
-                    Data.Instrument oInstr = oServer.Data.findInstrument(at(oRq, 10101, i), at(oRq, 10100, i));
+                    Data.Account oAccount = oServer.Data.accountOf(oClient.User, oRq.at(54013, i), oRq.at(54014, i), oRq.at(54008, i));
+                    Data.Instrument oInstr = oServer.Data.findInstrument(oRq, i);
                     Quote oQuote = null;
-                    string sText = oAccount == null ? "no account " + at(oRq, 54008, i)
-                        : oInstr == null ? "no instrument " + at(oRq, 10101, i) + " " + at(oRq, 10100, i) : null;
+                    string sText = oAccount == null ? "no account " + oRq.at(54008, i)
+                        : oInstr == null ? "no instrument " + oRq.at(10101, i) + " " + oRq.at(10100, i) : null;
                     string sKey = sText == null ? oAccount.Id + " " + oInstr.Exchange + " " + oInstr.Symbol : null;
                     if (sText == null && bCancel && !oBook.Live.TryGetValue(sKey, out oQuote))
                     {
@@ -88,13 +87,13 @@ namespace TradingServer
                             oQuote = new Quote { Account = oAccount, Instrument = oInstr, Seq = ++oBook.LastSeq };
                             oBook.Live[sKey] = oQuote;
                         }
-                        oQuote.AskPrice = at(oRq, 25, i);
-                        oQuote.AskQty = at(oRq, 31, i);
-                        oQuote.BidPrice = at(oRq, 22, i);
-                        oQuote.BidQty = at(oRq, 60002, i);
+                        oQuote.AskPrice = oRq.at(25, i);
+                        oQuote.AskQty = oRq.at(31, i);
+                        oQuote.BidPrice = oRq.at(22, i);
+                        oQuote.BidQty = oRq.at(60002, i);
                         oQuote.Status = "open";
                     }
-                    oQuote.UserMsg = at(oRq, 54347, i);
+                    oQuote.UserMsg = oRq.at(54347, i);
                     oQuote.Line++;
                     oLines.Add(line(oQuote));
                     oRows.Add(new Msg().add(32764, "0"));
@@ -113,7 +112,7 @@ namespace TradingServer
             List<Msg> oRows = new List<Msg>();
             lock (oServer.Data)
             {
-                Data.Account oAccount = account(oServer, oClient, oRq, 0);
+                Data.Account oAccount = oServer.Data.accountOf(oClient.User, oRq.at(54013, 0), oRq.at(54014, 0), oRq.at(54008, 0));
                 if (oAccount == null)
                 {
                     oClient.reply(oRq, null, "7");
@@ -130,29 +129,10 @@ namespace TradingServer
             oClient.reply(oRq, oRows, "0");
         }
 
-        /// <summary>The i-th quote's account when its fcm, ib and id name one of the user's accounts, else null.</summary>
-        private static Data.Account account(Server oServer, Client oClient, Msg oRq, int i)
-        {
-            Data.Account oAccount;
-            if (!oServer.Data.Accounts.TryGetValue(at(oRq, 54008, i) ?? "", out oAccount) || oAccount.FcmId != at(oRq, 54013, i)
-                || oAccount.IbId != at(oRq, 54014, i) || !oServer.Data.Users[oClient.User].Accounts.Contains(oAccount.Id))
-            {
-                return null;
-            }
-            return oAccount;
-        }
-
-        /// <summary>The i-th value of a repeated field, or null.</summary>
-        private static string at(Msg oRq, int iFid, int i)
-        {
-            List<string> oValues = oRq.values(iFid);
-            return i < oValues.Count ? oValues[i] : null;
-        }
-
         private static Msg line(Quote oQuote)
         {
             return new Msg().add(54013, oQuote.Account.FcmId).add(54014, oQuote.Account.IbId).add(54008, oQuote.Account.Id)
-                .add(60018, oQuote.Seq.ToString(CultureInfo.InvariantCulture)).add(60017, oQuote.Line.ToString(CultureInfo.InvariantCulture))
+                .add(60018, oQuote.Seq).add(60017, oQuote.Line)
                 .add(10101, oQuote.Instrument.Exchange).add(10100, oQuote.Instrument.Symbol)
                 .add(25, oQuote.AskPrice).add(31, oQuote.AskQty).add(22, oQuote.BidPrice).add(60002, oQuote.BidQty)
                 .add(54347, oQuote.UserMsg).add(64003, oQuote.Status);

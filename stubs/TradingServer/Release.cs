@@ -1,7 +1,5 @@
 // Part of the stand-in for the trading system's servers, used to run and test the library.
-using System;
 using System.Collections.Generic;
-using System.Globalization;
 
 namespace TradingServer
 {
@@ -25,8 +23,6 @@ namespace TradingServer
         {
             List<Msg> oRows = new List<Msg>();
             List<string> asNums = oRq.values(10300);
-            List<string> asDurations = oRq.values(12005);
-            List<string> asPrices = oRq.values(10306);
             for (int i = 0; i < asNums.Count; i++)
             {
                 string sNum = asNums[i];
@@ -34,20 +30,8 @@ namespace TradingServer
                 lock (oServer.Data)
                 {
                     oOrder = oServer.Data.Orders.Find(o => !o.Private && o.Number == sNum && o.User == oClient.User);
-                    if (oOrder != null && oOrder.Held && oOrder.Open)
-                    {
-                        double dFeed;
-                        if (i < asPrices.Count && double.TryParse(asPrices[i], NumberStyles.Float, CultureInfo.InvariantCulture, out dFeed))
-                        {
-                            oOrder.Price = Math.Round(dFeed * oOrder.Instrument.Ftoq, 8);
-                        }
-                        if (i < asDurations.Count && !string.IsNullOrEmpty(asDurations[i]))
-                        {
-                            oOrder.Duration = asDurations[i];
-                        }
-                    }
                 }
-                if (oOrder == null || !Orders.release(oServer, oOrder))
+                if (oOrder == null || !Orders.release(oServer, oOrder, oRq.at(10306, i), oRq.at(12005, i)))
                 {
                     oRows.Add(new Msg().add(32764, oOrder == null ? "7" : "1011").add(10300, sNum));
                 }

@@ -30,7 +30,7 @@ namespace TradingServer
             oServer.addHandler("ts", "om_process_show_order_history_detail", (oClient, oRq) => history(oServer, oClient, oRq));
             oServer.addHandler("ts", "om_process_roth_fills", (oClient, oRq) => reply(oServer, oClient, oRq, oOrders =>
                 oOrders.SelectMany(o => o.History).Where(m => m.get(20001) == "fill" && inRange(m, oRq.get(60023), oRq.get(60022)))
-                    .OrderBy(m => number(m.get(50100))).ThenBy(m => number(m.get(50101))).ToList()));
+                    .OrderBy(m => Msg.number(m.get(50100))).ThenBy(m => Msg.number(m.get(50101))).ToList()));
             oServer.addHandler("ts", "om_process_show_order_history_dates", (oClient, oRq) => historyDates(oServer, oClient, oRq));
         }
 
@@ -43,7 +43,7 @@ namespace TradingServer
             List<Msg> oReply = null;
             lock (oServer.Data)
             {
-                if (Orders.owns(oServer, oClient, oRq.get(54013), oRq.get(54014), oRq.get(54008)))
+                if (oServer.Data.accountOf(oClient.User, oRq.get(54013), oRq.get(54014), oRq.get(54008)) != null)
                 {
                     oReply = oRows(oServer.Data.Orders.FindAll(o => !o.Private && o.AccountId == oRq.get(54008)));
                 }
@@ -60,8 +60,7 @@ namespace TradingServer
             List<Msg> oRows = null;
             lock (oServer.Data)
             {
-                Orders.Order oOrder = Orders.owns(oServer, oClient, oRq.get(54013), oRq.get(54014), oRq.get(54008))
-                    ? oServer.Data.Orders.Find(o => !o.Private && o.AccountId == oRq.get(54008) && o.Number == oRq.get(10300)) : null;
+                Orders.Order oOrder = Orders.find(oServer, oClient, oRq.get(54013), oRq.get(54014), oRq.get(54008), oRq.get(10300));
                 if (oOrder != null)
                 {
                     oRows = oOrder.History.FindAll(m => !oRq.has(60013) || date(m) == oRq.get(60013));
@@ -93,20 +92,14 @@ namespace TradingServer
         /// <summary>True when the update's time (50100) is within sStart..sEnd (seconds; missing, empty or "0" = open end).</summary>
         private static bool inRange(Msg oMsg, string sStart, string sEnd)
         {
-            long lTime = number(oMsg.get(50100));
-            return lTime >= number(sStart) && (number(sEnd) == 0 || lTime <= number(sEnd));
+            long lTime = Msg.number(oMsg.get(50100));
+            return lTime >= Msg.number(sStart) && (Msg.number(sEnd) == 0 || lTime <= Msg.number(sEnd));
         }
 
         /// <summary>The UTC date "yyyyMMdd" of the update's time (50100).</summary>
         private static string date(Msg oMsg)
         {
-            return DateTimeOffset.FromUnixTimeSeconds(number(oMsg.get(50100))).UtcDateTime.ToString("yyyyMMdd", CultureInfo.InvariantCulture);
-        }
-
-        private static long number(string sValue)
-        {
-            long lValue;
-            return long.TryParse(sValue, NumberStyles.Integer, CultureInfo.InvariantCulture, out lValue) ? lValue : 0;
+            return DateTimeOffset.FromUnixTimeSeconds(Msg.number(oMsg.get(50100))).UtcDateTime.ToString("yyyyMMdd", CultureInfo.InvariantCulture);
         }
     }
 }

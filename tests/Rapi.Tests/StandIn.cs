@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
@@ -31,7 +32,8 @@ namespace Rapi.Tests
 
         /// <summary>
         /// A new engine logged in as sUser on the named connections ("md", "ts", "or"); with
-        /// bWait it waits for LoginComplete on each of them.
+        /// bWait it waits for LoginComplete on each of them, in whatever order they come, taking
+        /// none of the callbacks (a test can still wait for one that came in between).
         /// </summary>
         public REngine Login(Recorder oRec, string sUser, string sPassword, bool bWait, params string[] asConns)
         {
@@ -40,12 +42,98 @@ namespace Rapi.Tests
             List<string> oConns = new List<string>(asConns);
             Func<string, string> oPoint = sPort => oConns.Contains(sPort) ? Point(sPort) : null;
             oEngine.login(oRec, sUser, sPassword, oPoint("md"), sUser, sPassword, oPoint("ts"), sUser, sPassword, oPoint("or"));
-            List<ConnectionId> oPending = oConns.ConvertAll(sConn => sConn == "md" ? ConnectionId.MarketData : sConn == "ts" ? ConnectionId.TradingSystem : ConnectionId.OrderRelease);
-            while (bWait && oPending.Count > 0)
+            foreach (string sConn in bWait ? oConns : new List<string>())
             {
-                oPending.Remove(oRec.WaitFor<AlertInfo>(o => o.AlertType == AlertType.LoginComplete && oPending.Contains(o.ConnectionId)).ConnectionId);
+                ConnectionId eConn = sConn == "md" ? ConnectionId.MarketData : sConn == "ts" ? ConnectionId.TradingSystem : ConnectionId.OrderRelease;
+                oRec.WaitForAny<AlertInfo>(o => o.AlertType == AlertType.LoginComplete && o.ConnectionId == eConn);
             }
             return oEngine;
+        }
+
+        /// <summary>
+        /// alice logged in on the connections named in sConns ("md ts", "md ts or"), following
+        /// the orders of her accounts asAccounts.
+        /// </summary>
+        public REngine Follow(Recorder oRec, string sConns, params string[] asAccounts)
+        {
+            REngine oEngine = Login(oRec, "alice", "alice-pw", true, sConns.Split(' '));
+            foreach (string sId in asAccounts)
+            {
+                oEngine.subscribeOrder(Account(sId));
+            }
+            return oEngine;
+        }
+
+        /// <summary>The account sId of FCM1/IB1, as the data file has every account.</summary>
+        public static AccountInfo Account(string sId)
+        {
+            return new AccountInfo("FCM1", "IB1", sId);
+        }
+
+        /// <summary>A day market order on EXA, entered by hand, on the "direct" route.</summary>
+        public static MarketOrderParams Market(AccountInfo oAccount, string sSymbol, string sSide, int iQty)
+        {
+            return new MarketOrderParams
+            {
+                Account = oAccount, Exchange = "EXA", Symbol = sSymbol, BuySellType = sSide, Qty = iQty,
+                Duration = Constants.ORDER_DURATION_DAY, EntryType = Constants.ORDER_ENTRY_TYPE_MANUAL, TradeRoute = "direct"
+            };
+        }
+
+        /// <summary>As Market, a limit order at dPrice.</summary>
+        public static LimitOrderParams Limit(AccountInfo oAccount, string sSymbol, string sSide, int iQty, double dPrice)
+        {
+            return new LimitOrderParams
+            {
+                Account = oAccount, Exchange = "EXA", Symbol = sSymbol, BuySellType = sSide, Qty = iQty, Price = dPrice,
+                Duration = Constants.ORDER_DURATION_DAY, EntryType = Constants.ORDER_ENTRY_TYPE_MANUAL, TradeRoute = "direct"
+            };
+        }
+
+        /// <summary>Sends a resting BNDZ5 buy limit at 110 (below the market); returns its status report.</summary>
+        public static OrderStatusReport Rest(REngine oEngine, Recorder oRec, AccountInfo oAccount, int iQty)
+        {
+            oEngine.sendOrder(Limit(oAccount, "BNDZ5", Constants.BUY_SELL_TYPE_BUY, iQty, 110));
+            return oRec.WaitFor<OrderStatusReport>();
+        }
+
+        /// <summary>A modify of the EXA BNDZ5 order sOrderNum to the price dPrice.</summary>
+        public static ModifyOrderParams Modify(AccountInfo oAccount, string sOrderNum, double dPrice)
+        {
+            return new ModifyOrderParams
+            {
+                Account = oAccount, Exchange = "EXA", Symbol = "BNDZ5", OrderNum = sOrderNum, Price = dPrice,
+                EntryType = Constants.ORDER_ENTRY_TYPE_MANUAL
+            };
+        }
+
+        /// <summary>
+        /// Asks for the route list on ts and waits for it; when it comes, every message the server
+        /// sent on ts before it has been handled.
+        /// </summary>
+        public static TradeRouteListInfo ListRoutes(REngine oEngine, Recorder oRec, object oContext = null)
+        {
+            oEngine.listTradeRoutes(oContext);
+            return oRec.WaitFor<TradeRouteListInfo>();
+        }
+
+        /// <summary>Waits until the engine's event loop has run everything posted to it before now.</summary>
+        public static void WaitForLoop(REngine oEngine)
+        {
+            ManualResetEventSlim oDone = new ManualResetEventSlim();
+            oEngine.ZENBERIXVerse.OMpost(oDone.Set);
+            Assert.True(oDone.Wait(Recorder.WAIT_MS), "the engine's loop did not come round");
+        }
+
+        /// <summary>The ids of the accounts the engine knows, sorted.</summary>
+        public static List<string> AccountIds(REngine oEngine)
+        {
+            lock (oEngine.INT_oAccounts)
+            {
+                List<string> oIds = new List<AccountInfo>(oEngine.INT_oAccounts.Values).ConvertAll(o => o.AccountId);
+                oIds.Sort();
+                return oIds;
+            }
         }
 
         /// <summary>Runs a standard-input command on the server.</summary>
@@ -57,15 +145,22 @@ namespace Rapi.Tests
         /// <summary>Waits for a line the server prints that starts with sStart.</summary>
         public string WaitForLine(string sStart)
         {
-            string sLine;
-            while (Server.Lines.TryTake(out sLine, Recorder.WAIT_MS))
+            return Take(Server.Lines, sLine => sLine.StartsWith(sStart), "line " + sStart);
+        }
+
+        /// <summary>
+        /// Takes items from the queue until one matches (the first one when oMatch is null),
+        /// waiting up to 10 s for each, and returns it; fails with "no " + sWhat.
+        /// </summary>
+        public static T Take<T>(BlockingCollection<T> oQueue, Func<T, bool> oMatch = null, string sWhat = "item")
+        {
+            T oItem;
+            do
             {
-                if (sLine.StartsWith(sStart))
-                {
-                    return sLine;
-                }
+                Assert.True(oQueue.TryTake(out oItem, Recorder.WAIT_MS), "no " + sWhat);
             }
-            throw new TimeoutException("no line " + sStart);
+            while (oMatch != null && !oMatch(oItem));
+            return oItem;
         }
 
         public void Dispose()
@@ -96,20 +191,34 @@ namespace Rapi.Tests
 
         /// <summary>
         /// Waits (up to 10 s) for the next callback of type T, after the last one taken, that
-        /// matches; the callbacks before it are passed over.
+        /// matches, and takes it; the callbacks before it are passed over.
         /// </summary>
         public T WaitFor<T>(Func<T, bool> oMatch = null)
+        {
+            return wait(oMatch, true);
+        }
+
+        /// <summary>
+        /// Waits (up to 10 s) for a callback of type T that matches, among all received so far
+        /// and to come; takes nothing, so it neither passes over nor uses up any callback.
+        /// </summary>
+        public T WaitForAny<T>(Func<T, bool> oMatch)
+        {
+            return wait(oMatch, false);
+        }
+
+        private T wait<T>(Func<T, bool> oMatch, bool bTake)
         {
             DateTime oEnd = DateTime.UtcNow.AddMilliseconds(WAIT_MS);
             lock (PRI_oItems)
             {
                 while (true)
                 {
-                    for (; PRI_iTaken < PRI_oItems.Count; PRI_iTaken++)
+                    for (int i = bTake ? PRI_iTaken : 0; i < PRI_oItems.Count; i++)
                     {
-                        if (PRI_oItems[PRI_iTaken] is T oItem && (oMatch == null || oMatch(oItem)))
+                        if (PRI_oItems[i] is T oItem && (oMatch == null || oMatch(oItem)))
                         {
-                            PRI_iTaken++;
+                            PRI_iTaken = bTake ? i + 1 : PRI_iTaken;
                             return oItem;
                         }
                     }
