@@ -34,9 +34,9 @@ internal class OMCallOut
                 throw OMErrors.OMcreate(11, this, "OMinsert");
             if (PRI_oEntries.ContainsKey(oObs))
                 throw OMErrors.OMcreate(8, this, "OMinsert");
-            long lId = 0;
-            lId = PRI_oVerse.OMschedule(lMillis, () => expire(oObs, lId));
-            PRI_oEntries[oObs] = (oContext, lId, Environment.TickCount64 + lMillis, bAsync);
+            long[] alId = new long[1];
+            alId[0] = PRI_oVerse.OMschedule(lMillis, () => expire(oObs, alId));
+            PRI_oEntries[oObs] = (oContext, alId[0], Environment.TickCount64 + lMillis, bAsync);
         }
     }
 
@@ -105,15 +105,15 @@ internal class OMCallOut
     }
 
     /// <summary>
-    /// Runs on the loop; the insert holds this object's lock until lId is set, so the id read
-    /// here is the one the entry keeps.
+    /// Runs on the loop; the insert holds this object's lock until the id is set, so the id
+    /// read here, under that lock, is the one the entry keeps.
     /// </summary>
-    private void expire(Observable oObs, long lId)
+    private void expire(Observable oObs, long[] alId)
     {
         (object oContext, long lId, long lDue, bool bAsync) oEntry;
         lock (this)
         {
-            if (!PRI_oEntries.TryGetValue(oObs, out oEntry) || oEntry.lId != lId)
+            if (!PRI_oEntries.TryGetValue(oObs, out oEntry) || oEntry.lId != alId[0])
                 return;
             PRI_oEntries.Remove(oObs);
         }

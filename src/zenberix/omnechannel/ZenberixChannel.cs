@@ -869,21 +869,22 @@ internal class ZenberixChannel
     }
 
     /// <summary>
-    /// The caller holds PRI_oLock, which fireTimer needs, so the id is set before it is read.
+    /// The caller holds PRI_oLock, which fireTimer takes before it reads the id, so the id is
+    /// set and stored before it is read.
     /// </summary>
     private long scheduleTimer(string sName, long lDelay)
     {
-        long lId = 0;
-        lId = PRI_oVerse.OMschedule(lDelay, () => fireTimer(sName, lId));
-        return lId;
+        long[] alId = new long[1];
+        alId[0] = PRI_oVerse.OMschedule(lDelay, () => fireTimer(sName, alId));
+        return alId[0];
     }
 
-    private void fireTimer(string sName, long lId)
+    private void fireTimer(string sName, long[] alId)
     {
         (OMTimerCallback oCb, long lFreq, object oContext, long lId, bool bEvent, bool bAsync) oTimer;
         lock (PRI_oLock)
         {
-            if (!PRI_oTimers.TryGetValue(sName, out oTimer) || oTimer.lId != lId)
+            if (!PRI_oTimers.TryGetValue(sName, out oTimer) || oTimer.lId != alId[0])
                 return;
             if (oTimer.bEvent)
                 PRI_oTimers.Remove(sName);
