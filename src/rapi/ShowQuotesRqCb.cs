@@ -64,8 +64,17 @@ namespace com.prideren.rapi
 			ShowQuotesRqCtx oCtx = (ShowQuotesRqCtx)oContext;
 			if (true == oCtx.PRO_bJustGatherPrdInfo)
 			{
-				sendPrdRq(oRq, oCtx);
-				return;
+				try
+				{
+					sendPrdRq(oRq, oCtx);
+					return;
+				}
+				catch (OMException oEx)
+				{
+					// The data cannot be asked for (no market data connection): the replay ends
+					// now, with that error.
+					iRpCode = oEx.OMgetLastError();
+				}
 			}
 
 			oCtx.PRO_oInfo.RpCode = iRpCode;

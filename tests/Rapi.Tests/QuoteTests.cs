@@ -81,6 +81,9 @@ namespace Rapi.Tests
                 Cancel(oEngine2, oAccount2, "EXB GLDG6");
                 Assert.Equal("A100 EXB GLDG6 2011.5 1 2010.3 2  cancelled Update", Text(oRec2.WaitFor<QuoteReport>()));
                 Assert.Equal(new[] { "A100 EXA BNDZ5 112.75 3 112.25 5  open Image" }, Replay(oEngine2, oRec2, oAccount2));
+                // without a market data connection the prices cannot come: the replay ends with 11
+                Recorder oRec3 = new Recorder();
+                Assert.Empty(Replay(s.Follow(oRec3, "ts", "A100"), oRec3, oAccount2, 11));
                 Send(oEngine, Quote(oAccount, "EXB OILF6", 71.5, 2, 71.2, 4));
                 Assert.Equal("A100 EXB OILF6 71.5 2 71.2 4  open Update", Text(oRec2.WaitFor<QuoteReport>()));
             }
