@@ -76,12 +76,12 @@ namespace com.prideren.rapi
 
 			PRO_oEngine.verifyPrd(sExch, sSym, out oPrd, out oTst, out iInstrumentType, out bAddPrd, out bAddTst);
 
-			// Leg data is looked up only when both leg fields are present and both the leg symbol
-			// and leg exchange differ from the main ones.
+			// Leg data is looked up only when both leg fields are present and the leg is another
+			// instrument than the main one (its symbol or its exchange differs).
 			sLegExch = oNM.OMgetDataString(54452, 0);
 			sLegSym = oNM.OMgetDataString(54451, 0);
 
-			if ((false == String.IsNullOrEmpty(sLegSym)) && (false == String.IsNullOrEmpty(sLegExch)) && ((sLegSym != sSym) && (sLegExch != sExch)))
+			if ((false == String.IsNullOrEmpty(sLegSym)) && (false == String.IsNullOrEmpty(sLegExch)) && ((sLegSym != sSym) || (sLegExch != sExch)))
 			{
 				PRO_oEngine.verifyPrd(sLegExch, sLegSym, out oLegPrd, out oLegTst, out iLegInstrumentType, out bAddLegPrd, out bAddLegTst);
 			}
@@ -129,9 +129,9 @@ namespace com.prideren.rapi
 				}
 
 			}
-			else if (0 != iInstrumentType)
+			else if (0 != iLegInstrumentType)
 			{
-				throw OMErrors.OMcreate(iInstrumentType, this, "preparePrdRq");
+				throw OMErrors.OMcreate(iLegInstrumentType, this, "preparePrdRq");
 			}
 		}
 

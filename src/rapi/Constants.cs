@@ -183,7 +183,7 @@ namespace com.prideren.rapi
 		/// <summary>
 		/// Immediate or cancelled
 		/// </summary>
-		public static string ORDER_DURATION_IOC = "OC";
+		public static string ORDER_DURATION_IOC = "IOC";
 
 		/// <summary>
 		/// Automatic.  This value is set by the system when the order entry type is not derivable.

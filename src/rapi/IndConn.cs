@@ -137,11 +137,11 @@ namespace com.prideren.rapi
 			OMRequest oRq = oWatch.getRqObj();
 			OMNM oRqNM = oRq.OMgetRqNM();
 
-			string sSource = oRqNM.OMgetDataString(31003, 0);
-			string sIndicator = oRqNM.OMgetDataString(10999, 0);
-			// The alias joins indicator and source from the original request as
-			// "indicator-source", for example "RSI-SRC1".
-			PRO_oEngine.ZENBERIXVerse.OMaddAlias(sIndicator + "-" + sSource);
+			string sUser = oRqNM.OMgetDataString(31003, 0);
+			string sSource = oRqNM.OMgetDataString(10999, 0);
+			// This runs on the login reply: the alias joins the source and the user of the login
+			// request as "source-user", for example "SRC1-alice".
+			PRO_oEngine.ZENBERIXVerse.OMaddAlias(sSource + "-" + sUser);
 		}
 
 		protected override void addToLoginRq(List<int> oFieldList, List<string> oDataList)

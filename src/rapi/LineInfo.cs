@@ -989,6 +989,11 @@ namespace com.prideren.rapi
           throw OMErrors.OMcreate(31, this, "extract");
         }
       }
+      // A price with no instrument to scale it by is invalid data.
+      if (bNeedPrdForPs && sdaPrd == null)
+      {
+        throw OMErrors.OMcreate(31, this, "extract");
+      }
       // A NaN factor means the price data has not arrived. While the request is unsent or in
       // flight, code 23 asks the caller to retry. Any other request state gives code 31.
       if (bNeedPrdForPs && sdaPrd != null && double.IsNaN(sdaPrd.FtoqPrice))

@@ -90,7 +90,7 @@ namespace com.prideren.rapi
           }
           if (sdaTrigPrd != null)
           {
-            oMap.Add(sdaTrigPrd.PRO_sKey, sdaTrigPrd);
+            oMap[sdaTrigPrd.PRO_sKey] = sdaTrigPrd;
           }
 
           // If neither instrument could be named, nothing is requested and the message is dropped.

@@ -27,9 +27,7 @@ namespace com.prideren.rapi
 
             if(iRpCode != 0)
             {
-                // One report object is reused and overwritten for each order, so each callback
-                // must read its values before the loop moves on.
-                OrderFailureReport oOrderFailure = new OrderFailureReport();
+                OrderFailureReport oOrderFailure;
                 // The message is built once and shared, because the code and its description are
                 // the same for every order in the list.
                 StringBuilder msg = new StringBuilder();
@@ -37,6 +35,8 @@ namespace com.prideren.rapi
                     iRpCode, OMErrors.OMgetErrorDesc(iRpCode));
                 foreach(ReleaseOrderParams oParams in oRqCtx.PRO_oList)
                 {
+                    // Each order gets a report of its own, which the application may keep.
+                    oOrderFailure = new OrderFailureReport();
                     oOrderFailure.OrderNum = oParams.OrderNum;
                     oOrderFailure.Symbol = oParams.Symbol;
                     oOrderFailure.Exchange = oParams.Exchange;

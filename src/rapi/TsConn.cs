@@ -1035,7 +1035,7 @@ namespace com.prideren.rapi
                          (Constants.ORDER_TYPE_MKT_IF_TOUCHED == oParam.OrderType))
                 {
                     dFeedTriggerPrice = oParam.TriggerPrice * oTrigPRD.QtofPrice;
-                    iPricePrecision = oSubPRD.getFeedPricePrecision(dFeedTriggerPrice);
+                    iPricePrecision = oTrigPRD.getFeedPricePrecision(dFeedTriggerPrice);
                     sFeedTriggerPrice = Utils.formatDouble(dFeedTriggerPrice, iPricePrecision);
                 }
                 else

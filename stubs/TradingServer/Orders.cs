@@ -11,8 +11,9 @@ namespace TradingServer
     /// modify_order_reference_data. Each order gets a number and is kept in Data.Orders with every
     /// report and line sent for it. Market orders, and limit orders whose price reaches the last
     /// price, fill whole at the instrument's last price (a trade on the server); other limit orders
-    /// rest; stop orders wait for a trade at or through their trigger price; an order sent with a
-    /// release command is held until release(). Updates are published on ts, so they reach the
+    /// rest; stop orders wait for a trade at or through their trigger price, touched orders for a
+    /// trade of their trigger instrument at or through theirs; an order sent with a release
+    /// command is held until release(). Updates are published on ts, so they reach the
     /// account's watches.
     /// </summary>
     internal static class Orders
@@ -20,6 +21,8 @@ namespace TradingServer
         public const string OPEN = "open";
         public const string TRIGGER_PENDING = "trigger pending";
         public const string COMPLETE = "complete";
+        /// <summary>The durations an order may have.</summary>
+        private static readonly string[] DURATIONS = { "DAY", "GTC", "FOK", "IOC" };
 
         /// <summary>
         /// One order. Prices are in user units (NaN when none). History holds every report and
@@ -41,6 +44,8 @@ namespace TradingServer
             public string Symbol { get; set; }
             /// <summary>Null when the instrument is unknown (the order was rejected).</summary>
             public Data.Instrument Instrument { get; set; }
+            /// <summary>A touched order's trigger instrument (54452, 54451), else null: its trigger price is in that instrument's units.</summary>
+            public Data.Instrument TriggerInstrument { get; set; }
             public string BuySell { get; set; }
             public string OrderType { get; set; }
             public string Duration { get; set; }
@@ -61,7 +66,7 @@ namespace TradingServer
             public double AvgFillPrice { get; set; } = double.NaN;
             /// <summary>Sent with a release command and not released yet: it rests unfilled.</summary>
             public bool Held { get; set; }
-            /// <summary>A stop order whose trigger price was reached.</summary>
+            /// <summary>A stop or touched order whose trigger price was reached.</summary>
             public bool Triggered { get; set; }
             /// <summary>Line status: OPEN, TRIGGER_PENDING or COMPLETE.</summary>
             public string Status { get; set; }
@@ -139,8 +144,8 @@ namespace TradingServer
 
         /// <summary>
         /// One order per symbol (10100) in the request, its other fields at the same index. An
-        /// account none of the user's, or an unknown instrument, gives a reject report, a failed
-        /// line and row code "7" with the reason; else a status report and an open line (trigger
+        /// account none of the user's, an unknown instrument or an unknown duration gives a reject
+        /// report, a failed line and row code "7" with the reason; else a status report and an open line (trigger
         /// pending for a stop order), then a market or marketable limit order fills. One row per
         /// order {32764, 20008 on failure}, final "0".
         /// </summary>
@@ -158,17 +163,19 @@ namespace TradingServer
                         FcmId = oRq.at(54013, i), IbId = oRq.at(54014, i), AccountId = oRq.at(54008, i),
                         Exchange = oRq.at(10101, i), Symbol = oRq.at(10100, i),
                         Instrument = oServer.Data.findInstrument(oRq, i),
+                        TriggerInstrument = oServer.Data.findInstrument(oRq.at(54452, i), oRq.at(54451, i)),
                         BuySell = oRq.at(12003, i), OrderType = oRq.at(12008, i), Duration = oRq.at(12005, i),
                         EntryType = oRq.at(54710, i), TradeRoute = oRq.at(60025, i), Algorithm = oRq.at(60004, i),
                         Tag = oRq.at(54120, i), UserTag = oRq.at(54119, i), UserMsg = oRq.at(54347, i),
                         PlatformCtx = oRq.at(60015, i), ReleaseCmd = oRq.at(60019, i), Qty = (int)Msg.number(oRq.at(60016, i))
                     };
                     oOrder.Price = oOrder.Instrument?.user(oRq.at(10306, i)) ?? double.NaN;
-                    oOrder.TriggerPrice = oOrder.Instrument?.user(oRq.at(49247, i)) ?? double.NaN;
+                    oOrder.TriggerPrice = trigger(oOrder)?.user(oRq.at(49247, i)) ?? double.NaN;
                     oOrder.Private = oServer.Data.accountOf(oClient.User, oOrder.FcmId, oOrder.IbId, oOrder.AccountId) == null;
                     oServer.Data.Orders.Add(oOrder);
                     oOrder.Text = oOrder.Private ? "unknown account " + oOrder.AccountId
-                        : oOrder.Instrument == null ? "unknown instrument " + oOrder.Exchange + " " + oOrder.Symbol : null;
+                        : oOrder.Instrument == null ? "unknown instrument " + oOrder.Exchange + " " + oOrder.Symbol
+                        : Array.IndexOf(DURATIONS, oOrder.Duration) < 0 ? "unknown duration " + oOrder.Duration : null;
                     if (oOrder.Text != null)
                     {
                         oOrder.Status = COMPLETE;
@@ -252,7 +259,7 @@ namespace TradingServer
             }
             if (!string.IsNullOrEmpty(oRq.at(49247, i)))
             {
-                oOrder.TriggerPrice = oOrder.Instrument.user(oRq.at(49247, i));
+                oOrder.TriggerPrice = trigger(oOrder).user(oRq.at(49247, i));
             }
             oOrder.OrderType = string.IsNullOrEmpty(oRq.at(12008, i)) ? oOrder.OrderType : oRq.at(12008, i);
             oOrder.Duration = string.IsNullOrEmpty(oRq.at(12005, i)) ? oOrder.Duration : oRq.at(12005, i);
@@ -308,17 +315,18 @@ namespace TradingServer
         }
 
         /// <summary>
-        /// A trade at dPrice triggers the instrument's waiting stop orders it reaches (a buy stop
-        /// at or above its trigger price, a sell stop at or below): trigger report and open line,
-        /// then each runs as a market or limit order.
+        /// A trade at dPrice triggers the waiting stop orders of the instrument, and the touched
+        /// orders whose trigger instrument it is, that it reaches (a buy stop or sell touched
+        /// order at or above its trigger price, a sell stop or buy touched order at or below):
+        /// trigger report and open line, then each runs as a market or limit order.
         /// </summary>
         private static void traded(Server oServer, Data.Instrument oInstrument, double dPrice)
         {
             List<Order> oFilled = new List<Order>();
             lock (oServer.Data)
             {
-                foreach (Order oOrder in oServer.Data.Orders.FindAll(o => o.Instrument == oInstrument && o.Open && !o.Held
-                    && isStop(o) && !o.Triggered && (o.BuySell == "B" ? dPrice >= o.TriggerPrice : dPrice <= o.TriggerPrice)))
+                foreach (Order oOrder in oServer.Data.Orders.FindAll(o => trigger(o) == oInstrument && o.Open && !o.Held
+                    && isStop(o) && !o.Triggered && ((o.BuySell == "B") == (o.OrderType == "STP" || o.OrderType == "SLMT") ? dPrice >= o.TriggerPrice : dPrice <= o.TriggerPrice)))
                 {
                     oOrder.Triggered = true;
                     oOrder.Status = OPEN;
@@ -339,7 +347,7 @@ namespace TradingServer
         private static void match(Server oServer, Order oOrder, List<Order> oFilled)
         {
             double dLast = oOrder.Instrument.LastPrice;
-            bool bMarket = oOrder.OrderType == "M" || oOrder.OrderType == "STP";
+            bool bMarket = oOrder.OrderType == "M" || oOrder.OrderType == "STP" || oOrder.OrderType == "MIT";
             if (!oOrder.Open || oOrder.Held || (isStop(oOrder) && !oOrder.Triggered)
                 || !(bMarket || (oOrder.BuySell == "B" ? oOrder.Price >= dLast : oOrder.Price <= dLast)))
             {
@@ -387,7 +395,8 @@ namespace TradingServer
                 (10101, oOrder.Exchange), (10100, oOrder.Symbol), (10300, oOrder.Number), (12003, oOrder.BuySell),
                 (12005, oOrder.Duration), (12008, oOrder.OrderType), (54710, oOrder.EntryType), (31003, oOrder.User),
                 (54347, oOrder.UserMsg), (54119, oOrder.UserTag), (54120, oOrder.Tag), (60015, oOrder.PlatformCtx),
-                (10306, oOrder.Instrument?.feed(oOrder.Price)), (49247, oOrder.Instrument?.feed(oOrder.TriggerPrice)),
+                (10306, oOrder.Instrument?.feed(oOrder.Price)), (49247, trigger(oOrder)?.feed(oOrder.TriggerPrice)),
+                (54452, oOrder.TriggerInstrument?.Exchange), (54451, oOrder.TriggerInstrument?.Symbol),
                 (10322, oOrder.Instrument?.feed(oOrder.AvgFillPrice)) })
             {
                 optional(oMsg, oField.Item1, oField.Item2);
@@ -404,7 +413,13 @@ namespace TradingServer
 
         private static bool isStop(Order oOrder)
         {
-            return oOrder.OrderType == "STP" || oOrder.OrderType == "SLMT";
+            return oOrder.OrderType == "STP" || oOrder.OrderType == "SLMT" || oOrder.OrderType == "LIT" || oOrder.OrderType == "MIT";
+        }
+
+        /// <summary>The instrument whose trades and units the order's trigger price follows.</summary>
+        private static Data.Instrument trigger(Order oOrder)
+        {
+            return oOrder.TriggerInstrument ?? oOrder.Instrument;
         }
 
         /// <summary>A report id unique on the server: the order number and the update's place in its history.</summary>

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Threading;
 using com.prideren.rapi;
 using com.prideren.zenberix.om;
@@ -84,6 +86,17 @@ namespace Rapi.Tests
                 oRec.WaitFor<AlertInfo>(o => o.AlertType == AlertType.ConnectionOpened && o.ConnectionId == ConnectionId.TradingSystem);
                 oRec.WaitFor<AlertInfo>(o => o.AlertType == AlertType.LoginComplete && o.ConnectionId == ConnectionId.TradingSystem);
             }
+        }
+
+        [Fact]
+        public void MetersResetZeroesEveryCounter()
+        {
+            REngineMeters oMeters = new REngineMeters();
+            FieldInfo[] aoCounters = Array.FindAll(typeof(REngineMeters).GetFields(BindingFlags.Instance | BindingFlags.NonPublic),
+                                                   oField => oField.FieldType == typeof(int));
+            Array.ForEach(aoCounters, oField => oField.SetValue(oMeters, 1));
+            oMeters.reset();
+            Assert.All(aoCounters, oField => Assert.Equal(0, oField.GetValue(oMeters)));
         }
 
         [Fact]

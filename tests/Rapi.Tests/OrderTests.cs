@@ -24,6 +24,7 @@ namespace Rapi.Tests
                 object oContext = new object();
                 MarketOrderParams oParams = Market(oA100, "BNDZ5", Constants.BUY_SELL_TYPE_BUY, 3);
                 oParams.Context = oContext;
+                oParams.Duration = Constants.ORDER_DURATION_IOC;
                 oEngine.sendOrder(oParams);
 
                 OrderStatusReport oStatus = oRec.WaitFor<OrderStatusReport>();
@@ -106,6 +107,45 @@ namespace Rapi.Tests
                 oFill = oRec.WaitFor<OrderFillReport>();
                 Assert.Equal(sSellStop, oFill.OrderNum);
                 Assert.Equal(111.75, oFill.FillPrice, 6);
+            }
+        }
+
+        /// <summary>Sends A100 a touched buy limit order on sSymbol at dPrice, triggered by sTriggerSymbol at dTrigger; returns its number.</summary>
+        private static string Touched(REngine oEngine, Recorder oRec, string sExchange, string sSymbol, double dPrice,
+                                      string sTriggerExchange, string sTriggerSymbol, double dTrigger)
+        {
+            oEngine.sendOrderList(Array.AsReadOnly(new[] { new OrderParams(Limit(Account("A100"), sSymbol, Constants.BUY_SELL_TYPE_BUY, 1, dPrice))
+            {
+                Exchange = sExchange, OrderType = Constants.ORDER_TYPE_LMT_IF_TOUCHED, TriggerPrice = dTrigger,
+                TriggerExchange = sTriggerExchange, TriggerSymbol = sTriggerSymbol
+            } }));
+            return oRec.WaitFor<OrderStatusReport>(o => o.Symbol == sSymbol).OrderNum;
+        }
+
+        [Fact]
+        public void TouchedOrdersTriggerPricesGoInTheTriggerInstrumentsUnits()
+        {
+            using (StandIn s = new StandIn())
+            {
+                Recorder oRec = new Recorder();
+                REngine oEngine = s.Follow(oRec, "md ts", "A100");
+                // 71.37 is 713.7 in OILF6's feed units; BNDZ5's precision would send 714
+                string sOil = Touched(oEngine, oRec, "EXA", "BNDZ5", 110, "EXB", "OILF6", 71.37);
+                Assert.Equal(71.37, oRec.WaitFor<LineInfo>(o => o.OrderNum == sOil).TriggerPrice, 6);
+                string sIdx = Touched(oEngine, oRec, "EXA", "BNDZ5", 110, "EXA", "IDXZ5", 4400);
+
+                // a session with no price data replays them: the trigger instrument of the same exchange is fetched too
+                Recorder oOther = new Recorder();
+                REngine oReplayer = s.Follow(oOther, "md ts");
+                oReplayer.replayOpenOrders(Account("A100"), null);
+                LineInfo oReplayed = new List<LineInfo>(oOther.WaitFor<OrderReplayInfo>().Orders).Find(o => o.OrderNum == sIdx);
+                Assert.Equal(4400, oReplayed.TriggerPrice, 6);
+
+                // it gets the line of an order that its own instrument triggers once it has that instrument's data
+                oReplayer.subscribeOrder(Account("A100"));
+                string sGold = Touched(oEngine, oRec, "EXB", "GLDG6", 2000, "EXB", "GLDG6", 2001);
+                Assert.Equal(2001, oOther.WaitFor<LineInfo>(o => o.OrderNum == sGold).TriggerPrice, 6);
+                Assert.Equal(Constants.LINE_STATUS_TRIGGER_PENDING, oRec.WaitFor<LineInfo>(o => o.OrderNum == sGold).Status);
             }
         }
 

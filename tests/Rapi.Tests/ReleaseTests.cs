@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using com.prideren.rapi;
 using com.prideren.zenberix.om;
 using Xunit;
@@ -139,6 +140,12 @@ namespace Rapi.Tests
                 Assert.Equal(sResting, oRedo.OrderNum);
                 Assert.Equal("NOPE", oRedo.Symbol);
                 Assert.Contains("redo failed", oRedo.Text);
+
+                // none released: besides its row, each order gets a report of its own for the request's failure
+                Release(oEngine, Params("998"), Params("999"));
+                OrderFailureReport[] aoFailed = { oRec.WaitFor<OrderFailureReport>(), oRec.WaitFor<OrderFailureReport>(),
+                                                  oRec.WaitFor<OrderFailureReport>(), oRec.WaitFor<OrderFailureReport>() };
+                Assert.Equal(new[] { "998", "998", "999", "999" }, aoFailed.Select(o => o.OrderNum).OrderBy(sNum => sNum));
             }
         }
 

@@ -105,6 +105,50 @@ namespace Rapi.Tests
         }
 
         [Fact]
+        public void EngineNameStaysTheFirstEnginesAndAFailedStartCanBeRetried()
+        {
+            using (Session s = new Session(bStart: false))
+            {
+                Func<ZenberixStreamEngine> oSameName = () => new ZenberixStreamEngine(s.Verse, "eng", false, null, null, "127.0.0.1:" + s.Peer.Port,
+                                                                                    false, ZenberixChannel.CHANNEL_FLOW_CONTROL_BLOCKING, 1, 0L);
+                Assert.Equal(8, Assert.Throws<OMException>(oSameName).OMgetLastError());
+                Assert.Equal(8, Assert.Throws<OMException>(oSameName).OMgetLastError());
+                Assert.Same(s.Engine, s.Verse.OMfetchObject("eng:ZenberixStreamEngine"));
+
+                // the channel, opened by hand, refuses the start's open; once closed, start opens it
+                ZenberixChannel oChannel = s.Engine.getZenberixChannel();
+                oChannel.openChannel();
+                Assert.Equal(2, Take(s.Rec.Events));
+                Assert.Equal(8, Assert.Throws<OMException>(() => s.Engine.start()).OMgetLastError());
+                oChannel.closeChannel();
+                Assert.Equal(3, Take(s.Rec.Events));
+                s.Engine.start();
+                Assert.Equal(2, Take(s.Rec.Events));
+            }
+        }
+
+        [Fact]
+        public void AllWatchCallsSkipWatchesAlreadySoAndFindersSearchAgain()
+        {
+            using (Session s = new Session())
+            {
+                WatchInfo oFirst = s.Engine.addWatch(new[] { 10100 }, new[] { "ES" }, s.Rec, null, false, 0L, true, false, false);
+                WatchInfo oSecond = s.Engine.addWatch(new[] { 10100 }, new[] { "NQ" }, s.Rec, null, false, 0L, true, false, false);
+                s.Engine.disableWatch(oSecond);
+                s.Engine.enableAllWatches();
+                Assert.True(oFirst.isEnabled() && oSecond.isEnabled());
+                s.Engine.disableWatch(oFirst);
+                s.Engine.disableAllWatches();
+                Assert.False(oFirst.isEnabled() || oSecond.isEnabled());
+
+                WatchFinder oFinder = s.Engine.getWatchFinder(null, WatchCb.UPDATES_ONLY);
+                oFinder.addSubscription(new[] { 10100 }, new[] { "ES" });
+                Assert.Same(oFirst, Assert.Single(oFinder.findWatches(s.Engine)));
+                Assert.Same(oFirst, Assert.Single(oFinder.findWatches(s.Engine)));
+            }
+        }
+
+        [Fact]
         public void ImageRequestWithoutReplyTimesOut()
         {
             using (Session s = new Session())

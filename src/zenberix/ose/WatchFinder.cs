@@ -88,9 +88,8 @@ namespace com.prideren.zenberix.ose {
 		{
 			IList result = new ArrayList();
 
-			// The marks left by the last search are cleared from the list before marking again,
-			// while the per-watch counters are reset only on failure, so they must already be at
-			// zero when marking starts.
+			// The per-watch counters are set back to zero after each search, so each search
+			// starts from zero.
 			PRI_oMarkList.Clear();
 			lock(oSe) {
 				// With more than one criteria message a watch must be hit by each of them, since
@@ -103,8 +102,10 @@ namespace com.prideren.zenberix.ose {
 							markWatches(oSe,(OMNM)PRI_oMsgList[i]);
 					} catch(Exception) {
 						clearMarked(oSe);
+						throw;
 					} 
 					addMarked(oSe, result);
+					clearMarked(oSe);
 				}
 				else 
 				{
@@ -143,6 +144,7 @@ namespace com.prideren.zenberix.ose {
 							// such filter, so a watch that matches and is also filtered never
 							// reaches the target count.
 							oWatch.PRO_iFindMark--;
+							PRI_oMarkList.Add(oWatch);
 						}
 					}
 				}

@@ -716,9 +716,17 @@ namespace com.prideren.zenberix.ose
                     
                     setStarted(true);
                     
-                    // The started flag is set before the channel opens, so if openChannel throws,
-                    // the engine still counts as started and a second start() fails with error 8.
-                    PRO_oChannel.openChannel();
+                    // The started flag is set before the channel opens; if openChannel throws, it
+                    // is cleared again, so start() can be called once more.
+                    try
+                    {
+                        PRO_oChannel.openChannel();
+                    }
+                    catch (Exception)
+                    {
+                        setStarted(false);
+                        throw;
+                    }
                 }
             }
             
@@ -1778,61 +1786,63 @@ namespace com.prideren.zenberix.ose
             /// error occurs.</exception>
             public virtual void  contractWatch(WatchInfo oWatch, int[] aiFlds, System.String[] asData)
             {
-                // Unlike the other watch mutators, this overload takes no engine lock.
-                if (oWatch == null || aiFlds == null || asData == null)
+                lock (this)
                 {
-                    throw OMErrors.OMcreate(11, this, "contractWatch");
-                }
-                
-                if (aiFlds.Length != asData.Length)
-                {
-                    throw OMErrors.OMcreate(6, this, "contractWatch");
-                }
-
-                if (!containsWatch(oWatch))
-                {
-                    throw OMErrors.OMcreate(7, this, "contractWatch");
-                }
-
-                OMField[] aFldId = new OMField[aiFlds.Length];
-
-                for (int i = 0; i < aFldId.Length; i++)
-                {
-                    if (asData[i] == null)
+                    if (oWatch == null || aiFlds == null || asData == null)
                     {
-                        aFldId[i] = new OMField(aiFlds[i]);
+                        throw OMErrors.OMcreate(11, this, "contractWatch");
                     }
-                    else
+                
+                    if (aiFlds.Length != asData.Length)
                     {
-                        aFldId[i] = new OMField(aiFlds[i], asData[i]);
+                        throw OMErrors.OMcreate(6, this, "contractWatch");
                     }
-                }
 
-                if (!oWatch.contractSub(aFldId))
-                {
-                    throw OMErrors.OMcreate(7, this, "contractWatch");
-                }
-                
-                IList oWatchList = (IList) PRO_oSubs.OMfind(aFldId);
-                
-                oWatchList.Remove(oWatch);
-                
-                if (oWatchList.Count == 0)
-                {
-                    PRO_oSubs.OMremove(aFldId);
-                    
-                    if (oWatch.isActivated() &&
-                        getConnectionStatus() == ZenberixChannel.CONNECTED)
+                    if (!containsWatch(oWatch))
                     {
-                        try
+                        throw OMErrors.OMcreate(7, this, "contractWatch");
+                    }
+
+                    OMField[] aFldId = new OMField[aiFlds.Length];
+
+                    for (int i = 0; i < aFldId.Length; i++)
+                    {
+                        if (asData[i] == null)
                         {
-                            PRO_oChannel.sendRawMsg(oWatch.buildContractedUpdateRq(aFldId));
+                            aFldId[i] = new OMField(aiFlds[i]);
                         }
-                        catch (OMException e)
+                        else
                         {
-                            if (e.OMgetLastError() != 11)
+                            aFldId[i] = new OMField(aiFlds[i], asData[i]);
+                        }
+                    }
+
+                    if (!oWatch.contractSub(aFldId))
+                    {
+                        throw OMErrors.OMcreate(7, this, "contractWatch");
+                    }
+                
+                    IList oWatchList = (IList) PRO_oSubs.OMfind(aFldId);
+                
+                    oWatchList.Remove(oWatch);
+                
+                    if (oWatchList.Count == 0)
+                    {
+                        PRO_oSubs.OMremove(aFldId);
+                    
+                        if (oWatch.isActivated() &&
+                            getConnectionStatus() == ZenberixChannel.CONNECTED)
+                        {
+                            try
                             {
-                                throw e;
+                                PRO_oChannel.sendRawMsg(oWatch.buildContractedUpdateRq(aFldId));
+                            }
+                            catch (OMException e)
+                            {
+                                if (e.OMgetLastError() != 11)
+                                {
+                                    throw e;
+                                }
                             }
                         }
                     }
@@ -2371,11 +2381,13 @@ namespace com.prideren.zenberix.ose
             {
                 lock (this)
                 {
-                    // This throws error 8 at the first watch that is already enabled, leaving the
-                    // earlier watches in the list enabled.
+                    // A watch that is already enabled is left as it is.
                     for (int i = 0, j = PRO_oWatches.Count; i < j; i++)
                     {
-                        enableWatch((WatchInfo) PRO_oWatches[i]);
+                        if (!((WatchInfo) PRO_oWatches[i]).isEnabled())
+                        {
+                            enableWatch((WatchInfo) PRO_oWatches[i]);
+                        }
                     }
                 }
             }
@@ -2395,7 +2407,10 @@ namespace com.prideren.zenberix.ose
                 {
                     for (int i = 0, j = PRO_oWatches.Count; i < j; i++)
                     {
-                        disableWatch((WatchInfo) PRO_oWatches[i]);
+                        if (((WatchInfo) PRO_oWatches[i]).isEnabled())
+                        {
+                            disableWatch((WatchInfo) PRO_oWatches[i]);
+                        }
                     }
                 }
             }
@@ -3387,9 +3402,14 @@ namespace com.prideren.zenberix.ose
                 // Each step swallows its own errors so that one failure does not block the rest.
                 if (!stopped())
                 {
+                    // An engine refused for its name stored neither the key nor an
+                    // encyclopedia: those under its name are another engine's.
                     try
                     {
-                        PRO_oVerse.OMremoveObject(PRO_sName + ":ZenberixStreamEngine");
+                        if (PRO_oVerse.OMfetchObject(PRO_sName + ":ZenberixStreamEngine") == this)
+                        {
+                            PRO_oVerse.OMremoveObject(PRO_sName + ":ZenberixStreamEngine");
+                        }
                     }
                     catch (Exception)
                     {
@@ -3397,7 +3417,10 @@ namespace com.prideren.zenberix.ose
 
                     try
                     {
-                        PRO_oVerse.OMremoveEnc(PRO_sName + "_encyclopedia");
+                        if (PRO_oEnc != null)
+                        {
+                            PRO_oVerse.OMremoveEnc(PRO_sName + "_encyclopedia");
+                        }
                     }
                     catch (Exception)
                     {
@@ -3860,6 +3883,11 @@ namespace com.prideren.zenberix.ose
                         {
                             if (e.OMgetLastError() != 11)
                             {
+                                if (bPolled)
+                                {
+                                    setAsync(oWatch);
+                                }
+
                                 PRO_oWatches.Remove(oWatch);
                                 
                                 if (oWatch.getType() == WatchCb.UPDATES_ONLY || 

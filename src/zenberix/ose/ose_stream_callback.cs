@@ -207,7 +207,7 @@ class ose_stream_callback : ZenberixChannelRqRpCB {
                     oWatch.PRO_lFlashInterval);
                 // Time of the last message in Unix milliseconds, e.g. Ticks 621355968010000000
                 // gives 1000.
-                oWatch.PRO_lLastMsg = (DateTime.Now.Ticks - UNIX_EPOCH_TICKS) / TimeSpan.TicksPerMillisecond;
+                oWatch.PRO_lLastMsg = (DateTime.UtcNow.Ticks - UNIX_EPOCH_TICKS) / TimeSpan.TicksPerMillisecond;
             }
         }
     }
