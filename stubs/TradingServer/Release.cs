@@ -10,7 +10,8 @@ namespace TradingServer
     /// duration given, when not empty, and is released through Orders.release: its line goes to
     /// the account's watches on ts and it fills or rests as a new order. Any other order gets a
     /// row {32764, 10300}: "7" when the user has no such order, "1011" when it is not held or
-    /// complete. Final "0" when some order was released, else the first order's code.
+    /// complete. Final "0"; when no order was released, the request fails as a whole: no rows,
+    /// and the first order's code as the final.
     /// </summary>
     internal static class Release
     {
@@ -36,7 +37,8 @@ namespace TradingServer
                     oRows.Add(new Msg().add(32764, oOrder == null ? "7" : "1011").add(10300, sNum));
                 }
             }
-            oClient.reply(oRq, oRows, oRows.Count < asNums.Count || oRows.Count == 0 ? "0" : oRows[0].get(32764));
+            bool bSome = oRows.Count < asNums.Count || oRows.Count == 0;
+            oClient.reply(oRq, bSome ? oRows : null, bSome ? "0" : oRows[0].get(32764));
         }
     }
 }

@@ -143,6 +143,7 @@ namespace Rapi.Tests
 
                 // it gets the line of an order that its own instrument triggers once it has that instrument's data
                 oReplayer.subscribeOrder(Account("A100"));
+                ListRoutes(oReplayer, oOther);
                 string sGold = Touched(oEngine, oRec, "EXB", "GLDG6", 2000, "EXB", "GLDG6", 2001);
                 Assert.Equal(2001, oOther.WaitFor<LineInfo>(o => o.OrderNum == sGold).TriggerPrice, 6);
                 Assert.Equal(Constants.LINE_STATUS_TRIGGER_PENDING, oRec.WaitFor<LineInfo>(o => o.OrderNum == sGold).Status);

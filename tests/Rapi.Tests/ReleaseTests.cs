@@ -141,11 +141,10 @@ namespace Rapi.Tests
                 Assert.Equal("NOPE", oRedo.Symbol);
                 Assert.Contains("redo failed", oRedo.Text);
 
-                // none released: besides its row, each order gets a report of its own for the request's failure
+                // none released: the request fails as a whole, and each order gets a report of its own
                 Release(oEngine, Params("998"), Params("999"));
-                OrderFailureReport[] aoFailed = { oRec.WaitFor<OrderFailureReport>(), oRec.WaitFor<OrderFailureReport>(),
-                                                  oRec.WaitFor<OrderFailureReport>(), oRec.WaitFor<OrderFailureReport>() };
-                Assert.Equal(new[] { "998", "998", "999", "999" }, aoFailed.Select(o => o.OrderNum).OrderBy(sNum => sNum));
+                OrderFailureReport[] aoFailed = { oRec.WaitFor<OrderFailureReport>(), oRec.WaitFor<OrderFailureReport>() };
+                Assert.Equal(new[] { "998", "999" }, aoFailed.Select(o => o.OrderNum));
             }
         }
 
