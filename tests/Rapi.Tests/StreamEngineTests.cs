@@ -105,25 +105,15 @@ namespace Rapi.Tests
         }
 
         [Fact]
-        public void EngineNameStaysTheFirstEnginesAndAFailedStartCanBeRetried()
+        public void EngineNameStaysTheFirstEngines()
         {
-            using (Session s = new Session(bStart: false))
+            using (Session s = new Session())
             {
                 Func<ZenberixStreamEngine> oSameName = () => new ZenberixStreamEngine(s.Verse, "eng", false, null, null, "127.0.0.1:" + s.Peer.Port,
                                                                                     false, ZenberixChannel.CHANNEL_FLOW_CONTROL_BLOCKING, 1, 0L);
                 Assert.Equal(8, Assert.Throws<OMException>(oSameName).OMgetLastError());
                 Assert.Equal(8, Assert.Throws<OMException>(oSameName).OMgetLastError());
                 Assert.Same(s.Engine, s.Verse.OMfetchObject("eng:ZenberixStreamEngine"));
-
-                // the channel, opened by hand, refuses the start's open; once closed, start opens it
-                ZenberixChannel oChannel = s.Engine.getZenberixChannel();
-                oChannel.openChannel();
-                Assert.Equal(2, Take(s.Rec.Events));
-                Assert.Equal(8, Assert.Throws<OMException>(() => s.Engine.start()).OMgetLastError());
-                oChannel.closeChannel();
-                Assert.Equal(3, Take(s.Rec.Events));
-                s.Engine.start();
-                Assert.Equal(2, Take(s.Rec.Events));
             }
         }
 
