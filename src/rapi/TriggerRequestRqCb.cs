@@ -27,7 +27,6 @@ namespace com.prideren.rapi
 
             if(iRpCode != 0)
             {
-                OrderFailureReport oOrderFailure;
                 // The message is built once and shared, because the code and its description are
                 // the same for every order in the list.
                 StringBuilder msg = new StringBuilder();
@@ -36,7 +35,7 @@ namespace com.prideren.rapi
                 foreach(ReleaseOrderParams oParams in oRqCtx.PRO_oList)
                 {
                     // Each order gets a report of its own, which the application may keep.
-                    oOrderFailure = new OrderFailureReport();
+                    OrderFailureReport oOrderFailure = new OrderFailureReport();
                     oOrderFailure.OrderNum = oParams.OrderNum;
                     oOrderFailure.Symbol = oParams.Symbol;
                     oOrderFailure.Exchange = oParams.Exchange;

@@ -145,9 +145,9 @@ namespace TradingServer
         /// <summary>
         /// One order per symbol (10100) in the request, its other fields at the same index. An
         /// account none of the user's, an unknown instrument or an unknown duration gives a reject
-        /// report, a failed line and row code "7" with the reason; else a status report and an open line (trigger
-        /// pending for a stop order), then a market or marketable limit order fills. One row per
-        /// order {32764, 20008 on failure}, final "0".
+        /// report, a failed line and row code "7" with the reason; else a status report and an open
+        /// line (trigger pending for a stop or touched order), then a market or marketable limit
+        /// order fills. One row per order {32764, 20008 on failure}, final "0".
         /// </summary>
         private static void submit(Server oServer, Client oClient, Msg oRq)
         {

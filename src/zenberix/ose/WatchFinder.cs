@@ -100,12 +100,10 @@ namespace com.prideren.zenberix.ose {
 					{
 						for(int i=0, j=PRI_oMsgList.Count;i<j;i++)
 							markWatches(oSe,(OMNM)PRI_oMsgList[i]);
-					} catch(Exception) {
+						addMarked(oSe, result);
+					} finally {
 						clearMarked(oSe);
-						throw;
 					} 
-					addMarked(oSe, result);
-					clearMarked(oSe);
 				}
 				else 
 				{

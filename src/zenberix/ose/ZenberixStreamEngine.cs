@@ -2384,9 +2384,11 @@ namespace com.prideren.zenberix.ose
                     // A watch that is already enabled is left as it is.
                     for (int i = 0, j = PRO_oWatches.Count; i < j; i++)
                     {
-                        if (!((WatchInfo) PRO_oWatches[i]).isEnabled())
+                        WatchInfo oWatch = (WatchInfo) PRO_oWatches[i];
+
+                        if (!oWatch.isEnabled())
                         {
-                            enableWatch((WatchInfo) PRO_oWatches[i]);
+                            enableWatch(oWatch);
                         }
                     }
                 }
@@ -2407,9 +2409,11 @@ namespace com.prideren.zenberix.ose
                 {
                     for (int i = 0, j = PRO_oWatches.Count; i < j; i++)
                     {
-                        if (((WatchInfo) PRO_oWatches[i]).isEnabled())
+                        WatchInfo oWatch = (WatchInfo) PRO_oWatches[i];
+
+                        if (oWatch.isEnabled())
                         {
-                            disableWatch((WatchInfo) PRO_oWatches[i]);
+                            disableWatch(oWatch);
                         }
                     }
                 }
