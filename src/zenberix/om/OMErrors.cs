@@ -47,7 +47,7 @@ internal static class OMErrors
             case OM_LOGON_WAIT: return "logon or trading not yet enabled";
             case OM_UNEXPECTED_FIELD_TYPE: return "unexpected field type";
             case 17: return "required data missing";
-            case 23: return "price reference data not yet received";
+            case IDX_PRICE_REFDATA: return "price reference data not yet received";
             case 31: return "invalid data";
             case 1011: return "operation failed";
             default: return "error " + iErr;

@@ -27,7 +27,7 @@ internal class ZenberixChannel
     public const int CHANNEL_FLOW_CONTROL_BLOCKING = 2;
 
     /// <summary>
-    /// Status values; OPENED, CLOSED and BROKEN are also the connection event types.
+    /// Status values; CONNECTED, CLOSED and BROKEN are also the connection event types.
     /// </summary>
     public const int NOT_OPENED = 0;
     public const int OPENING = 1;

@@ -5,8 +5,8 @@ namespace com.prideren.zenberix.ose {
 		protected internal com.prideren.zenberix.omnechannel.ZenberixChannel PRO_oChannel;
 		protected internal ZenberixStreamEngine PRO_oEngine;
 
-		public OseEnc(ZENBERIXVerse oController, String sName)
-			: base(oController,sName) {
+		public OseEnc(ZENBERIXVerse oVerse, String sName)
+			: base(oVerse,sName) {
 			initOMLexedEnc();
 		}
 		

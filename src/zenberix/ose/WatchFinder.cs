@@ -20,11 +20,11 @@ namespace com.prideren.zenberix.ose {
 			StringBuilder sb = new StringBuilder();
 
 			sb.Append("  <WatchFinder> ("+this.GetHashCode()+")\n\n");
-			if(PRI_iType==1)
+			if(PRI_iType==WatchCb.IMAGE_ONLY)
 				sb.Append("Type : image\n");
-			else if(PRI_iType==2)
+			else if(PRI_iType==WatchCb.UPDATES_ONLY)
 				sb.Append("Type : updates\n");
-			else if(PRI_iType==3)
+			else if(PRI_iType==WatchCb.IMAGE_AND_UPDATES)
 				sb.Append("Type : image and updates\n");
 			else 
 				sb.Append("Type : unknown\n");
@@ -148,11 +148,11 @@ namespace com.prideren.zenberix.ose {
 				}
 			}
 			
-			IList oWatchFinder = oSe.PRO_oSubs.OMmatch(oNm);
+			IList oWatchLists = oSe.PRO_oSubs.OMmatch(oNm);
 
-			for(int i=0; i<oWatchFinder.Count; i++)
+			for(int i=0; i<oWatchLists.Count; i++)
 			{
-				IList oList = (IList)oWatchFinder[i];
+				IList oList = (IList)oWatchLists[i];
 					
 				for(int k=0;k<oList.Count;k++)
 				{

@@ -1401,7 +1401,7 @@ namespace com.prideren.zenberix.ose
                     }
 
                     // Watches with identical field sets share one subscription list, so only the
-                    // first watch on a set sends an updates request (see 1378).
+                    // first watch on a set sends an updates request.
                     if ((oWatchList = (IList) PRO_oSubs.OMfind(aFldId)) == null)
                     {
                         oWatchList = new ArrayList();
@@ -1493,7 +1493,7 @@ namespace com.prideren.zenberix.ose
                     OMRequest oRq = oWatch.getRqObj();
                     
                     // A pending image timeout is cancelled before the keys are expanded, and
-                    // restarted at 1500 for the expanded request. Error 7 means it was not queued.
+                    // restarted below for the expanded request. Error 7 means it was not queued.
                     if (oWatch.PRO_bTimeOut)
                     {
                         try
@@ -3298,7 +3298,7 @@ namespace com.prideren.zenberix.ose
             /// </returns>
             public override string ToString()
             {
-                System.Text.StringBuilder sBuff = new System.Text.StringBuilder();
+                System.Text.StringBuilder sb = new System.Text.StringBuilder();
                 System.String sState = null;
                 int iWatchSize = 0;
 
@@ -3326,8 +3326,8 @@ namespace com.prideren.zenberix.ose
                     iWatchSize = PRO_oWatches.Count;
                 }
 
-                sBuff.Append("ZenberixStreamEngine["+ PRO_sName +"] (" + iWatchSize + " watches) <" + sState + ">");
-                return sBuff.ToString();
+                sb.Append("ZenberixStreamEngine["+ PRO_sName +"] (" + iWatchSize + " watches) <" + sState + ">");
+                return sb.ToString();
             }
 
             ~ZenberixStreamEngine()
@@ -3386,13 +3386,13 @@ namespace com.prideren.zenberix.ose
             /// </summary>
             protected internal string uniqueId()
             {
-                System.Text.StringBuilder sBuff = new System.Text.StringBuilder();
+                System.Text.StringBuilder sb = new System.Text.StringBuilder();
                 // The id combines this engine's hash code with a process-wide sequence number,
                 // e.g. "12345_7", so ids stay distinct across engines.
-                sBuff.Append(System.Convert.ToString(GetHashCode()));
-                sBuff.Append("_");
-                sBuff.Append(System.Convert.ToString(OMMisc.OMnextSeqNum()));
-                return sBuff.ToString();
+                sb.Append(System.Convert.ToString(GetHashCode()));
+                sb.Append("_");
+                sb.Append(System.Convert.ToString(OMMisc.OMnextSeqNum()));
+                return sb.ToString();
             }
 
             /// <summary> 
@@ -3518,7 +3518,7 @@ namespace com.prideren.zenberix.ose
 
 				// Only blocking and memory back-pressure flow control are accepted. Back-pressure
 				// also needs a positive byte threshold, because it is passed on as the queue
-				// threshold at 3506.
+				// threshold.
 				switch (iFlowControlType) 
 				{
 					case ZenberixChannel.CHANNEL_FLOW_CONTROL_MEMORY_BACK_PRESSURE :
@@ -3556,7 +3556,7 @@ namespace com.prideren.zenberix.ose
                 if (oVerse == null)
                 {
                     // The admin client settings are global to ZENBERIXVerseGenerator, so they must be
-                    // set before create() at 3435 in order to take effect.
+                    // set before create() in order to take effect.
                     if (sAdminSrvr != null) 
                     {
 						ZENBERIXVerseGenerator.setAdminClnt(sAdminSrvr);
@@ -3574,18 +3574,15 @@ namespace com.prideren.zenberix.ose
                     PRO_bOwn = false;
                 }
 
-                ZENBERIXVerse oTemp;
-
                 // Holds the ZENBERIXVerse lock across the check-then-store of the engine key, so two
-                // engines with the same name on one verse cannot both pass the duplicate check at
-                // 3453.
-                lock (oTemp = PRO_oVerse)
+                // engines with the same name on one verse cannot both pass the duplicate check.
+                lock (PRO_oVerse)
                 {
                     
                     System.String sKey = PRO_sName + ":ZenberixStreamEngine";
                     
                     // A second engine with the same name on the same ZENBERIXVerse is rejected with
-                    // error 8; the key is only stored at 3542, after every other step has
+                    // error 8; the key is only stored after every other step has
                     // succeeded.
                     if (PRO_oVerse.OMfetchObject(sKey) != null)
                     {
