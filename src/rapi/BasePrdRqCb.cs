@@ -46,7 +46,7 @@ namespace com.prideren.rapi
 			bool bAddTst = false;
 			string sExch = string.Empty;
 			string sSym = string.Empty;
-			int iInstrumentType = 0;
+			int iRapiRc = 0;
 
 			PriceRefData oLegPrd = null;
 			TickSizeTable oLegTst = null;
@@ -54,7 +54,7 @@ namespace com.prideren.rapi
 			bool bAddLegTst = false;
 			string sLegExch = string.Empty;
 			string sLegSym = string.Empty;
-			int iLegInstrumentType = 0;
+			int iLegRapiRc = 0;
 
 			// An empty exchange or symbol ends the gathering quietly, with a log entry and no
 			// exception, so the context dictionaries stay as they were.
@@ -74,7 +74,7 @@ namespace com.prideren.rapi
 				return;
 			}
 
-			PRO_oEngine.verifyPrd(sExch, sSym, out oPrd, out oTst, out iInstrumentType, out bAddPrd, out bAddTst);
+			PRO_oEngine.verifyPrd(sExch, sSym, out oPrd, out oTst, out iRapiRc, out bAddPrd, out bAddTst);
 
 			// Leg data is looked up only when both leg fields are present and the leg is another
 			// instrument than the main one (its symbol or its exchange differs).
@@ -83,7 +83,7 @@ namespace com.prideren.rapi
 
 			if ((false == String.IsNullOrEmpty(sLegSym)) && (false == String.IsNullOrEmpty(sLegExch)) && ((sLegSym != sSym) || (sLegExch != sExch)))
 			{
-				PRO_oEngine.verifyPrd(sLegExch, sLegSym, out oLegPrd, out oLegTst, out iLegInstrumentType, out bAddLegPrd, out bAddLegTst);
+				PRO_oEngine.verifyPrd(sLegExch, sLegSym, out oLegPrd, out oLegTst, out iLegRapiRc, out bAddLegPrd, out bAddLegTst);
 			}
 
 			// Each dictionary is checked before Add, because Dictionary.Add throws on a duplicate
@@ -106,9 +106,9 @@ namespace com.prideren.rapi
 				}
 
 			}
-			else if (0 != iInstrumentType)
+			else if (0 != iRapiRc)
 			{
-				throw OMErrors.OMcreate(iInstrumentType, this, "preparePrdRq");
+				throw OMErrors.OMcreate(iRapiRc, this, "preparePrdRq");
 			}
 
 			if ((true == bAddLegPrd) || (true == bAddLegTst))
@@ -129,9 +129,9 @@ namespace com.prideren.rapi
 				}
 
 			}
-			else if (0 != iLegInstrumentType)
+			else if (0 != iLegRapiRc)
 			{
-				throw OMErrors.OMcreate(iLegInstrumentType, this, "preparePrdRq");
+				throw OMErrors.OMcreate(iLegRapiRc, this, "preparePrdRq");
 			}
 		}
 

@@ -167,9 +167,9 @@ namespace com.prideren.rapi
                 return;
             }
 
-            int iRpCode = 0;
+            int iRpIdx = 0;
 
-            OMResponse oRp = oRq.OMgetRp(iRpCode);
+            OMResponse oRp = oRq.OMgetRp(iRpIdx);
 
             OMNM oNM = oRp.OMgetRpCodeMsg();
 

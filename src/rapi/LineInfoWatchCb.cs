@@ -20,7 +20,7 @@ namespace com.prideren.rapi
     {
       OrderFailureReport oReport = null;
 
-      string sAction = null;
+      string sStatus = null;
 
       int iRows = 0;
 
@@ -29,14 +29,14 @@ namespace com.prideren.rapi
       // reported as a failure first and then still goes on to the normal line update below.
       if (iRows <= 0)
       {
-        sAction = oNM.OMgetDataString(Consts.ORDER_LINE_STATE, 0);
-        if (String.IsNullOrEmpty(sAction))
+        sStatus = oNM.OMgetDataString(Consts.ORDER_LINE_STATE, 0);
+        if (String.IsNullOrEmpty(sStatus))
         {
           return;
         }
-        if (sAction == com.prideren.rapi.Constants.LINE_STATUS_COMPLETE ||
-          sAction == com.prideren.rapi.Constants.LINE_STATUS_MODIFY_FAILED ||
-          sAction == com.prideren.rapi.Constants.LINE_STATUS_CANCEL_FAILED)
+        if (sStatus == com.prideren.rapi.Constants.LINE_STATUS_COMPLETE ||
+          sStatus == com.prideren.rapi.Constants.LINE_STATUS_MODIFY_FAILED ||
+          sStatus == com.prideren.rapi.Constants.LINE_STATUS_CANCEL_FAILED)
         {
           // invoke OrderFailureReportCb 
           try
@@ -54,10 +54,10 @@ namespace com.prideren.rapi
           }
         }
       }
-      LineInfo sdaLinfo = new LineInfo();
+      LineInfo oLine = new LineInfo();
       try
       {
-        sdaLinfo.extract(PRO_oEngine, oNM, iType);
+        oLine.extract(PRO_oEngine, oNM, iType);
       }
       catch (OMException oEx)
       {
@@ -67,8 +67,8 @@ namespace com.prideren.rapi
         // line update is sent in the meantime.
         if (iCode == 23)
         {
-          PriceRefData sdaPrd = null;
-          PriceRefData sdaTrigPrd = null;
+          PriceRefData oPrd = null;
+          PriceRefData oTrigPrd = null;
 
           Dictionary<string, PriceRefData> oMap = new Dictionary<string, PriceRefData>();
 
@@ -76,29 +76,29 @@ namespace com.prideren.rapi
           string sSym  = oNM.OMgetDataString(Consts.ORDER_TREE_INSTR_ID, 0);
           if (!String.IsNullOrEmpty(sExch) && !String.IsNullOrEmpty(sSym))
           {
-            sdaPrd = PRO_oEngine.addPrd(sExch, sSym);
+            oPrd = PRO_oEngine.addPrd(sExch, sSym);
           }
-          if (sdaPrd != null)
+          if (oPrd != null)
           {
-            oMap.Add(sdaPrd.PRO_sKey, sdaPrd);
+            oMap.Add(oPrd.PRO_sKey, oPrd);
           }
           string sTExch = oNM.OMgetDataString(Consts.ORDER_TREE_TRIG_EXCHANGE, 0);
           string sTSym = oNM.OMgetDataString(Consts.ORDER_TREE_TRIG_INSTR_ID, 0);
           if (!String.IsNullOrEmpty(sTExch) && !String.IsNullOrEmpty(sTSym))
           {
-            sdaTrigPrd = PRO_oEngine.addPrd(sTExch, sTSym);
+            oTrigPrd = PRO_oEngine.addPrd(sTExch, sTSym);
           }
-          if (sdaTrigPrd != null)
+          if (oTrigPrd != null)
           {
-            oMap[sdaTrigPrd.PRO_sKey] = sdaTrigPrd;
+            oMap[oTrigPrd.PRO_sKey] = oTrigPrd;
           }
 
           // If neither instrument could be named, nothing is requested and the message is dropped.
           if (oMap.Count > 0)
           {
             OrderTreeElseCtx oElse = new OrderTreeElseCtx(this, oNM, iType, oWatch, oContext);
-            PriceRefDataRqCtx oRg = new PriceRefDataRqCtx(oElse, oMap);
-            PRO_oEngine.priceRefData(oRg);
+            PriceRefDataRqCtx oPrdCtx = new PriceRefDataRqCtx(oElse, oMap);
+            PRO_oEngine.priceRefData(oPrdCtx);
           }
           return;
         }
@@ -109,7 +109,7 @@ namespace com.prideren.rapi
         }
       }
 
-      PRO_oEngine.invokeLineUpdateCb(sdaLinfo);
+      PRO_oEngine.invokeLineUpdateCb(oLine);
     }
   }
 }

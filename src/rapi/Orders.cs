@@ -601,10 +601,10 @@ namespace com.prideren.rapi
 			sb.AppendFormat("            Date : {0}\n", PRI_sDate);
 			sb.AppendFormat("         Context : {0}\n", PRI_oUserCtx);
 			sb.AppendFormat("         Rp Code : {0}\n", PRI_iRpCode);
-			foreach (LineInfo ochunk in PRI_oList)
+			foreach (LineInfo oLine in PRI_oList)
 			{
 				sb.AppendFormat("\n OrderReplayInfo next order : \n");
-				ochunk.Dump(sb);
+				oLine.Dump(sb);
 			}
 		}
 
@@ -695,12 +695,12 @@ namespace com.prideren.rapi
 					// here and is the only source of the reference data to wait for.
 					if (oPrd == null)
 					{ // 'PriceRefData' was never resolved...
-						string sSym = oNM.OMgetDataString(10101, 0);
-						string sEx = oNM.OMgetDataString(10100, 0);
+						string sEx = oNM.OMgetDataString(10101, 0);
+						string sSym = oNM.OMgetDataString(10100, 0);
 						// A missing symbol or exchange gives nothing to request, so the list stays
 						// empty, no request is sent, and the report is dropped silently.
 						if (!string.IsNullOrEmpty(sSym) && !string.IsNullOrEmpty(sEx))
-							oPrd = PRO_oEngine.addPrd(sSym, sEx);
+							oPrd = PRO_oEngine.addPrd(sEx, sSym);
 					}
 					if (oPrd != null)
 						oWaitRqList.Add(oPrd.PRO_sKey, oPrd);
@@ -804,8 +804,8 @@ namespace com.prideren.rapi
 					{
 						// This path tests the last error, while the other catch blocks test the
 						// first one.
-						int ferr = e.OMgetLastError();
-						if (ferr != 23)
+						int iError = e.OMgetLastError();
+						if (iError != 23)
 							throw;
 					}
 					PRO_oEngine.invokeSodUpdateCb(oReport);
@@ -828,27 +828,27 @@ namespace com.prideren.rapi
 			{
 				// This catch covers all the dispatch branches above. oPrd and oTriggerPrd hold
 				// whatever extract managed to resolve before it threw.
-				int ferr = e1.OMgetFirstError();
-				if (ferr == 23)
+				int iError = e1.OMgetFirstError();
+				if (iError == 23)
 				{
 					Dictionary<string, PriceRefData> oWaitRqList = new Dictionary<string, PriceRefData>();
 					if (oPrd == null)
 					{ // 'PriceRefData' was never resolved...
-						string sSym = oNM.OMgetDataString(10101, 0);
-						string sEx = oNM.OMgetDataString(10100, 0);
+						string sEx = oNM.OMgetDataString(10101, 0);
+						string sSym = oNM.OMgetDataString(10100, 0);
 						if (!string.IsNullOrEmpty(sSym) && !string.IsNullOrEmpty(sEx))
-							oPrd = PRO_oEngine.addPrd(sSym, sEx);
+							oPrd = PRO_oEngine.addPrd(sEx, sSym);
 					}
 					if (oPrd != null)
 						oWaitRqList.Add(oPrd.PRO_sKey, oPrd);
-					// Trigger reference data comes from the trigger symbol (54452) and exchange
+					// Trigger reference data comes from the trigger exchange (54452) and symbol
 					// (54451), so a stop order on another instrument waits for both instruments.
 					if (oTriggerPrd == null)
 					{ // 'TriggerPriceRefData' was never resolved...
-						string sSym = oNM.OMgetDataString(54452, 0);
-						string sEx = oNM.OMgetDataString(54451, 0);
+						string sEx = oNM.OMgetDataString(54452, 0);
+						string sSym = oNM.OMgetDataString(54451, 0);
 						if (!string.IsNullOrEmpty(sSym) && !string.IsNullOrEmpty(sEx))
-							oTriggerPrd = PRO_oEngine.addPrd(sSym, sEx);
+							oTriggerPrd = PRO_oEngine.addPrd(sEx, sSym);
 					}
 					if (oTriggerPrd != null)
 						oWaitRqList[oTriggerPrd.PRO_sKey] = oTriggerPrd;

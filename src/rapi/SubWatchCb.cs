@@ -22,7 +22,7 @@ namespace com.prideren.rapi
             PriceRefData oPrd = oRqCtx.PRO_oPrd;
             OMNM oDataNM = null;
 
-            SubscriptionFlags iFlag = SubscriptionFlags.None;
+            SubscriptionFlags eFlag = SubscriptionFlags.None;
 
             if (null == oPrd)
             {
@@ -63,10 +63,10 @@ namespace com.prideren.rapi
             // Walk through every single-bit subscription flag in ascending order.
             for (int iBit = 1; iBit <= 8191; iBit *= 2)
             {
-                iFlag = (SubscriptionFlags)iBit;
-                if ((iFlag & oRqCtx.PRO_eFlags) != 0)
+                eFlag = (SubscriptionFlags)iBit;
+                if ((eFlag & oRqCtx.PRO_eFlags) != 0)
                 {
-                    this.extract(oRqCtx, oDataNM, iType, iFlag);
+                    this.extract(oRqCtx, oDataNM, iType, eFlag);
                 }
             }
         }
