@@ -116,13 +116,12 @@ namespace com.prideren.rapi
             byte[] oAccountLength = OMMisc.OMconvertIntToBytes(PRI_sAccountId.Length);
             // Each ID is prefixed with its length as four bytes, so boundaries stay unambiguous:
             // "AB"+"C" and "A"+"BC" yield different keys.
-            string sHash = OMMisc.OMtoString(oFcmLength, 0, 4) +
+            return OMMisc.OMtoString(oFcmLength, 0, 4) +
                 PRI_sFcmId +
                 OMMisc.OMtoString(oIbLength, 0, 4) +
                 PRI_sIbId +
                 OMMisc.OMtoString(oAccountLength, 0, 4) +
                 PRI_sAccountId;
-            return sHash;
         }
 
         

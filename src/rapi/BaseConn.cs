@@ -245,7 +245,7 @@ namespace com.prideren.rapi
 
             PRI_bSecure = bSecure;
             PRI_bQueued = false;
-            PRI_iFlowControl = 2;
+            PRI_iFlowControl = ZenberixChannel.CHANNEL_FLOW_CONTROL_BLOCKING;
             PRI_sCertFile = PRO_oEngine.CertFile;
             PRI_lMemThreshold = 0;
             PRI_sCnnctPt = sCnnctPt;
@@ -258,7 +258,7 @@ namespace com.prideren.rapi
             if (String.IsNullOrEmpty(sTemp) ||
                 !Utils.TryParseInt32(sTemp, out PRI_iInitRecoverFreq))
             {
-                PRI_iInitRecoverFreq = 100;
+                PRI_iInitRecoverFreq = Constants.DEFAULT_INIT_RECOVER_FREQ;
             }
 
             sTemp = OMMisc.OMgetEnv("RAPI_RECOVER_FREQ_MILLISECS");
@@ -266,7 +266,7 @@ namespace com.prideren.rapi
             if (String.IsNullOrEmpty(sTemp) ||
                 !Utils.TryParseInt32(sTemp, out PRI_iRecoverFreq))
             {
-                PRI_iRecoverFreq = 5021;
+                PRI_iRecoverFreq = Constants.DEFAULT_RECOVER_FREQ;
             }
 
             try
@@ -421,7 +421,7 @@ namespace com.prideren.rapi
             // 31003 - credentials; first in list
 
             PRI_sUser = sUser;
-            oFieldList.Add(31003);
+            oFieldList.Add(Fields.USER_ID);
             oDataList.Add(PRI_sUser);
 
             PRI_sPassword = sPassword;
@@ -434,19 +434,19 @@ namespace com.prideren.rapi
             oFieldList.Add(44021);
             oDataList.Add(PRO_oEngine.OsVersion);
 
-            oFieldList.Add(30007);
+            oFieldList.Add(Fields.APP_ID);
             oDataList.Add(Constants.RAPI_NAME);
 
-            oFieldList.Add(31805);
+            oFieldList.Add(Fields.APP_VERSION);
             oDataList.Add(Constants.RAPI_VERSION);
 
             oFieldList.Add(49078);
             oDataList.Add("MACHINE_SIG_PLACEHOLDER");
 
-            oFieldList.Add(30002);
+            oFieldList.Add(Fields.PLATFORM_ID);
             oDataList.Add(PRO_oEngine.AppName);
 
-            oFieldList.Add(31804);
+            oFieldList.Add(Fields.PLATFORM_VERSION);
             oDataList.Add(PRO_oEngine.AppVersion);
 
             oFieldList.Add(49074);
@@ -489,7 +489,7 @@ namespace com.prideren.rapi
 
             // setup the watch for the logout resp
 
-            oFieldList.Add(31003);
+            oFieldList.Add(ZenberixFields.ZENBERIX_FID_USER_ID);
             oDataList.Add(PRI_sUser);
 
             oFieldList.Add(54342);
@@ -596,7 +596,7 @@ namespace com.prideren.rapi
             OMRequest oRq = oWatch.getRqObj();
             OMNM oRqNM = oRq.OMgetRqNM();
 
-            string sUser = oRqNM.OMgetDataString(31003, 0);
+            string sUser = oRqNM.OMgetDataString(Fields.USER_ID, 0);
 
             PRO_oEngine.ZENBERIXVerse.OMaddAlias(sUser);
         }

@@ -90,7 +90,7 @@ namespace com.prideren.rapi
 		private ListIndicatorsRqCb PRI_oListIndicatorsRqCb = null;
 		private string PRI_sSource = null;
 
-		private Dictionary<string, IndicatorWatchCtx> PRO_oIndicatorDict = null;
+		private Dictionary<string, IndicatorWatchCtx> PRI_oIndicatorDict = null;
 
 		public IndConn(REngine oEngine, RIndicatorConn oRiConn, string sName) : base(oEngine, sName)
 		{
@@ -109,7 +109,7 @@ namespace com.prideren.rapi
 			PRI_oGetIndicatorRqCb = new GetIndicatorRqCb(this);
 			PRI_oListIndicatorsRqCb = new ListIndicatorsRqCb(this);
 
-			PRO_oIndicatorDict = new Dictionary<string, IndicatorWatchCtx>();
+			PRI_oIndicatorDict = new Dictionary<string, IndicatorWatchCtx>();
 		}
 
 		public override void invokeAlertCb(AlertInfo oInfo)
@@ -231,8 +231,7 @@ namespace com.prideren.rapi
 			// This check always passes, because an empty source already threw above.
 			if (!String.IsNullOrEmpty(sSource)) oRq.OMaddData(10999, sSource);
 			ListIndicatorsRqCtx oCtx = new ListIndicatorsRqCtx(this, oContext);
-			OMRequest oRqObj = PRO_oOse.addRq(oRq, PRI_oListIndicatorsRqCb, oCtx);
-			return oRqObj;
+			return PRO_oOse.addRq(oRq, PRI_oListIndicatorsRqCb, oCtx);
 		}
 
 		protected internal void subscribeIndicator(string sSource, string sIndicator, string sSymbol, Object oContext)
@@ -252,11 +251,11 @@ namespace com.prideren.rapi
 		    // unsubscribeIndicator must build it the same way to find the entry.
 		    String sHash = Utils.getHash(oTmpList);
 
-		    lock (PRO_oIndicatorDict)
+		    lock (PRI_oIndicatorDict)
 		    {
 		        // One subscription per source, indicator and symbol; a repeat throws error 8
 		        // instead of adding a second watch.
-		        if (PRO_oIndicatorDict.TryGetValue(sHash, out oWatchCtx))
+		        if (PRI_oIndicatorDict.TryGetValue(sHash, out oWatchCtx))
 		            throw com.prideren.zenberix.om.OMErrors.OMcreate(8, this, "subscribeIndicator");
 
 		        oWatchCtx = new IndicatorWatchCtx(this, oContext);
@@ -274,7 +273,7 @@ namespace com.prideren.rapi
                 // set.
                 oWatchCtx.oWatch = PRO_oOse.addWatch(PRO_aiIndicatorFlds, rqValues, PRI_oIndicatorWatchCb, oWatchCtx, false, 0, true, false, true);
 
-		        PRO_oIndicatorDict.Add(sHash, oWatchCtx);
+		        PRI_oIndicatorDict.Add(sHash, oWatchCtx);
 		    }
 		}
 
@@ -292,18 +291,18 @@ namespace com.prideren.rapi
 		    oTmpList.Add(sSymbol);
 		    String sHash = Utils.getHash(oTmpList);
 
-		    lock (PRO_oIndicatorDict)
+		    lock (PRI_oIndicatorDict)
 		    {
 		        IndicatorWatchCtx oWatchCtx = null;
 		        // Unsubscribing a key that was never subscribed, or was already removed, throws
 		        // error 8.
-		        if (PRO_oIndicatorDict.TryGetValue(sHash, out oWatchCtx) == false)
+		        if (PRI_oIndicatorDict.TryGetValue(sHash, out oWatchCtx) == false)
 		            throw com.prideren.zenberix.om.OMErrors.OMcreate(8, this, "unsubscribeIndicator");
 
 		        // The watch is removed before the entry is dropped, so an entry is never forgotten
 		        // while its watch is still live.
 		        if (oWatchCtx.oWatch != null) PRO_oOse.removeWatch(oWatchCtx.oWatch);
-		        PRO_oIndicatorDict.Remove(sHash);
+		        PRI_oIndicatorDict.Remove(sHash);
 		    }
 		}
 

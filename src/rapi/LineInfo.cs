@@ -896,12 +896,12 @@ namespace com.prideren.rapi
     /// </summary>
     internal void extract(REngine oEngine, OMNM oNM, int iType)
     {
-      PriceRefData sdaPrd  = null;
-      PriceRefData sdaTrigPrd = null;
+      PriceRefData oPrd  = null;
+      PriceRefData oTrigPrd = null;
 
       string sPrdKey = null;
       string sPrdTrigKey = null;
-      string sFtoq   = null;
+      string sTemp   = null;
       string sIbId   = null;
       string sFcmId  = null;
       string sAcctId = null;
@@ -945,9 +945,9 @@ namespace com.prideren.rapi
       if (!string.IsNullOrEmpty(PRI_sExchange) && !string.IsNullOrEmpty(PRI_sSymbol))
       {
         sPrdKey = Utils.getHash(PRI_sExchange, PRI_sSymbol);
-        if (!oEngine.TryGetPrd(sPrdKey, out sdaPrd))
+        if (!oEngine.TryGetPrd(sPrdKey, out oPrd))
         {
-          sdaPrd = oEngine.addPrd(PRI_sExchange, PRI_sSymbol);
+          oPrd = oEngine.addPrd(PRI_sExchange, PRI_sSymbol);
         }
       }
       PRI_sTriggerExchange = oNM.OMgetDataString(Consts.ORDER_TREE_TRIG_EXCHANGE, 0);
@@ -957,9 +957,9 @@ namespace com.prideren.rapi
       if (!string.IsNullOrEmpty(PRI_sTriggerExchange) && !string.IsNullOrEmpty(PRI_sTriggerSymbol))
       {
         sPrdTrigKey = Utils.getHash(PRI_sTriggerExchange, PRI_sTriggerSymbol);
-        if (!oEngine.TryGetPrd(sPrdTrigKey, out sdaTrigPrd))
+        if (!oEngine.TryGetPrd(sPrdTrigKey, out oTrigPrd))
         {
-          sdaTrigPrd = oEngine.addPrd(PRI_sTriggerExchange, PRI_sTriggerSymbol);
+          oTrigPrd = oEngine.addPrd(PRI_sTriggerExchange, PRI_sTriggerSymbol);
         }
       }
       Utils.extractDouble(oNM, Consts.ORDER_TREE_ORD_PRICE_1, 0, out dPriceToFill);
@@ -990,15 +990,15 @@ namespace com.prideren.rapi
         }
       }
       // A price with no instrument to scale it by is invalid data.
-      if (bNeedPrdForPs && sdaPrd == null)
+      if (bNeedPrdForPs && oPrd == null)
       {
         throw OMErrors.OMcreate(31, this, "extract");
       }
       // A NaN factor means the price data has not arrived. While the request is unsent or in
       // flight, code 23 asks the caller to retry. Any other request state gives code 31.
-      if (bNeedPrdForPs && sdaPrd != null && double.IsNaN(sdaPrd.FtoqPrice))
+      if (bNeedPrdForPs && oPrd != null && double.IsNaN(oPrd.FtoqPrice))
       {
-        if ((sdaPrd.PRO_eRqState == RqState.RqNone) || (sdaPrd.PRO_eRqState == RqState.RqSent))
+        if ((oPrd.PRO_eRqState == RqState.RqNone) || (oPrd.PRO_eRqState == RqState.RqSent))
         {
           throw OMErrors.OMcreate(23, this, "extract");
         }
@@ -1007,9 +1007,9 @@ namespace com.prideren.rapi
           throw OMErrors.OMcreate(31, this, "extract");
         }
       }
-      if (bNeedPrdForTriggerPs && sdaTrigPrd != null && double.IsNaN(sdaTrigPrd.FtoqPrice))
+      if (bNeedPrdForTriggerPs && oTrigPrd != null && double.IsNaN(oTrigPrd.FtoqPrice))
       {
-        if ((sdaTrigPrd.PRO_eRqState == RqState.RqNone) || (sdaTrigPrd.PRO_eRqState == RqState.RqSent))
+        if ((oTrigPrd.PRO_eRqState == RqState.RqNone) || (oTrigPrd.PRO_eRqState == RqState.RqSent))
         {
           throw OMErrors.OMcreate(23, this, "extract");
         }
@@ -1022,28 +1022,28 @@ namespace com.prideren.rapi
       // 123.45.
       if (!double.IsNaN(dPriceToFill))
       {
-        PRI_dPriceToFill = dPriceToFill * sdaPrd.FtoqPrice;
+        PRI_dPriceToFill = dPriceToFill * oPrd.FtoqPrice;
       }
       if (!double.IsNaN(dTriggerPrice))
       {
         if (!string.IsNullOrEmpty(PRI_sTriggerExchange) && !string.IsNullOrEmpty(PRI_sTriggerSymbol))
         {
-          PRI_dTriggerPrice = dTriggerPrice * sdaTrigPrd.FtoqPrice;
+          PRI_dTriggerPrice = dTriggerPrice * oTrigPrd.FtoqPrice;
         }
         else
         {
-          PRI_dTriggerPrice = dTriggerPrice * sdaPrd.FtoqPrice;
+          PRI_dTriggerPrice = dTriggerPrice * oPrd.FtoqPrice;
         }
       }
       if (!double.IsNaN(dAvgFillPrice))
       {
-        PRI_dAvgFillPrice = dAvgFillPrice * sdaPrd.FtoqPrice;
+        PRI_dAvgFillPrice = dAvgFillPrice * oPrd.FtoqPrice;
       }
 
-      // sFtoq is reused as a scratch string for the trigger operator and, further down, for both
+      // sTemp is reused as a scratch string for the trigger operator and, further down, for both
       // quantities.
-      sFtoq = oNM.OMgetDataString(Consts.ORDER_TREE_ORD_TRIG_OPERATOR, 0);
-      PRI_eTriggerCmpOperator = Utils.convertToPriceOperator(sFtoq);
+      sTemp = oNM.OMgetDataString(Consts.ORDER_TREE_ORD_TRIG_OPERATOR, 0);
+      PRI_eTriggerCmpOperator = Utils.convertToPriceOperator(sTemp);
       Utils.extractInt32(oNM, Consts.ORDER_TREE_ORD_TRIG_PRICE_ID, 0, 0, out PRI_iTriggerPriceId);
 
       PRI_sBracketType           = oNM.OMgetDataString(Consts.ORDER_TREE_BRACKET_TYPE, 0);
@@ -1081,13 +1081,13 @@ namespace com.prideren.rapi
       }
 
       // An absent or unparsable quantity is stored as 0, never as a partial parse result.
-      sFtoq = oNM.OMgetDataString(Consts.ORDER_TREE_ORD_QTY_1, 0);
-      if (String.IsNullOrEmpty(sFtoq) || !Utils.TryParseInt32(sFtoq, out PRI_iQuantityToFill))
+      sTemp = oNM.OMgetDataString(Consts.ORDER_TREE_ORD_QTY_1, 0);
+      if (String.IsNullOrEmpty(sTemp) || !Utils.TryParseInt32(sTemp, out PRI_iQuantityToFill))
       {
         PRI_iQuantityToFill = 0;
       }
-      sFtoq = oNM.OMgetDataString(Consts.ORDER_TREE_ORD_QTY_2, 0);
-      if (String.IsNullOrEmpty(sFtoq) || !Utils.TryParseInt32(sFtoq, out PRI_iMinQty))
+      sTemp = oNM.OMgetDataString(Consts.ORDER_TREE_ORD_QTY_2, 0);
+      if (String.IsNullOrEmpty(sTemp) || !Utils.TryParseInt32(sTemp, out PRI_iMinQty))
       {
         PRI_iMinQty = 0;
       }
@@ -1118,7 +1118,7 @@ namespace com.prideren.rapi
       {
         PRI_eCallbackType = CallbackType.Update;
       }
-      else if (iType == 10000)
+      else if (iType == Constants.HISTORY_CB)
       {
         PRI_eCallbackType = CallbackType.History;
       }

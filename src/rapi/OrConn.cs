@@ -199,7 +199,7 @@ namespace com.prideren.rapi
 
                         // Quote to Fill conversion.
                         // - Conversion must be performend right prior to packing a request or response.
-                        Double dFeedPrice = oOrder.Price * (Double)oPrd.QtofPrice;
+                        Double dFeedPrice = oOrder.Price * oPrd.QtofPrice;
 
                         int iPrecision = oPrd.getFeedPricePrecision(dFeedPrice);
                         String sPrice = Utils.formatDouble(dFeedPrice, iPrecision);

@@ -127,15 +127,15 @@ namespace com.prideren.rapi
         /// </summary>
         internal void extract(REngine oEngine, OMNM oNM, int iType)
         {
-            string sFcmId = oNM.OMgetDataString(54013, 0);
-            string sIbId = oNM.OMgetDataString(54014, 0);
-            string sAccountId = oNM.OMgetDataString(54008, 0);
+            string sFcmId = oNM.OMgetDataString(Fields.FCM_ID, 0);
+            string sIbId = oNM.OMgetDataString(Fields.IB_ID, 0);
+            string sAccountId = oNM.OMgetDataString(Fields.ACCOUNT_ID, 0);
             PriceRefData oPrd = null;
             double dAskPrice = Double.NaN;
             double dBidPrice = Double.NaN;
 
-            PRI_sExchange = oNM.OMgetDataString(10101, 0);
-            PRI_sSymbol = oNM.OMgetDataString(10100, 0);
+            PRI_sExchange = oNM.OMgetDataString(Fields.EXCHANGE, 0);
+            PRI_sSymbol = oNM.OMgetDataString(Fields.SYMBOL, 0);
             if (string.IsNullOrEmpty(sFcmId) || string.IsNullOrEmpty(sIbId) ||
                 string.IsNullOrEmpty(sAccountId) || string.IsNullOrEmpty(PRI_sExchange) ||
                 string.IsNullOrEmpty(PRI_sSymbol))

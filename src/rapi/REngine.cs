@@ -816,7 +816,7 @@ namespace com.prideren.rapi
         /// </summary>
         internal object findOrderNumContext(OMNM oNM, int iIdx)
         {
-            string sOrderNum = oNM.OMgetDataString(10300, iIdx);
+            string sOrderNum = oNM.OMgetDataString(Fields.BASKET_ID, iIdx);
             string sPlatformCtxId = oNM.OMgetDataString(Fields.PLATFORM_CTX, iIdx);
             object oContext;
 

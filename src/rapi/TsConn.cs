@@ -496,8 +496,8 @@ namespace com.prideren.rapi
                     {
                         oDict.Add(oTrigTable.Key, oTrigTable);
                     }
-                    var oPrdCtx = new TstDefRqCtx(oCtx, oDict);
-                    PRO_oEngine.giveTstypeTbl(oPrdCtx);
+                    var oTickSizeTblCtx = new TstDefRqCtx(oCtx, oDict);
+                    PRO_oEngine.giveTstypeTbl(oTickSizeTblCtx);
                     return;
                 }
                 else if (iVerifySubPrdRc != OMErrors.OM_NOERROR)
@@ -524,30 +524,30 @@ namespace com.prideren.rapi
                 //Getting feed price
                 double dFeedPrice;
                 int iPricePrecision;
-                String sdFromatedFeedPrice;
+                String sFeedPrice;
                 if (!Double.IsNaN(oParam.Price))
                 {
                     dFeedPrice = oParam.Price * oSubPRD.QtofPrice;
                     iPricePrecision = oSubPRD.getFeedPricePrecision(dFeedPrice);
-                    sdFromatedFeedPrice = Utils.formatDouble(dFeedPrice, iPricePrecision);
+                    sFeedPrice = Utils.formatDouble(dFeedPrice, iPricePrecision);
                 }
                 else
                 {
-                    sdFromatedFeedPrice = String.Empty;
+                    sFeedPrice = String.Empty;
                 }
 
                 //Getting trigger feed price
                 double dFeedTriggerPrice;
-                String sdFromatedTriggerFeedPrice;
+                String sFeedTriggerPrice;
                 if (!Double.IsNaN(oParam.TriggerPrice))
                 {
                     dFeedTriggerPrice = oParam.TriggerPrice * oTrigPRD.QtofPrice;
                     iPricePrecision = oTrigPRD.getFeedPricePrecision(dFeedTriggerPrice);
-                    sdFromatedTriggerFeedPrice = Utils.formatDouble(dFeedTriggerPrice, iPricePrecision);
+                    sFeedTriggerPrice = Utils.formatDouble(dFeedTriggerPrice, iPricePrecision);
                 }
                 else
                 {
-                    sdFromatedTriggerFeedPrice = String.Empty;
+                    sFeedTriggerPrice = String.Empty;
                 }
 
                 oNM.OMaddData(Fields.FCM_ID, oParam.Account.FcmId);
@@ -571,8 +571,8 @@ namespace com.prideren.rapi
                 oNM.OMaddData(Fields.ENTRY_TYPE, oParam.EntryType);
                 oNM.OMaddData(Fields.QTY, sQty);
                 oNM.OMaddData(Fields.MIN_QTY, sMinQty);
-                oNM.OMaddData(Fields.PRICE, sdFromatedFeedPrice);
-                oNM.OMaddData(Fields.TRIGGER_PRICE, sdFromatedTriggerFeedPrice);
+                oNM.OMaddData(Fields.PRICE, sFeedPrice);
+                oNM.OMaddData(Fields.TRIGGER_PRICE, sFeedTriggerPrice);
                 Utils.addStringOrEmpty(oNM, Fields.ALGORITHM, oParam.TradingAlgorithm);
                 Utils.addStringOrEmpty(oNM, Fields.USER_MSG, oParam.UserMsg);
                 Utils.addStringOrEmpty(oNM, Fields.TRIGGER_EXCH, oParam.TriggerExchange);
@@ -729,8 +729,7 @@ namespace com.prideren.rapi
             }
             RothFillsRqCtx oCtx = new RothFillsRqCtx(this, oAccount, iStartSsboe, iEndSsboe,
             oContext);
-            OMRequest oReq = PRO_oOse.addRq(oNM, PRO_oRothFillsRqCb, oCtx); // stored
-            return oReq;
+            return PRO_oOse.addRq(oNM, PRO_oRothFillsRqCb, oCtx); // stored
         }
 
         protected internal void showOrderHistoryDates(Object oContext)
@@ -845,8 +844,7 @@ namespace com.prideren.rapi
             oNM.OMaddData(Fields.BASKET_ID, sOrderNum);
             SingleOrderHistoryRqCtx oCtx = new SingleOrderHistoryRqCtx(this, oAccount,
             sOrderNum, sDate, oContext);
-            OMRequest oReq = PRO_oOse.addRq(oNM, PRO_oSingleOrderHistoryRqCb, oCtx);
-            return oReq;
+            return PRO_oOse.addRq(oNM, PRO_oSingleOrderHistoryRqCb, oCtx);
         }
 
         protected internal void submitOrder(ReadOnlyCollection<OrderParams> oList)
@@ -991,8 +989,8 @@ namespace com.prideren.rapi
                     {
                         oDict.Add(oTrigTable.Key, oTrigTable);
                     }
-                    var oPrdCtx = new TstDefRqCtx(oRqCtx, oDict);
-                    PRO_oEngine.giveTstypeTbl(oPrdCtx);
+                    var oTickSizeTblCtx = new TstDefRqCtx(oRqCtx, oDict);
+                    PRO_oEngine.giveTstypeTbl(oTickSizeTblCtx);
                     return;
                 }
                 else if (iVerifySubPrdRc != OMErrors.OM_NOERROR)
@@ -1591,10 +1589,10 @@ namespace com.prideren.rapi
             }
             PRO_oAssignAccountWatch = PRO_oOse.addWatch(iFields, sValues,
             PRO_oAssignAccountWatchCb, null /*Object*/,
-            false /*storeFlag*/, 0 /*source*/,
-            true /*oneUpdatePerBlock*/,
-            false /*lastView*/,
-            true /*forAfter*/);
+            false /*flash*/, 0 /*flashInterval*/,
+            true /*enabled*/,
+            false /*polled*/,
+            true /*activated*/);
             return;
         }
 
@@ -1615,10 +1613,9 @@ namespace com.prideren.rapi
             sValues[0] = sFcmId;
             sValues[1] = sIbId;
             sValues[2] = sAccountId;
-            WatchInfo oWatch = PRO_oOse.addWatch(iFields, sValues,
-            PRO_oLineInfoWatchCb, oContext, false /*storeFlag*/, 0 /*source*/,
-            true /*oneUpdatePerBlock*/, false /*lastView*/, true /*forAfter*/);
-            return oWatch;
+            return PRO_oOse.addWatch(iFields, sValues,
+            PRO_oLineInfoWatchCb, oContext, false /*flash*/, 0 /*flashInterval*/,
+            true /*enabled*/, false /*polled*/, true /*activated*/);
         }
 
         protected internal WatchInfo addOrderReportWatch(String sFcmId, String sIbId,
@@ -1638,10 +1635,9 @@ namespace com.prideren.rapi
             sValues[0] = sFcmId;
             sValues[1] = sIbId;
             sValues[2] = sAccountId;
-            WatchInfo oWatch = PRO_oOse.addWatch(iFields, sValues,
-            PRO_oOrderReportWatchCb, oContext, false /*storeFlag*/, 0 /*source*/,
-            true /*oneUpdatePerBlock*/, false /*lastView*/, true /*forAfter*/);
-            return oWatch;
+            return PRO_oOse.addWatch(iFields, sValues,
+            PRO_oOrderReportWatchCb, oContext, false /*flash*/, 0 /*flashInterval*/,
+            true /*enabled*/, false /*polled*/, true /*activated*/);
         }
 
         protected internal WatchInfo addQuoteInfoWatch(String sFcmId, String sIbId,
@@ -1663,10 +1659,9 @@ namespace com.prideren.rapi
             sValues[0] = sFcmId;
             sValues[1] = sIbId;
             sValues[2] = sAccountId;
-            WatchInfo oWatch = PRO_oOse.addWatch(iFields, sValues,
-            PRO_oQuoteInfoWatchCb, oContext, false /*storeFlag*/, 0 /*source*/,
-            true /*oneUpdatePerBlock*/, false /*lastView*/, true /*forAfter*/);
-            return oWatch;
+            return PRO_oOse.addWatch(iFields, sValues,
+            PRO_oQuoteInfoWatchCb, oContext, false /*flash*/, 0 /*flashInterval*/,
+            true /*enabled*/, false /*polled*/, true /*activated*/);
         }
 
         protected internal WatchInfo addTradeRouteWatch(String sFcmId, String sIbId,
@@ -1685,10 +1680,9 @@ namespace com.prideren.rapi
             String[] sValues = new String[5];
             sValues[0] = sFcmId;
             sValues[1] = sIbId;
-            WatchInfo oWatch = PRO_oOse.addWatch(iFields, sValues,
-            PRO_oTradeRouteWatchCb, oContext, false /*storeFlag*/, 0 /*source*/,
-            true /*oneUpdatePerBlock*/, false /*lastView*/, true /*forAfter*/);
-            return oWatch;
+            return PRO_oOse.addWatch(iFields, sValues,
+            PRO_oTradeRouteWatchCb, oContext, false /*flash*/, 0 /*flashInterval*/,
+            true /*enabled*/, false /*polled*/, true /*activated*/);
         }
 
         #endregion //TsConn-Members
