@@ -1000,7 +1000,7 @@ namespace com.prideren.rapi
       {
         if ((oPrd.PRO_eRqState == RqState.RqNone) || (oPrd.PRO_eRqState == RqState.RqSent))
         {
-          throw OMErrors.OMcreate(23, this, "extract");
+          throw OMErrors.OMcreate(OMErrors.IDX_PRICE_REFDATA, this, "extract");
         }
         else
         {
@@ -1011,7 +1011,7 @@ namespace com.prideren.rapi
       {
         if ((oTrigPrd.PRO_eRqState == RqState.RqNone) || (oTrigPrd.PRO_eRqState == RqState.RqSent))
         {
-          throw OMErrors.OMcreate(23, this, "extract");
+          throw OMErrors.OMcreate(OMErrors.IDX_PRICE_REFDATA, this, "extract");
         }
         else
         {

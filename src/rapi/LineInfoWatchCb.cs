@@ -65,7 +65,7 @@ namespace com.prideren.rapi
         // Code 23 means price data is missing. The instrument entries are requested, and this
         // message is handed back through the context to be handled again once the data arrives. No
         // line update is sent in the meantime.
-        if (iCode == 23)
+        if (iCode == OMErrors.IDX_PRICE_REFDATA)
         {
           PriceRefData oPrd = null;
           PriceRefData oTrigPrd = null;

@@ -98,7 +98,7 @@ namespace com.prideren.rapi
                 {
                     throw OMErrors.OMcreate(31, this, "extract");
                 }
-                else throw OMErrors.OMcreate(23, this, "extract");
+                else throw OMErrors.OMcreate(OMErrors.IDX_PRICE_REFDATA, this, "extract");
             }
 
             Utils.extractDouble(oNM, 10307, 0, out dPrice);

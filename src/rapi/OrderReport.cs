@@ -518,7 +518,7 @@ namespace com.prideren.rapi
             if ((bUpdateRequired) && (Double.IsNaN(oPrd.FtoqPrice)) && (oPrd.PRO_eRqState != RqState.RpRcvd)) retErr = true;
             if ((bUpdateTriggerPrice) && (Double.IsNaN(oTriggerPrd.FtoqPrice)) && (oTriggerPrd.PRO_eRqState != RqState.RpRcvd)) retErr = true;
 
-            if ((retErr) && (!bExt)) throw OMErrors.OMcreate(23, this, "extract");
+            if ((retErr) && (!bExt)) throw OMErrors.OMcreate(OMErrors.IDX_PRICE_REFDATA, this, "extract");
 
             // Raw prices are multiplied by the tick factor, e.g. raw 12345 with factor 0.25 gives
             // 3086.25. A NaN factor that was tolerated above makes the product NaN. Prices absent

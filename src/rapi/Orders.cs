@@ -688,7 +688,7 @@ namespace com.prideren.rapi
 					// Only error 23 is treated as recoverable; it leads to a reference data
 					// request and a later replay. Any other OM error is rethrown to the caller.
 					int iError = e.OMgetFirstError();
-					if (iError != 23)
+					if (iError != com.prideren.zenberix.om.OMErrors.IDX_PRICE_REFDATA)
 						throw;
 					Dictionary<string, PriceRefData> oWaitRqList = new Dictionary<string, PriceRefData>();
 					// In the quote path oPrd is never set by extract, so this lookup always runs
@@ -805,7 +805,7 @@ namespace com.prideren.rapi
 						// This path tests the last error, while the other catch blocks test the
 						// first one.
 						int iError = e.OMgetLastError();
-						if (iError != 23)
+						if (iError != com.prideren.zenberix.om.OMErrors.IDX_PRICE_REFDATA)
 							throw;
 					}
 					PRO_oEngine.invokeSodUpdateCb(oReport);
@@ -829,7 +829,7 @@ namespace com.prideren.rapi
 				// This catch covers all the dispatch branches above. oPrd and oTriggerPrd hold
 				// whatever extract managed to resolve before it threw.
 				int iError = e1.OMgetFirstError();
-				if (iError == 23)
+				if (iError == com.prideren.zenberix.om.OMErrors.IDX_PRICE_REFDATA)
 				{
 					Dictionary<string, PriceRefData> oWaitRqList = new Dictionary<string, PriceRefData>();
 					if (oPrd == null)

@@ -23,7 +23,7 @@ namespace com.prideren.rapi
       }
       catch (OMException oEx)
       {
-        if (oEx.OMgetFirstError() != 23)
+        if (oEx.OMgetFirstError() != OMErrors.IDX_PRICE_REFDATA)
         {
           throw;
         }

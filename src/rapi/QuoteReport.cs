@@ -149,7 +149,7 @@ namespace com.prideren.rapi
             if ((!Double.IsNaN(dAskPrice) || !Double.IsNaN(dBidPrice)) &&
                 Double.IsNaN(oPrd.FtoqPrice) && (oPrd.PRO_eRqState != RqState.RpRcvd))
             {
-                throw OMErrors.OMcreate(23, this, "extract");
+                throw OMErrors.OMcreate(OMErrors.IDX_PRICE_REFDATA, this, "extract");
             }
             PRI_dAskPrice = dAskPrice * oPrd.FtoqPrice;
             PRI_dBidPrice = dBidPrice * oPrd.FtoqPrice;

@@ -115,7 +115,7 @@ namespace com.prideren.rapi
             if (!Double.IsNaN(dPrice) && Double.IsNaN(oPrdOut.FtoqPrice) &&
                 (oPrdOut.PRO_eRqState != RqState.RpRcvd))
             {
-                throw OMErrors.OMcreate(23, this, "extract");
+                throw OMErrors.OMcreate(OMErrors.IDX_PRICE_REFDATA, this, "extract");
             }
             PRI_dAvgOpenPrice = dPrice * oPrdOut.FtoqPrice;
         }

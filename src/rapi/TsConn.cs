@@ -115,7 +115,7 @@ namespace com.prideren.rapi
             // currently no-op
         }
 
-        #endregion //Base-Members
+        #endregion //BaseConn-Members
 
         #region ZenberixCb-Overrides
 
